@@ -1,0 +1,7 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+
+public class InputTest : MonoBehaviour
+{
+}

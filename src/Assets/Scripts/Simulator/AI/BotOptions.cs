@@ -1,0 +1,6 @@
+using Photon.Pun;
+using UnityEngine;
+
+public class BotOptions : MonoBehaviourPunCallbacks
+{
+}

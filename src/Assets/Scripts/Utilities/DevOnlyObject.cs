@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DevOnlyObject : MonoBehaviour
+{
+    private void Awake()
+    {
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,7 @@
+using Photon.Pun;
+using UnityEngine;
+
+public class HullShopItemSetupUtility : MonoBehaviour
+{
+
+}

@@ -1,0 +1,6 @@
+using Dreamteck.Splines;
+using UnityEngine;
+
+public class SplineCourseGenerator : MonoBehaviour
+{
+}

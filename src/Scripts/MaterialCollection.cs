@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Simulator/Material collection")]
+public class MaterialCollection : ScriptableObject
+{
+    public Material[] materials;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public class MenuContext : MonoBehaviour
+{
+    public string RoomCode{ get; set; }
+}
