@@ -1,0 +1,25 @@
+// Stand-in for Unity's player loop hooks: the points in each frame where packages that Unity drives
+// (Photon's dispatch, LeanTween, web requests) do their work, and the reset of all static state that a fresh
+// start needs.
+using System;
+
+namespace UnityEngine
+{
+    internal static class EngineLoop
+    {
+        /// <summary>Raised once a frame, after Time has advanced and before any script's Update.</summary>
+        internal static event Action FrameStarted;
+
+        /// <summary>Raised by Host.Reset: every stand-in clears its static state here.</summary>
+        internal static event Action Reset;
+
+        /// <summary>Raised after the FixedUpdates of each fixed step, where physics integrates.</summary>
+        internal static event Action PhysicsStepped;
+
+        internal static void RaiseFrameStarted() => FrameStarted?.Invoke();
+
+        internal static void RaisePhysicsStepped() => PhysicsStepped?.Invoke();
+
+        internal static void RaiseReset() => Reset?.Invoke();
+    }
+}
