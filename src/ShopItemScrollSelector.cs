@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SimpleInputNamespace;
 using Sirenix.Utilities;
 using TMPro;
 using UI.Views;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Dreamteck.Splines;
-using Photon.Pun.Demo.Cockpit;
 using PlayerUtilities;
 
 public class BotController : MonoBehaviour, IOwnerInitialized
