@@ -1,0 +1,10 @@
+/// <summary>
+/// Keeps the bots of a game and the controllers that drive their boats.
+/// </summary>
+public interface IBotManager
+{
+    void RegisterBot(Bot bot, BotController controller);
+    void RemoveBot(Bot bot);
+    BotController GetController(Bot bot);
+    void InitializeBotsAfterMasterClientChanged();
+}
