@@ -5,6 +5,7 @@ using Photon.Realtime;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using ExitGames.Client.Photon;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 [RequireComponent(typeof(DestroyAfterGameOver))]
 public class PlayerUtility : MonoBehaviourPunCallbacks, IOnEventCallback

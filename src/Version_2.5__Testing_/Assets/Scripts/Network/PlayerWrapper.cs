@@ -2,6 +2,7 @@ using System.Collections;
 using Photon.Pun;
 using Photon.Realtime;
 using ExitGames.Client.Photon;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 using UnityEngine;
 
 public class PlayerWrapper : IPlayer
