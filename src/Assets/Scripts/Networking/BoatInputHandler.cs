@@ -297,7 +297,7 @@ public class BoatInputHandler : MonoBehaviourPun
 
     public bool IsSuperchargerEnabled()
     {
-        return Course.Instance.GetCourseType() != MapType.Campaign;
+        return Course.Instance.GetCourseType() != CourseType.Campaign;
     }
 
     #endregion

@@ -21,7 +21,7 @@ public class SuperchargerButton : MonoBehaviour, ICustomUpdate
     {
         _button.onClick.AddListener(OnSuperchargerUsed);
 
-        if (Course.Instance.GetCourseType() == MapType.Campaign)
+        if (Course.Instance.GetCourseType() == CourseType.Campaign)
         {
             gameObject.SetActive(false);
             yield break;
