@@ -48,7 +48,7 @@ public class HullSelector : MonoBehaviour
 	public void CancelSelection()
 	{
 		_partSelector.CancelSelection();
-		_foilSelector.CancelInvoke();
+		_foilSelector.CancelSelection();
 		_foilsButton.interactable = _properties[_partSelector.ConfirmedTear].SupportsFoils;
 	}
 }

@@ -50,7 +50,7 @@ public class HullSelectorSO : MonoBehaviour
 	public void CancelSelection()
 	{
 		_partSelector.CancelSelection();
-		_foilSelector.CancelInvoke();
+		_foilSelector.CancelSelection();
 		_foilsButton.interactable = _properties[_partSelector.ConfirmedTear].SupportsFoils;
 	}
 }
