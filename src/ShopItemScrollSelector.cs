@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Sirenix.Utilities;
 using TMPro;
-using UI.Views;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,7 +6,6 @@ using TMPro;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 using System.Text;
-using static Utils;
 using System;
 
 

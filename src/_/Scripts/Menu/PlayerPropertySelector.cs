@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Photon.Pun;
 using ExitGames.Client.Photon;
-using static Utils;
 
 
 public class PlayerPropertySelector : MonoBehaviour

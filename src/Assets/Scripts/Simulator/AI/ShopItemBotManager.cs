@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PlayerUtilities;
 
 public class ShopItemBotManager : MonoBehaviour, IBotManager
 {
