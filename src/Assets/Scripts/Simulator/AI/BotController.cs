@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Dreamteck.Splines;
-using PlayerUtilities;
 
 public class BotController : MonoBehaviour, IOwnerInitialized
 {
@@ -97,7 +96,7 @@ public class BotController : MonoBehaviour, IOwnerInitialized
             _steering = -_angle / 30;
         }
 
-        if (Mathf.Abs(_angle) > 20 && _boat.GetForwardVelocityKmpH() > 30)
+        if (Mathf.Abs(_angle) > 20 && _boat.GetForwardVelocityKmpH(2) > 30)
         {
             _power = 0.1f;
         }
