@@ -8,6 +8,7 @@ public struct NamedValue
     public string dimension;
     public bool isComparatorReversed;
     private Func<float, string> toStringDelegate;
+    public NamedValue(string _name, float _value) : this(_name, _value, "") { }
     public NamedValue(string _name, float _value, string _dimension) : this(_name, _value, _dimension, false, null) { }
     public NamedValue(string _name, float _value, string _dimension, bool _isComparatorReversed) : this(_name, _value, _dimension, _isComparatorReversed, null) { }
     public NamedValue(string _name, float _value, string _dimension, Func<float, string> _toStringDelegate) : this(_name, _value, _dimension, false, _toStringDelegate) { }

@@ -31,8 +31,8 @@ public class MaterialShopItem: ShopItem
         return new NamedValue[]
         {
             new(
-                "Reduces the mass by", massReductionPercentage, "%", usePercentage: true,
-                displaySelector: value => value.ToString("N0")),
+                "Reduces the mass by", massReductionPercentage, "%",
+                value => value.ToString("N0")),
             UsableOnSpecificHullsProperty
         };
     }
