@@ -23,7 +23,7 @@ public class PlayerResult: IComparable<PlayerResult>
     #endregion Variables
 
     #region Constructors
-    public PlayerResult(IPlayer playerData, double time, double penalty, float topSpeed, bool disqualified, Course.ResultType type)
+    public PlayerResult(IPlayer playerData, double time, double penalty, float topSpeed, bool disqualified = false, Course.ResultType type = Course.ResultType.TIME)
     {
         _playerData = playerData;
         Type = type;
