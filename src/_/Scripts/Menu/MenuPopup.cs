@@ -34,7 +34,7 @@ public class MenuPopup : MonoBehaviour
         _noButton.onClick.AddListener(OnNoButtonPressed);
     }
 
-    public void Show(string title, string message, string yesButtonLabel, Action yesAction, string noButtonLabel, Action noAction,
+    public void Show(string title, string message, string yesButtonLabel, Action yesAction, string noButtonLabel = null, Action noAction = null,
         GameObject parentToHide = null)
     {
         _title.text = title;
