@@ -1,0 +1,81 @@
+// Stand-in for Unity's Camera: holds its settings and converts between world, viewport and screen points with a plain
+// pinhole (or orthographic) projection over the screen's size.
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        [SerializeField] private float m_FieldOfView = 60f;
+        [SerializeField] private bool m_Orthographic;
+        [SerializeField] private float m_OrthographicSize = 5f;
+        [SerializeField] private float m_NearClipPlane = 0.3f;
+        [SerializeField] private float m_FarClipPlane = 1000f;
+
+        /// <summary>The first enabled camera tagged "MainCamera", or else the first enabled camera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                Camera first = null;
+                foreach (Object found in FindActive(typeof(Camera)))
+                {
+                    Camera camera = (Camera)found;
+                    if (!camera.enabled) continue;
+                    if (camera.CompareTag("MainCamera")) return camera;
+                    if (first == null) first = camera;
+                }
+                return first;
+            }
+        }
+
+        /// <summary>Vertical field of view in degrees.</summary>
+        public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
+        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
+        public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
+        public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
+        public float farClipPlane { get => m_FarClipPlane; set => m_FarClipPlane = value; }
+
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+        public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
+
+        // Half the view's height and width at one unit from the camera (perspective) or in all (orthographic).
+        private float HalfHeight => m_Orthographic ? m_OrthographicSize : Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+        private float HalfWidth => HalfHeight * aspect;
+
+        /// <summary>x and y from 0 to 1 across the view, z the distance in front of the camera.</summary>
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float depth = m_Orthographic ? 1f : local.z;
+            if (depth == 0f) depth = Mathf.Epsilon;
+            return new Vector3(
+                0.5f + local.x / (depth * HalfWidth) * 0.5f,
+                0.5f + local.y / (depth * HalfHeight) * 0.5f,
+                local.z);
+        }
+
+        /// <summary>x and y in pixels from the screen's bottom left, z the distance in front of the camera.</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 viewport = WorldToViewportPoint(position);
+            return new Vector3(viewport.x * pixelWidth, viewport.y * pixelHeight, viewport.z);
+        }
+
+        /// <summary>The ray from the near plane through the screen point.</summary>
+        public Ray ScreenPointToRay(Vector3 pos)
+        {
+            float vx = pixelWidth > 0 ? pos.x / pixelWidth : 0.5f;
+            float vy = pixelHeight > 0 ? pos.y / pixelHeight : 0.5f;
+            float sx = (vx * 2f - 1f) * HalfWidth;
+            float sy = (vy * 2f - 1f) * HalfHeight;
+            Quaternion rotation = transform.rotation;
+            if (m_Orthographic)
+            {
+                Vector3 origin = transform.position + rotation * new Vector3(sx, sy, m_NearClipPlane);
+                return new Ray(origin, rotation * Vector3.forward);
+            }
+            Vector3 direction = new Vector3(sx, sy, 1f);
+            return new Ray(transform.position + rotation * (direction * m_NearClipPlane), rotation * direction);
+        }
+    }
+}
