@@ -1,0 +1,80 @@
+// Stand-in only: the host's part for the engine core, what the Unity player does: running frames, starting
+// afresh, and delivering the physics engine's trigger and collision messages.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace StandIn
+{
+    public static partial class Host
+    {
+        /// <summary>Runs the given number of frames (each 1/60 s of real time), stopping early once Application.Quit was called.</summary>
+        public static void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames && !Application.s_QuitRequested; i++)
+            {
+                PlayerLoop.Frame();
+            }
+        }
+
+        /// <summary>
+        /// A fresh start: forgets every object (DontDestroyOnLoad ones too) without running any script, sets the clock
+        /// back to zero, deletes PlayerPrefs, makes the first scene of the build active, clears the log, and lets every
+        /// stand-in clear its own state.
+        /// </summary>
+        public static void Reset()
+        {
+            PlayerLoop.Clear();
+            SceneManager.Reset();
+            PlayerPrefs.Clear();
+            Application.s_QuitRequested = false;
+            Debug.s_Lines.Clear();
+            EngineLoop.RaiseReset();
+        }
+
+        /// <summary>Creates the root of a prefab asset: it and its children stay out of the scene and receive no messages; Instantiate copies it.</summary>
+        public static GameObject CreatePrefab(string name)
+        {
+            return new GameObject(name) { m_IsPrefabAsset = true };
+        }
+
+        /// <summary>The lines logged through Debug since the start or the last Reset ("[Warning] ", "[Error] ", "[Exception] " prefixes).</summary>
+        public static IReadOnlyList<string> LogLines => Debug.s_Lines;
+
+        /// <summary>Whether Debug also writes its lines to standard output (on by default).</summary>
+        public static bool EchoLog
+        {
+            get => Debug.s_WriteToConsole;
+            set => Debug.s_WriteToConsole = value;
+        }
+
+        /// <summary>True once the game called Application.Quit.</summary>
+        public static bool QuitRequested => Application.s_QuitRequested;
+
+        /// <summary>The folder Application.persistentDataPath names (PlayerPrefs live there).</summary>
+        public static string PersistentDataPath
+        {
+            get => Application.persistentDataPath;
+            set => Application.s_PersistentDataPath = value;
+        }
+
+        /// <summary>The version Application.version gives (the player settings' version).</summary>
+        public static string ApplicationVersion
+        {
+            get => Application.s_Version;
+            set => Application.s_Version = value;
+        }
+
+        public static void SendTriggerEnter(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerEnter", other);
+
+        public static void SendTriggerStay(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerStay", other);
+
+        public static void SendTriggerExit(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerExit", other);
+
+        public static void SendCollisionEnter(GameObject target, Collision collision) => PlayerLoop.SendWithArgument(target, "OnCollisionEnter", collision);
+
+        public static void SendCollisionStay(GameObject target, Collision collision) => PlayerLoop.SendWithArgument(target, "OnCollisionStay", collision);
+
+        public static void SendCollisionExit(GameObject target, Collision collision) => PlayerLoop.SendWithArgument(target, "OnCollisionExit", collision);
+    }
+}
