@@ -1,10 +1,10 @@
-// Stand-in for Dreamteck Splines' SplineComputer: a Catmull-Rom spline through its points (world space),
-// evaluated by percent (each segment between two points an equal share), projected onto and travelled by distance.
+// Stand-in for Dreamteck Splines' SplineComputer: a Catmull-Rom spline through its points (world space) that evaluates, projects and travels.
 using System;
 using UnityEngine;
 
 namespace Dreamteck.Splines
 {
+    /// <summary>Percent runs over the segments between points in equal shares; lengths come from a sampled table.</summary>
     public class SplineComputer : MonoBehaviour
     {
         private const int SamplesPerSegment = 20;

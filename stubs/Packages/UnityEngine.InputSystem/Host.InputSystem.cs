@@ -1,5 +1,4 @@
-// Stand-in only: the host's part for the Input System, what the keyboard and touch screen do for the player.
-// Each call takes effect at the start of the next frame, where Unity's input update runs.
+// Stand-in only: the host's part for the Input System (keyboard keys and touches), applied at the start of the next frame.
 using UnityEngine;
 using UnityEngine.InputSystem;
 using TouchState = UnityEngine.InputSystem.EnhancedTouch.Touch;

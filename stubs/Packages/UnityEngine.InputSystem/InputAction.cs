@@ -1,5 +1,4 @@
-// Stand-in for the Input System's InputAction: its value, read from the keys its bindings name, and the
-// started / performed / canceled callbacks raised as that value changes.
+// Stand-in for the Input System's InputAction: a value read from the keys its bindings name, with its callbacks.
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
-// Stand-in for the Input System's update: at the start of each frame it applies the input the host queued
-// (keys, touches) and lets every enabled action see its new value.
+// Stand-in for the Input System's update: each frame start applies the host's queued input, then updates the enabled actions.
 using System;
 using System.Collections.Generic;
 using UnityEngine.InputSystem.EnhancedTouch;

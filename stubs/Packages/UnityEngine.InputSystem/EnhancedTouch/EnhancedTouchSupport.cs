@@ -1,5 +1,4 @@
-// Stand-in for the Input System's EnhancedTouchSupport: switches the EnhancedTouch finger events on and off
-// (counted: each Enable needs its own Disable).
+// Stand-in for the Input System's EnhancedTouchSupport: switches the finger events on and off (each Enable needs a Disable).
 namespace UnityEngine.InputSystem.EnhancedTouch
 {
     public static class EnhancedTouchSupport

@@ -1,5 +1,4 @@
-// Stand-in for the Input System's EnhancedTouch.Touch: a touch's state, and the finger events raised while
-// EnhancedTouchSupport is enabled.
+// Stand-in for the Input System's EnhancedTouch.Touch: a touch's state, and the finger events while EnhancedTouch is enabled.
 using System;
 using System.Collections.Generic;
 
