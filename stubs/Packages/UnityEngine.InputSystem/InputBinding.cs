@@ -1,7 +1,7 @@
 // Stand-in for the Input System's InputBinding: a control path bound to an action, or a composite and its parts.
 namespace UnityEngine.InputSystem
 {
-    public struct InputBinding
+    internal struct InputBinding
     {
         public string name { get; set; }
         public string path { get; set; }
