@@ -86,7 +86,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsInitOnly || field.IsNotSerialized) continue;
+                    if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
                     if (!IsSerializable(field.FieldType, true)) continue;
                     yield return field;
@@ -101,7 +101,8 @@ namespace UnityEngine
             Type element = ElementType(type);
             if (element != null) return allowCollection && IsSerializable(element, false);
             if (type.IsAbstract || type.IsInterface || typeof(Delegate).IsAssignableFrom(type)) return false;
-            if (type.IsGenericTypeDefinition) return false;
+            // .NET's own types (dictionaries, sets, tuples, ...) are not serialized, even where marked serializable.
+            if (type.IsGenericTypeDefinition || type.Assembly == typeof(object).Assembly) return false;
             return type.IsDefined(typeof(SerializableAttribute), false);
         }
 
