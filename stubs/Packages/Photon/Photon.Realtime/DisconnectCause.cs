@@ -1,0 +1,11 @@
+// Stand-in for Photon Realtime's DisconnectCause: why the client got disconnected.
+namespace Photon.Realtime
+{
+    public enum DisconnectCause
+    {
+        ServerTimeout,
+        ClientTimeout,
+        DisconnectByServerLogic,
+        DisconnectByClientLogic,
+    }
+}
