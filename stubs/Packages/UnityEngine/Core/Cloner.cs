@@ -137,7 +137,7 @@ namespace UnityEngine
         /// <summary>Unity's rule: public or [SerializeField], not [NonSerialized], not readonly, of a type it serializes.</summary>
         private static bool IsSerialized(FieldInfo field)
         {
-            return !field.IsInitOnly && (field.Attributes & FieldAttributes.NotSerialized) == 0 && (field.IsPublic || field.IsDefined(typeof(SerializeField), false))
+            return !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false) && (field.IsPublic || field.IsDefined(typeof(SerializeField), false))
                 && IsSerializableType(field.FieldType, true);
         }
 

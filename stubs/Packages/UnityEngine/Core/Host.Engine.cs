@@ -1,5 +1,6 @@
 // Stand-in only: the host's part for the engine core, what the Unity player does: running frames, starting
 // afresh, and delivering the physics engine's trigger and collision messages.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -30,6 +31,28 @@ namespace StandIn
             Application.s_QuitRequested = false;
             Debug.s_Lines.Clear();
             EngineLoop.RaiseReset();
+        }
+
+        /// <summary>
+        /// Called on every scene load with the scene being loaded, after the previous scene's objects were destroyed
+        /// and before SceneManager.sceneLoaded is raised: creates the objects the scene file holds in Unity.
+        /// Kept through Reset.
+        /// </summary>
+        public static Action<Scene> SceneBuilder
+        {
+            get => SceneManager.s_BuildScene;
+            set => SceneManager.s_BuildScene = value;
+        }
+
+        /// <summary>Loads a scene at once (as pressing Play in that scene does): destroys the scene's objects, calls SceneBuilder, raises sceneLoaded.</summary>
+        public static void LoadScene(string sceneName)
+        {
+            int index = SceneManager.BuildIndexOf(sceneName);
+            if (index < 0)
+            {
+                throw new ArgumentException($"Scene '{sceneName}' is not in BuildScenes.txt.", nameof(sceneName));
+            }
+            SceneManager.Load(index);
         }
 
         /// <summary>Creates the root of a prefab asset: it and its children stay out of the scene and receive no messages; Instantiate copies it.</summary>

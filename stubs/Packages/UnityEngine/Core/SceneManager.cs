@@ -105,26 +105,42 @@ namespace UnityEngine.SceneManagement
             s_Pending.Clear();
             foreach ((int index, AsyncOperation operation) in loads)
             {
-                PlayerLoop.DestroySceneObjects();
-                s_ActiveScene = new Scene(BuildScenes[index], index);
-                Time.s_LevelLoadTime = Time.s_Time;
+                Load(index);
                 operation?.SetDone();
-                if (sceneLoaded != null)
+            }
+        }
+
+        /// <summary>
+        /// Fills a newly loaded scene with its objects (set by the host: the scene files are not part of the game's
+        /// scripts). Called after the previous scene's objects are destroyed and before sceneLoaded is raised.
+        /// </summary>
+        internal static Action<Scene> s_BuildScene;
+
+        /// <summary>Loads a scene now: destroys the current scene's objects, builds the new one, raises sceneLoaded.</summary>
+        internal static void Load(int index)
+        {
+            PlayerLoop.DestroySceneObjects();
+            s_ActiveScene = new Scene(BuildScenes[index], index);
+            Time.s_LevelLoadTime = Time.s_Time;
+            s_BuildScene?.Invoke(s_ActiveScene.Value);
+            if (sceneLoaded == null)
+            {
+                return;
+            }
+            foreach (Action<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+            {
+                try
                 {
-                    foreach (Action<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
-                    {
-                        try
-                        {
-                            handler(s_ActiveScene.Value, LoadSceneMode.Single);
-                        }
-                        catch (Exception e)
-                        {
-                            Debug.LogException(e);
-                        }
-                    }
+                    handler(s_ActiveScene.Value, LoadSceneMode.Single);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
                 }
             }
         }
+
+        internal static int BuildIndexOf(string sceneName) => Array.IndexOf(BuildScenes, sceneName);
 
         /// <summary>Back to the start: the first scene active, nothing pending, no handlers.</summary>
         internal static void Reset()
