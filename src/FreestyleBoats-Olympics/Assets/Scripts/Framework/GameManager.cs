@@ -1,6 +1,7 @@
 using Photon.Pun;
 using System;
 using Photon.Realtime;
+using ExitGames.Client.Photon;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
