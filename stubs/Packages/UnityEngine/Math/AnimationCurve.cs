@@ -43,12 +43,6 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
 
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
         /// <summary>Adds a key with smooth tangents; returns its index, or -1 when a key already sits at that time.</summary>
         public int AddKey(float time, float value)
         {
@@ -72,8 +66,6 @@ namespace UnityEngine
             m_Keys.Insert(index, key);
             return index;
         }
-
-        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
 
         // The slope through a key's neighbours: the mean of the slopes on either side, or the one slope at an end.
         private float SmoothSlope(int index)

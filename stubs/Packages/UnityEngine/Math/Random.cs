@@ -14,7 +14,7 @@ namespace UnityEngine
             EngineLoop.Reset += () => InitState(DefaultSeed);
         }
 
-        public static void InitState(int seed)
+        private static void InitState(int seed)
         {
             s0 = (uint)seed;
             s1 = s0 * 1812433253u + 1u;
@@ -52,27 +52,5 @@ namespace UnityEngine
             return (int)(minInclusive - NextUInt() % back);
         }
 
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, 2f * Mathf.PI);
-                float radius = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f);
-                float angle = Range(0f, 2f * Mathf.PI);
-                float r = Mathf.Sqrt(Math.Max(0f, 1f - z * z));
-                return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
     }
 }
