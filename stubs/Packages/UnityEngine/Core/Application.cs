@@ -18,6 +18,11 @@ namespace UnityEngine
 
         public static bool isPlaying => true;
 
+        /// <summary>The desktop player of the operating system the program runs on.</summary>
+        public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
+            : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer
+            : RuntimePlatform.LinuxPlayer;
+
         public static int targetFrameRate { get; set; } = -1;
 
         public static string persistentDataPath

@@ -29,6 +29,7 @@ namespace StandIn
             SceneManager.Reset();
             PlayerPrefs.Clear();
             Application.s_QuitRequested = false;
+            Application.targetFrameRate = -1;
             Debug.s_Lines.Clear();
             EngineLoop.RaiseReset();
         }
@@ -78,7 +79,11 @@ namespace StandIn
         public static string PersistentDataPath
         {
             get => Application.persistentDataPath;
-            set => Application.s_PersistentDataPath = value;
+            set
+            {
+                Application.s_PersistentDataPath = value;
+                PlayerPrefs.Reload();
+            }
         }
 
         /// <summary>The version Application.version gives (the player settings' version).</summary>

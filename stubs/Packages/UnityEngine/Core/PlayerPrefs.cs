@@ -103,6 +103,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Drops the keys read so far: the next read loads the file again (after the folder changed).</summary>
+        internal static void Reload() => s_Values = null;
+
         /// <summary>Forgets every key and deletes the file (a fresh install).</summary>
         internal static void Clear()
         {
