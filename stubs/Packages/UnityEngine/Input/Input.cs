@@ -1,5 +1,5 @@
-// Stand-in for Unity's legacy Input manager: axes, buttons, keys and the mouse position as the host sets them.
-// "Down" and "Up" hold for the one frame that follows the press or release.
+// Stand-in for Unity's legacy Input manager: axes, buttons and keys as the host sets them.
+// A key's "down" holds for the one frame that follows its press.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,11 +10,9 @@ namespace UnityEngine
         private static readonly HashSet<string> s_Buttons = new HashSet<string>();
         private static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
 
-        // Presses and releases since the last frame started, and those that count as this frame's.
-        private static HashSet<object> s_PendingDown = new HashSet<object>();
-        private static HashSet<object> s_PendingUp = new HashSet<object>();
-        private static HashSet<object> s_Down = new HashSet<object>();
-        private static HashSet<object> s_Up = new HashSet<object>();
+        // Keys pressed since the last frame started, and those that count as pressed in this frame.
+        private static HashSet<KeyCode> s_PendingDown = new HashSet<KeyCode>();
+        private static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
 
         static Input()
         {
@@ -22,52 +20,31 @@ namespace UnityEngine
             EngineLoop.Reset += OnReset;
         }
 
-        public static Vector3 mousePosition { get; internal set; }
-
         public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out float value) ? value : 0f;
 
-        public static float GetAxisRaw(string axisName)
-        {
-            float value = GetAxis(axisName);
-            return value > 0f ? 1f : value < 0f ? -1f : 0f;
-        }
-
         public static bool GetButton(string buttonName) => s_Buttons.Contains(buttonName);
-        public static bool GetButtonDown(string buttonName) => s_Down.Contains(buttonName);
-        public static bool GetButtonUp(string buttonName) => s_Up.Contains(buttonName);
 
-        public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
 
         internal static void SetAxis(string axisName, float value) => s_Axes[axisName] = value;
 
-        internal static void Press(KeyCode key)
+        internal static void PressKey(KeyCode key)
         {
             if (s_Keys.Add(key)) s_PendingDown.Add(key);
         }
 
-        internal static void Release(KeyCode key)
-        {
-            if (s_Keys.Remove(key)) s_PendingUp.Add(key);
-        }
+        internal static void ReleaseKey(KeyCode key) => s_Keys.Remove(key);
 
-        internal static void Press(string buttonName)
+        internal static void SetButton(string buttonName, bool pressed)
         {
-            if (s_Buttons.Add(buttonName)) s_PendingDown.Add(buttonName);
-        }
-
-        internal static void Release(string buttonName)
-        {
-            if (s_Buttons.Remove(buttonName)) s_PendingUp.Add(buttonName);
+            if (pressed) s_Buttons.Add(buttonName);
+            else s_Buttons.Remove(buttonName);
         }
 
         private static void OnFrameStarted()
         {
             s_Down = s_PendingDown;
-            s_Up = s_PendingUp;
-            s_PendingDown = new HashSet<object>();
-            s_PendingUp = new HashSet<object>();
+            s_PendingDown = new HashSet<KeyCode>();
         }
 
         private static void OnReset()
@@ -76,10 +53,7 @@ namespace UnityEngine
             s_Buttons.Clear();
             s_Keys.Clear();
             s_PendingDown.Clear();
-            s_PendingUp.Clear();
             s_Down.Clear();
-            s_Up.Clear();
-            mousePosition = Vector3.zero;
         }
     }
 }

@@ -40,22 +40,10 @@ namespace UnityEngine
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 
-        public static object FromJson(string json, Type type)
+        private static object FromJson(string json, Type type)
         {
             if (string.IsNullOrWhiteSpace(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
             object target = NewInstance(type);
-            Overwrite(json, target, type, out target);
-            return target;
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrWhiteSpace(json) || objectToOverwrite == null) return;
-            Overwrite(json, objectToOverwrite, objectToOverwrite.GetType(), out _);
-        }
-
-        private static void Overwrite(string json, object target, Type type, out object result)
-        {
             JsonDocument document;
             try
             {
@@ -67,7 +55,7 @@ namespace UnityEngine
             }
             using (document)
             {
-                result = document.RootElement.ValueKind == JsonValueKind.Object ? ReadObject(document.RootElement, target, type, 0) : target;
+                return document.RootElement.ValueKind == JsonValueKind.Object ? ReadObject(document.RootElement, target, type, 0) : target;
             }
         }
 

@@ -3,16 +3,12 @@ namespace UnityEngine
 {
     public class Collision
     {
-        internal Collision(Collider other, Vector3 relativeVelocity)
+        internal Collision(Collider other)
         {
             collider = other;
-            this.relativeVelocity = relativeVelocity;
         }
 
         public Collider collider { get; }
-        public Vector3 relativeVelocity { get; }
         public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 }

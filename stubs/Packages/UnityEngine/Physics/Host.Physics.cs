@@ -6,6 +6,6 @@ namespace StandIn
     public static partial class Host
     {
         /// <summary>The Collision a body receives when it touches the other collider (for Host.SendCollisionEnter/Stay/Exit).</summary>
-        public static Collision NewCollision(Collider other, Vector3 relativeVelocity = default) => new Collision(other, relativeVelocity);
+        public static Collision NewCollision(Collider other) => new Collision(other);
     }
 }

@@ -14,13 +14,15 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
+        // Unity's default limit on the spin, in radians per second.
+        private const float MaxAngularVelocity = 7f;
+
         [SerializeField] private float m_Mass = 1f;
         [SerializeField] private float m_Drag;
         [SerializeField] private float m_AngularDrag = 0.05f;
         [SerializeField] private bool m_UseGravity = true;
         [SerializeField] private bool m_IsKinematic;
         [SerializeField] private Vector3 m_CenterOfMass;
-        [SerializeField] private float m_MaxAngularVelocity = 7f;
         private Vector3 m_Velocity;
         private Vector3 m_AngularVelocity;
 
@@ -45,20 +47,16 @@ namespace UnityEngine
         public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = value; }
         public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
-        public float maxAngularVelocity { get => m_MaxAngularVelocity; set => m_MaxAngularVelocity = value; }
 
         /// <summary>Centre of mass in the body's local space.</summary>
         public Vector3 centerOfMass { get => m_CenterOfMass; set => m_CenterOfMass = value; }
 
-        public Vector3 worldCenterOfMass => transform.TransformPoint(m_CenterOfMass);
+        private Vector3 WorldCenterOfMass => transform.TransformPoint(m_CenterOfMass);
 
         public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
 
         /// <summary>Angular velocity in radians per second, world space.</summary>
         public Vector3 angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
-
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 
@@ -73,9 +71,7 @@ namespace UnityEngine
             }
         }
 
-        public void AddRelativeForce(Vector3 force) => AddRelativeForce(force, ForceMode.Force);
-
-        public void AddRelativeForce(Vector3 force, ForceMode mode) => AddForce(transform.TransformDirection(force), mode);
+        public void AddRelativeForce(Vector3 force) => AddForce(transform.TransformDirection(force), ForceMode.Force);
 
         public void AddTorque(Vector3 torque) => AddTorque(torque, ForceMode.Force);
 
@@ -90,17 +86,13 @@ namespace UnityEngine
             }
         }
 
-        public void AddRelativeTorque(Vector3 torque) => AddRelativeTorque(torque, ForceMode.Force);
-
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode) => AddTorque(transform.TransformDirection(torque), mode);
-
         public void AddForceAtPosition(Vector3 force, Vector3 position) => AddForceAtPosition(force, position, ForceMode.Force);
 
         /// <summary>The force at its point of action: a force through the centre of mass plus the torque about it.</summary>
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
         {
             AddForce(force, mode);
-            AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+            AddTorque(Vector3.Cross(position - WorldCenterOfMass, force), mode);
         }
 
         private static void StepAll()
@@ -125,14 +117,14 @@ namespace UnityEngine
 
             m_AngularVelocity += m_AngularAcceleration * dt + m_AngularVelocityChange;
             m_AngularVelocity *= 1f / (1f + m_AngularDrag * dt);
-            if (m_AngularVelocity.sqrMagnitude > m_MaxAngularVelocity * m_MaxAngularVelocity)
+            if (m_AngularVelocity.sqrMagnitude > MaxAngularVelocity * MaxAngularVelocity)
             {
-                m_AngularVelocity = m_AngularVelocity.normalized * m_MaxAngularVelocity;
+                m_AngularVelocity = m_AngularVelocity.normalized * MaxAngularVelocity;
             }
             ClearForces();
 
             // The body turns about its centre of mass, which then moves with the velocity.
-            Vector3 center = worldCenterOfMass;
+            Vector3 center = WorldCenterOfMass;
             Quaternion turn = Quaternion.identity;
             float speed = m_AngularVelocity.magnitude;
             if (speed > 0f) turn = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, m_AngularVelocity / speed);

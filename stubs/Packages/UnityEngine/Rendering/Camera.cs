@@ -8,7 +8,6 @@ namespace UnityEngine
         [SerializeField] private bool m_Orthographic;
         [SerializeField] private float m_OrthographicSize = 5f;
         [SerializeField] private float m_NearClipPlane = 0.3f;
-        [SerializeField] private float m_FarClipPlane = 1000f;
 
         /// <summary>The first enabled camera tagged "MainCamera", or else the first enabled camera.</summary>
         public static Camera main
@@ -31,16 +30,14 @@ namespace UnityEngine
         public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
         public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
-        public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
-        public float farClipPlane { get => m_FarClipPlane; set => m_FarClipPlane = value; }
 
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
-        public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
+        private static int PixelWidth => Screen.width;
+        private static int PixelHeight => Screen.height;
+        private static float Aspect => PixelHeight > 0 ? (float)PixelWidth / PixelHeight : 1f;
 
         // Half the view's height and width at one unit from the camera (perspective) or in all (orthographic).
         private float HalfHeight => m_Orthographic ? m_OrthographicSize : Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
-        private float HalfWidth => HalfHeight * aspect;
+        private float HalfWidth => HalfHeight * Aspect;
 
         /// <summary>x and y from 0 to 1 across the view, z the distance in front of the camera.</summary>
         public Vector3 WorldToViewportPoint(Vector3 position)
@@ -58,14 +55,14 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 viewport = WorldToViewportPoint(position);
-            return new Vector3(viewport.x * pixelWidth, viewport.y * pixelHeight, viewport.z);
+            return new Vector3(viewport.x * PixelWidth, viewport.y * PixelHeight, viewport.z);
         }
 
         /// <summary>The ray from the near plane through the screen point.</summary>
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            float vx = pixelWidth > 0 ? pos.x / pixelWidth : 0.5f;
-            float vy = pixelHeight > 0 ? pos.y / pixelHeight : 0.5f;
+            float vx = PixelWidth > 0 ? pos.x / PixelWidth : 0.5f;
+            float vy = PixelHeight > 0 ? pos.y / PixelHeight : 0.5f;
             float sx = (vx * 2f - 1f) * HalfWidth;
             float sy = (vy * 2f - 1f) * HalfHeight;
             Quaternion rotation = transform.rotation;

@@ -9,14 +9,6 @@ namespace UnityEngine
         StopEmitting = 1,
     }
 
-    public enum ParticleSystemCurveMode
-    {
-        Constant = 0,
-        Curve = 1,
-        TwoCurves = 2,
-        TwoConstants = 3,
-    }
-
     public sealed class ParticleSystem : Component
     {
         [SerializeField] private MinMaxCurve m_StartSpeed = 5f;
@@ -116,14 +108,12 @@ namespace UnityEngine
         [System.Serializable]
         public struct MinMaxCurve
         {
-            [SerializeField] private ParticleSystemCurveMode m_Mode;
             [SerializeField] private float m_Constant;
             [SerializeField] private float m_CurveMultiplier;
             [SerializeField] private AnimationCurve m_Curve;
 
             public MinMaxCurve(float constant)
             {
-                m_Mode = ParticleSystemCurveMode.Constant;
                 m_Constant = constant;
                 m_CurveMultiplier = 0f;
                 m_Curve = null;
@@ -131,19 +121,12 @@ namespace UnityEngine
 
             public MinMaxCurve(float multiplier, AnimationCurve curve)
             {
-                m_Mode = ParticleSystemCurveMode.Curve;
                 m_Constant = 0f;
                 m_CurveMultiplier = multiplier;
                 m_Curve = curve;
             }
 
-            public ParticleSystemCurveMode mode => m_Mode;
-            public float constant => m_Constant;
-            public float curveMultiplier => m_CurveMultiplier;
             public AnimationCurve curve => m_Curve;
-
-            public float Evaluate(float time) =>
-                m_Mode == ParticleSystemCurveMode.Curve && m_Curve != null ? m_Curve.Evaluate(time) * m_CurveMultiplier : m_Constant;
 
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }

@@ -4,10 +4,10 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] private bool m_Enabled = true;
-        [SerializeField] private Material[] m_Materials = new Material[0];
+        [SerializeField] private Material m_Material;
 
-        // Materials this renderer copied for itself on a first read of material(s), as Unity does.
-        private bool m_OwnsMaterials;
+        // Whether m_Material is this renderer's own copy, made on the first read of material as Unity does.
+        private bool m_OwnsMaterial;
 
         public bool enabled
         {
@@ -17,57 +17,31 @@ namespace UnityEngine
 
         public Material sharedMaterial
         {
-            get => m_Materials.Length > 0 ? m_Materials[0] : null;
+            get => m_Material;
             set
             {
-                if (m_Materials.Length == 0) m_Materials = new Material[1];
-                m_Materials[0] = value;
-                m_OwnsMaterials = false;
+                m_Material = value;
+                m_OwnsMaterial = false;
             }
         }
 
-        public Material[] sharedMaterials
-        {
-            get => (Material[])m_Materials.Clone();
-            set
-            {
-                m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
-                m_OwnsMaterials = false;
-            }
-        }
-
-        /// <summary>The renderer's own copy of its first material, made on first use so that changing it leaves the shared one alone.</summary>
+        /// <summary>The renderer's own copy of its material, made on first use so that changing it leaves the shared one alone.</summary>
         public Material material
         {
             get
             {
-                OwnMaterials();
-                return sharedMaterial;
-            }
-            set => sharedMaterial = value;
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                OwnMaterials();
-                return sharedMaterials;
-            }
-            set => sharedMaterials = value;
-        }
-
-        private void OwnMaterials()
-        {
-            if (m_OwnsMaterials) return;
-            for (int i = 0; i < m_Materials.Length; i++)
-            {
-                if (m_Materials[i] != null)
+                if (!m_OwnsMaterial && m_Material != null)
                 {
-                    m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" };
+                    m_Material = new Material(m_Material) { name = m_Material.name + " (Instance)" };
+                    m_OwnsMaterial = true;
                 }
+                return m_Material;
             }
-            m_OwnsMaterials = true;
+            set
+            {
+                m_Material = value;
+                m_OwnsMaterial = true;
+            }
         }
     }
 
@@ -95,7 +69,5 @@ namespace UnityEngine
             int count = System.Math.Min(positions.Length, m_Positions.Length);
             System.Array.Copy(positions, m_Positions, count);
         }
-
-        public Vector3 GetPosition(int index) => m_Positions[index];
     }
 }

@@ -5,6 +5,8 @@ namespace UnityEngine
     {
         [SerializeField] private Texture2D m_Texture;
         [SerializeField] private Rect m_Rect;
+
+        // The pivot in pixels from the rect's corner.
         [SerializeField] private Vector2 m_Pivot;
 
         private Sprite()
@@ -12,10 +14,6 @@ namespace UnityEngine
         }
 
         public Texture2D texture => m_Texture;
-        public Rect rect => m_Rect;
-
-        /// <summary>The pivot in pixels from the rect's corner.</summary>
-        public Vector2 pivot => m_Pivot;
 
         /// <summary>A sprite over the rect of the texture; the pivot is given relative to the rect (0..1).</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Texture and Texture2D: size and raw image bytes, no pixels decoded.
+// Stand-in for Unity's Texture and Texture2D: the size of an image; no pixels are decoded.
 using System;
 
 namespace UnityEngine
@@ -8,16 +8,16 @@ namespace UnityEngine
         [SerializeField] private int m_Width;
         [SerializeField] private int m_Height;
 
-        public virtual int width
+        public int width
         {
             get => m_Width;
-            set => m_Width = value;
+            internal set => m_Width = value;
         }
 
-        public virtual int height
+        public int height
         {
             get => m_Height;
-            set => m_Height = value;
+            internal set => m_Height = value;
         }
     }
 
@@ -28,8 +28,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        internal byte[] m_ImageData;
     }
 
     public static class ImageConversion
@@ -40,7 +38,6 @@ namespace UnityEngine
             if (!TryReadSize(data, out int w, out int h)) return false;
             tex.width = w;
             tex.height = h;
-            tex.m_ImageData = (byte[])data.Clone();
             return true;
         }
 
