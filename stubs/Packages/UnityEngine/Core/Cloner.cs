@@ -109,7 +109,7 @@ namespace UnityEngine
                 : RuntimeHelpers.GetUninitializedObject(type);
         }
 
-        /// <summary>True for the stand-ins' own types: all their state counts as serialized, as the engine's native data does.</summary>
+        /// <summary>True for the stand-ins' own types: all their state but [NonSerialized] fields counts as serialized, as the engine's native data does.</summary>
         private static bool IsNative(Type type) => type.Assembly == typeof(Object).Assembly;
 
         private static bool IsCoreBase(Type type)
@@ -126,7 +126,7 @@ namespace UnityEngine
                 bool native = IsNative(type);
                 foreach (FieldInfo field in type.GetFields(flags))
                 {
-                    if (native || IsSerialized(field))
+                    if (native ? !field.IsDefined(typeof(NonSerializedAttribute), false) : IsSerialized(field))
                     {
                         field.SetValue(to, CopyValue(field.GetValue(from), map, depth));
                     }

@@ -93,16 +93,16 @@ namespace StandIn
             set => Application.s_Version = value;
         }
 
-        public static void SendTriggerEnter(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerEnter", other);
+        public static void SendTriggerEnter(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerEnter", other, typeof(Collider));
 
-        public static void SendTriggerStay(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerStay", other);
+        public static void SendTriggerStay(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerStay", other, typeof(Collider));
 
-        public static void SendTriggerExit(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerExit", other);
+        public static void SendTriggerExit(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerExit", other, typeof(Collider));
 
-        public static void SendCollisionEnter(GameObject target, Collision collision) => PlayerLoop.SendWithArgument(target, "OnCollisionEnter", collision);
+        public static void SendCollisionEnter(GameObject target, Collision collision) => PlayerLoop.SendWithArgument(target, "OnCollisionEnter", collision, typeof(Collision));
 
-        public static void SendCollisionStay(GameObject target, Collision collision) => PlayerLoop.SendWithArgument(target, "OnCollisionStay", collision);
+        public static void SendCollisionStay(GameObject target, Collision collision) => PlayerLoop.SendWithArgument(target, "OnCollisionStay", collision, typeof(Collision));
 
-        public static void SendCollisionExit(GameObject target, Collision collision) => PlayerLoop.SendWithArgument(target, "OnCollisionExit", collision);
+        public static void SendCollisionExit(GameObject target, Collision collision) => PlayerLoop.SendWithArgument(target, "OnCollisionExit", collision, typeof(Collision));
     }
 }

@@ -172,7 +172,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sends a message with one argument (a physics message) to the scripts of a GameObject.</summary>
-        internal static void SendWithArgument(GameObject target, string message, object argument)
+        internal static void SendWithArgument(GameObject target, string message, object argument, Type argumentType)
         {
             if (!target.IsLive)
             {
@@ -182,7 +182,7 @@ namespace UnityEngine
             {
                 if (component is MonoBehaviour behaviour && !behaviour.m_Destroyed)
                 {
-                    MethodInfo method = FindMessage(behaviour.GetType(), message, argument.GetType());
+                    MethodInfo method = FindMessage(behaviour.GetType(), message, argumentType);
                     if (method != null)
                     {
                         Call(behaviour, method, method.GetParameters().Length == 1 ? new[] { argument } : null);
