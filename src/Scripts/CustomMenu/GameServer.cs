@@ -118,15 +118,11 @@ public static class GameServer
 
     public static IEnumerator PostStatistics()
     {
-        StatisticsDTO data = new StatisticsDTO();
-#if UNITY_STANDALONE_WIN
-        data.platform = "windows";
-#elif UNITY_STANDALONE_OSX
-        data.platform = "mac";
-#else
-        data.platform = "other";
-#endif
-        data.version = Application.version;
+        StatisticsDTO data = new StatisticsDTO
+        {
+            platform = Application.platform.ToString(),
+            version = Application.version
+        };
 
         yield return Post("/statistics", JsonUtility.ToJson(data));
     }
