@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using Photon.Pun;
+using Photon.Realtime;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.Video;
+using Xunit;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+/// <summary>The objects the game's scenes hold, shared by this folder's tests.</summary>
+public abstract class FlowTest : GameTest, IDisposable
+{
+    protected readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
+
+    protected FlowTest()
+    {
+        Host.SceneBuilder = scene =>
+        {
+            if (Scenes.TryGetValue(scene.name, out Action build))
+            {
+                build();
+            }
+        };
+    }
+
+    public new void Dispose()
+    {
+        Host.SceneBuilder = null;
+        base.Dispose();
+    }
+
+    protected static string ActiveScene => SceneManager.GetActiveScene().name;
+
+    protected static TMP_Text NewText(string name = "Text")
+    {
+        return new GameObject(name).AddComponent<TextMeshProUGUI>();
+    }
+
+    /// <summary>Adds a script to a new object with its serialized fields set before Awake, as a scene file does.</summary>
+    protected static T NewObject<T>(string name, params (string field, object value)[] fields) where T : Component
+    {
+        GameObject gameObject = new GameObject(name);
+        gameObject.SetActive(false);
+        T component = gameObject.AddComponent<T>();
+        foreach ((string field, object value) in fields)
+        {
+            Set(component, field, value);
+        }
+        gameObject.SetActive(true);
+        return component;
+    }
+
+    protected static LoadingScreen NewLoadingScreen()
+    {
+        if (LoadingScreen.Instance != null)
+        {
+            return LoadingScreen.Instance;
+        }
+        return NewObject<LoadingScreen>("Loading screen",
+            ("_LoadingScreen", new GameObject("Fade").AddComponent<CanvasGroup>()),
+            ("_welcomeScreen", new GameObject("Welcome").AddComponent<CanvasGroup>()),
+            ("_message", NewText("Message")),
+            ("_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>()),
+            ("_fadeImage0", new GameObject("0").AddComponent<Image>()),
+            ("_fadeImage1", new GameObject("1").AddComponent<Image>()),
+            ("_fadeImage2", new GameObject("2").AddComponent<Image>()),
+            ("_fadeImage3", new GameObject("3").AddComponent<Image>()),
+            ("_fadeImage4", new GameObject("4").AddComponent<Image>()));
+    }
+
+    /// <summary>The main menu scene's launcher, with its error and version texts.</summary>
+    protected static Launcher NewLauncher()
+    {
+        return NewObject<Launcher>("Launcher",
+            ("_joinFailedText", NewText("Join failed")),
+            ("_spectateFailedText", NewText("Spectate failed")),
+            ("_gameVersionText", NewText("Version")));
+    }
+
+    protected static string MessageShown => Get<TMP_Text>(LoadingScreen.Instance, "_message").text;
+}
+
+public class FlowTests : FlowTest
+{
+    [Fact]
+    public void IntroVideoEndingShowsTheWelcomeScreenThenTheMainMenu()
+    {
+        PlayerPrefs.SetFloat(AudioManager.MUSIC_VOLUME_KEY, 0.7f);
+        IntroVideo intro = null;
+        Scenes["Intro Video scene"] = () =>
+        {
+            NewLoadingScreen();
+            intro = new GameObject("Intro video").AddComponent<IntroVideo>();
+        };
+        new GameObject("Startup").AddComponent<Startup>();
+        Host.Step(2);
+        Assert.Equal("Intro Video scene", ActiveScene);
+        Assert.Equal(0.7f, intro.GetComponent<AudioSource>().volume);
+        Assert.EndsWith("Energy_Boat_Challenge_Intro.mp4", intro.GetComponent<VideoPlayer>().url);
+
+        Assert.True(Host.EndVideo(intro.GetComponent<VideoPlayer>()));
+        Host.Step(60);
+        Assert.Equal("Intro Video scene", ActiveScene);
+        Assert.True(Get<CanvasGroup>(LoadingScreen.Instance, "_welcomeScreen").alpha > 0.3f);
+        Host.Step(70);
+
+        Assert.Equal("Main Menu scene", ActiveScene);
+        Assert.NotNull(LoadingScreen.Instance);
+    }
+
+    [Fact]
+    public void SkippingTheIntroStopsTheVideoAndGoesToTheMainMenu()
+    {
+        Scenes["Intro Video scene"] = () => NewLoadingScreen();
+        Host.LoadScene("Intro Video scene");
+        IntroVideo intro = new GameObject("Intro video").AddComponent<IntroVideo>();
+        Host.Step(1);
+
+        intro.Skip();
+        Assert.False(Host.EndVideo(intro.GetComponent<VideoPlayer>()));
+        Host.Step(130);
+
+        Assert.Equal("Main Menu scene", ActiveScene);
+    }
+}
