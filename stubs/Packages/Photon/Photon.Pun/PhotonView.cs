@@ -8,11 +8,22 @@ namespace Photon.Pun
     {
         public int ViewID { get; set; }
 
-        /// <summary>Actor number of the owner; 0 for scene and room objects.</summary>
-        internal int OwnerActorNr { get; set; }
+        private int _ownerActorNr;
 
-        /// <summary>The owner, while it is in the current room; null for scene and room objects.</summary>
-        public Player Owner => OwnerActorNr == 0 ? null : PhotonNetwork.CurrentRoom?.GetPlayer(OwnerActorNr);
+        /// <summary>Actor number of the owner; 0 for scene and room objects.</summary>
+        internal int OwnerActorNr
+        {
+            get => _ownerActorNr;
+            set
+            {
+                _ownerActorNr = value;
+                Owner = value == 0 ? null : PhotonNetwork.CurrentRoom?.GetPlayer(value);
+            }
+        }
+
+        /// <summary>The owner, taken from the room when the view got it (kept after the owner leaves); null for scene and room objects.</summary>
+        [field: System.NonSerialized]
+        public Player Owner { get; private set; }
 
         /// <summary>
         /// True when this client controls the view: the owner while it is active in the room, otherwise the master
@@ -22,7 +33,7 @@ namespace Photon.Pun
         {
             get
             {
-                Player owner = Owner;
+                Player owner = OwnerActorNr == 0 ? null : PhotonNetwork.CurrentRoom?.GetPlayer(OwnerActorNr);
                 Player controller = owner != null && !owner.IsInactive ? owner : PhotonNetwork.MasterClientOrNull;
                 int controllerActorNr = controller != null ? controller.ActorNumber : -1;
                 return controllerActorNr == PhotonNetwork.LocalPlayer.ActorNumber;
