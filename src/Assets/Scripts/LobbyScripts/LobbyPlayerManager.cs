@@ -122,6 +122,7 @@ public class LobbyPlayerManager : MonoBehaviourPunCallbacks
 
     public void SendReadyState(bool ready)
     {
+        PhotonNetwork.LocalPlayer.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { ["ready"] = ready });
         photonView.RPC("SetReadyState", RpcTarget.All, ready);
     }
 
