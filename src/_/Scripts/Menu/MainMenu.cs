@@ -52,7 +52,7 @@ public class MainMenu : MonoBehaviour
 
         if (selectedText == "Championship")
         {
-            _launcher.SetSingleRaceCourseWithSpeedRecord("Championship setup scene");
+            _launcher.SetTestChampionshipCourses();
         }
         else
         {
