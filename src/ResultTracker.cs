@@ -133,7 +133,7 @@ public class ResultTracker : MonoBehaviour
 						curResult.Points += result.Points;
 						curResult.Time += result.Time;
 						curResult.Penalty += result.Penalty;
-						if (curResult.MaxSpeed > result.MaxSpeed)
+						if (curResult.MaxSpeed < result.MaxSpeed)
 						{
 							curResult.MaxSpeed = result.MaxSpeed;
 						}
@@ -559,7 +559,7 @@ public class ResultTracker : MonoBehaviour
 					var playerResult = results.Find(r => r.UserID == player.UserID);
 					var conflictingResult = results.Find(r => r.UserID == conflictingPlayer.UserID);
 
-					if (playerResult.Time < conflictingResult.Time)
+					if (playerResult.Time > conflictingResult.Time)
 					{
 						playerResult.Disqualified = true;
 						if (PhotonNetwork.IsMasterClient)
