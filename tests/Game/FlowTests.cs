@@ -81,6 +81,47 @@ public abstract class FlowTest : GameTest, IDisposable
             ("_gameVersionText", NewText("Version")));
     }
 
+    /// <summary>The local player "A" hosts an online room with the course list; the named remote players join; all race (mode Player).</summary>
+    protected static void OnlineRoom(string[] courses, params string[] others)
+    {
+        PhotonNetwork.NickName = "A";
+        PhotonNetwork.ConnectUsingSettings();
+        Host.Step(1);
+        Hashtable props = new Hashtable { { "Courses", courses }, { "CourseNr", 0 }, { "Game mode", "Multiplayer" } };
+        PhotonNetwork.CreateRoom("Room", new RoomOptions { MaxPlayers = 20, PublishUserId = true, CustomRoomProperties = props });
+        Host.Step(1);
+        PlayerModeExtension.SetToPlayer(PhotonNetwork.LocalPlayer);
+        foreach (string name in others)
+        {
+            Host.RemotePlayerJoins(name, new Hashtable { { "mode", "Player" } });
+        }
+        Host.Step(1);
+        NewObject<PlayerUtility>("Player utility");
+    }
+
+    protected static IPlayer Player(string name)
+    {
+        return PlayerUtility.GetPlayers().Find(p => p.NickName == name);
+    }
+
+    /// <summary>Loads a race scene holding the game manager (with its race starter) and the given objects.</summary>
+    protected GameManager RaceScene(string name, CourseOptions courses = null, Action build = null)
+    {
+        GameManager manager = null;
+        Scenes[name] = () =>
+        {
+            build?.Invoke();
+            GameObject gameObject = new GameObject("Game manager");
+            gameObject.SetActive(false);
+            gameObject.AddComponent<RaceStarter>();
+            manager = gameObject.AddComponent<GameManager>();
+            Set(manager, "_courses", courses);
+            gameObject.SetActive(true);
+        };
+        Host.LoadScene(name);
+        return manager;
+    }
+
     protected static string MessageShown => Get<TMP_Text>(LoadingScreen.Instance, "_message").text;
 }
 
