@@ -9,6 +9,11 @@ public class DropdownWindow : MonoBehaviour
     [SerializeField]
     private GameObject[] _children;
 
+    private void Awake()
+    {
+        GetComponent<Toggle>().onValueChanged.AddListener(OnToggle);
+    }
+
     private void OnToggle(bool isOn)
     {
         _openGraphics.SetActive(isOn);
