@@ -122,6 +122,34 @@ public abstract class FlowTest : GameTest, IDisposable
         return manager;
     }
 
+    /// <summary>The race overlay with its stopwatch and the given scoreboard.</summary>
+    protected static HUD NewHud(IScoreDisplay scoreboard)
+    {
+        TMP_Text countdown = NewText("Countdown");
+        countdown.transform.SetParent(new GameObject("Countdown panel").transform);
+        HideableSidePanel penaltyPanel = NewObject<HideableSidePanel>("Penalty panel", ("_startHidden", (object)true), ("_hideDirection", new Vector2(1, 0)));
+        Stopwatch stopwatch = NewObject<Stopwatch>("Stopwatch",
+            ("_minutesDisplay", NewText("Minutes")), ("_secondsDisplay", NewText("Seconds")), ("_decimalsDisplay", NewText("Decimals")),
+            ("_penaltyPanel", penaltyPanel), ("_penaltyDisplay", NewText("Penalty")), ("_countdownDisplay", countdown));
+        HUD hud = NewObject<HUD>("HUD", ("_stopWatch", stopwatch), ("_scoreboard", scoreboard));
+        stopwatch.transform.SetParent(hud.transform);
+        return hud;
+    }
+
+    protected static CourseOptions Maps(params (string scene, int maxPlayers)[] maps)
+    {
+        CourseOptions options = ScriptableObject.CreateInstance<CourseOptions>();
+        foreach ((string scene, int maxPlayers) in maps)
+        {
+            MapData map = ScriptableObject.CreateInstance<MapData>();
+            map.UniqueName = scene + " map";
+            map.SceneNames = new[] { scene };
+            map.MaxPlayerCount = maxPlayers;
+            options.slalomData.Add(map);
+        }
+        return options;
+    }
+
     protected static string MessageShown => Get<TMP_Text>(LoadingScreen.Instance, "_message").text;
 }
 
