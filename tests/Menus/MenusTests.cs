@@ -32,6 +32,8 @@ public abstract class MenusTests : GameTest
         return component;
     }
 
+    protected static Sprite NewSprite() => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
+
     protected static TMP_Text Text() => Add<TextMeshProUGUI>();
 
     protected static TMP_Dropdown Dropdown(params string[] options)
