@@ -273,9 +273,10 @@ public class LoadingScreen : MonoBehaviour
             _fadeImage4.fillAmount = value;
         }, 1, 0, 0.725f);
 
-        return descr4.setOnComplete(() =>
+        descr3.setOnComplete(() =>
         {
             _LoadingScreen.alpha = 0;
         });
+        return descr4;
     }
 }
