@@ -77,6 +77,7 @@ internal static class Make
         Set(screen, "_LoadingScreen", Ui<CanvasGroup>("Loading", go));
         Set(screen, "_welcomeScreen", Ui<CanvasGroup>("Welcome", go));
         Set(screen, "_message", Ui<TextMeshProUGUI>("Message", go));
+        Set(screen, "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>());
         for (int i = 0; i < 5; i++)
         {
             Set(screen, "_fadeImage" + i, Ui<Image>("Fade " + i, go));

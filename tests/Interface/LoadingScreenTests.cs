@@ -1,0 +1,108 @@
+using Photon.Pun;
+using StandIn;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class LoadingScreenTests : GameTest
+{
+    private readonly LoadingScreen _screen;
+    private readonly CanvasGroup _overlay, _welcome;
+    private int _fadedIn, _fadedOut;
+
+    public LoadingScreenTests()
+    {
+        _screen = Make.LoadingScreen();
+        _overlay = Get<CanvasGroup>(_screen, "_LoadingScreen");
+        _welcome = Get<CanvasGroup>(_screen, "_welcomeScreen");
+        _screen.OnFadedInEvent = new UnityEvent();
+        _screen.OnFadedOutEvent = new UnityEvent();
+        _screen.OnFadedInEvent.AddListener(() => _fadedIn++);
+        _screen.OnFadedOutEvent.AddListener(() => _fadedOut++);
+    }
+
+    private float Fill(int image) => Get<Image>(_screen, "_fadeImage" + image).fillAmount;
+
+    [Fact]
+    public void FadingInCoversTheScreenAndAnimatesTheMessage()
+    {
+        _screen.FadeIn("Get ready");
+
+        Assert.True(_overlay.blocksRaycasts);
+        Assert.Equal(1, _overlay.alpha);
+        Host.Step(60);
+
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.Equal(1, Fill(i));
+        }
+        Assert.Equal(1, _fadedIn);
+        Assert.StartsWith("Get ready\n", Get<TMPro.TMP_Text>(_screen, "_message").text);
+        Assert.Contains("Loading", Get<TMPro.TMP_Text>(_screen, "_message").text);
+    }
+
+    [Fact]
+    public void FadingOutUncoversTheScreenAndStopsTheMessage()
+    {
+        _screen.FadeIn("Get ready");
+        Host.Step(60);
+
+        _screen.FadeOut();
+        Assert.False(_overlay.blocksRaycasts);
+        Host.Step(60);
+
+        Assert.Equal(0, _overlay.alpha);
+        Assert.Equal(0, Fill(4));
+        Assert.Equal(1, _fadedOut);
+        string message = Get<TMPro.TMP_Text>(_screen, "_message").text;
+        Host.Step(60);
+        Assert.Equal(message, Get<TMPro.TMP_Text>(_screen, "_message").text);
+    }
+
+    [Fact]
+    public void OnlyTheMasterClientFadesInAndLoadsTheSceneForEveryone()
+    {
+        _screen.FadeInAndLoad("Lobby Menu scene");
+        Host.Step(120);
+        Assert.Equal("Startup", SceneManager.GetActiveScene().name);
+
+        PhotonNetwork.OfflineMode = true;
+        _screen.FadeInAndLoadWithSceneMessage("Building scene");
+        Host.Step(40);
+        Assert.Equal("Startup", SceneManager.GetActiveScene().name);
+        Host.Step(40);
+
+        Assert.Equal("Building scene", SceneManager.GetActiveScene().name);
+        Assert.True(_screen != null);
+        Assert.Same(_screen, LoadingScreen.Instance);
+    }
+
+    [Fact]
+    public void TheWelcomeScreenLeadsToTheMainMenuAndThenFadesAway()
+    {
+        _screen.ShowWelcomeScreen();
+        Host.Step(130);
+
+        Assert.Equal(1, _welcome.alpha);
+        Assert.Equal("Main Menu scene", SceneManager.GetActiveScene().name);
+
+        _screen.FadeOutWelcomeScreen();
+        Host.Step(130);
+
+        Assert.Equal(0, _welcome.alpha);
+        Assert.False(_welcome.blocksRaycasts);
+        Assert.Equal(1, _fadedOut);
+    }
+
+    [Fact]
+    public void ASecondLoadingScreenRemovesItself()
+    {
+        LoadingScreen second = Make.LoadingScreen();
+        Host.Step(1);
+
+        Assert.True(second == null);
+        Assert.Same(_screen, LoadingScreen.Instance);
+    }
+}
