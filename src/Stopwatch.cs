@@ -83,7 +83,7 @@ public class Stopwatch : MonoBehaviour, ICustomUpdate
     /// <returns>This coroutine's progression.</returns>
     public IEnumerator StartWithCountdown()
     {
-        _counter = _referenceServerTime - PhotonNetwork.Time - _timeOffset - _countdownFrom;
+        _counter = PhotonNetwork.Time - _referenceServerTime - _timeOffset - _countdownFrom;
         _countdownDisplay.transform.parent.gameObject.SetActive(true);
         if (_timeOffset > LoadingScreen.Instance.FadeTime + _countdownFrom)
         {
@@ -140,7 +140,7 @@ public class Stopwatch : MonoBehaviour, ICustomUpdate
 
     public void AdjustCounter()
     {
-        _counter = _referenceServerTime - PhotonNetwork.Time - _timeOffset - _countdownFrom;
+        _counter = PhotonNetwork.Time - _referenceServerTime - _timeOffset - _countdownFrom;
     }
 
     public void SetPenalty(double amount)
