@@ -84,7 +84,7 @@ public class BoatPreview : MonoBehaviour
                 _propellerVisuals[_propellerIndex].transform.localEulerAngles = GetHullProperties()[tier].PropellerRotation;
 
                 _foilVisuals[_hullIndex][_foilIndex].SetActive(false);
-                _foilVisuals[tier][_foilIndex].SetActive(true);
+                _foilVisuals[tier][_foilIndex].SetActive(GetHullProperties()[tier].SupportsFoils);
 
                 _hullIndex = tier;
                 break;
