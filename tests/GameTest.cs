@@ -14,11 +14,13 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "Energy Boat Challenge tests " + Environment.ProcessId);
+        Host.SceneBuilder = null;
         Host.Reset();
     }
 
     public void Dispose()
     {
+        Host.SceneBuilder = null;
         Host.Reset();
     }
 
