@@ -1,0 +1,63 @@
+using Photon.Pun;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class CustomScenarioTests : GameTest
+{
+    private static T Child<T>(GameObject parent) where T : Component
+    {
+        GameObject go = new GameObject(typeof(T).Name);
+        go.transform.SetParent(parent.transform);
+        return go.AddComponent<T>();
+    }
+
+    private static void NewLoadingScreen()
+    {
+        GameObject root = new GameObject("Loading screen");
+        root.SetActive(false);
+        LoadingScreen screen = root.AddComponent<LoadingScreen>();
+        Set(screen, "_LoadingScreen", Child<CanvasGroup>(root));
+        Set(screen, "_welcomeScreen", Child<CanvasGroup>(root));
+        Set(screen, "_message", Child<TextMeshProUGUI>(root));
+        for (int i = 0; i < 5; i++)
+        {
+            Set(screen, "_fadeImage" + i, Child<Image>(root));
+        }
+        root.SetActive(true);
+    }
+
+    [Fact]
+    public void ASlalomScenarioMakesAHiddenOfflineRoomWithItsBotsAndOpensTheBuildScene()
+    {
+        GameObject launcher = new GameObject("Launcher");
+        launcher.SetActive(false);
+        GameObject go = new GameObject("Custom scenario");
+        go.SetActive(false);
+        CustomScenarioSetup setup = go.AddComponent<CustomScenarioSetup>();
+        Set(setup, "_launcher", launcher.AddComponent<Launcher>());
+        Set(setup, "_botCount", 3);
+        Set(setup, "_skipBuild", false);
+        launcher.SetActive(true);
+        NewLoadingScreen();
+
+        Call(setup, "LoadSlalomCourse");
+        Host.Step(300);
+
+        Assert.False(launcher.activeSelf);
+        Assert.True(PhotonNetwork.OfflineMode);
+        Assert.True(PhotonNetwork.InRoom);
+        Assert.False(PhotonNetwork.CurrentRoom.IsVisible);
+        Assert.Equal(new[] { "Slalom" }, (string[])PhotonNetwork.CurrentRoom.CustomProperties["Courses"]);
+        Assert.Equal(3, PhotonNetwork.CurrentRoom.CustomProperties["BotCount"]);
+        Assert.Equal(1, PhotonNetwork.CurrentRoom.CustomProperties["MaxPlayers"]);
+        Assert.Equal(300, PhotonNetwork.CurrentRoom.CustomProperties["BuildTime"]);
+        Assert.Equal("Player", PhotonNetwork.LocalPlayer.CustomProperties["mode"]);
+        Assert.Equal(0, PhotonNetwork.LocalPlayer.CustomProperties["flag"]);
+        Assert.Equal("Building scene", SceneManager.GetActiveScene().name);
+        Assert.True(setup != null && go.activeSelf);
+    }
+}
