@@ -1,6 +1,7 @@
 using ExitGames.Client.Photon;
 using Photon.Pun;
 using StandIn;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -173,5 +174,66 @@ public class MainMenuTests : MenusTests
         Assert.Equal(0, Time.timeScale);
         panel.SetActive(false);
         Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void SpectatingJoinsTheRoomOfTheSharedCodeAsASpectatorWithTheSavedNickname()
+    {
+        (MainMenu menu, Launcher launcher) = NewMenu();
+        PlayerPrefs.SetString("PlayerName", "Ann");
+        Host.RemoteCreateRoom("Host", "WXYZ", new Photon.Realtime.RoomOptions { IsVisible = false });
+        GameObject root = new GameObject("Menus");
+        MenuContext context = root.AddComponent<MenuContext>();
+        context.RoomCode = "WXYZ";
+        TMP_InputField code = Add<TMP_InputField>(), nickname = Add<TMP_InputField>();
+        Button spectate = Add<Button>();
+        TMP_Text error = Text();
+        GameObject panel = new GameObject("Spectate");
+        panel.SetActive(false);
+        panel.transform.SetParent(root.transform);
+        Set(panel.AddComponent<SpectateGameMenuController>(), "_roomCodeInputField", code);
+        Set(panel.GetComponent<SpectateGameMenuController>(), "_nicknameInputField", nickname);
+        Set(panel.GetComponent<SpectateGameMenuController>(), "_spectateButton", spectate);
+        Set(panel.GetComponent<SpectateGameMenuController>(), "_errorText", error);
+        panel.SetActive(true);
+        Assert.Equal(("WXYZ", "Ann"), (code.text, nickname.text));
+
+        Host.EndEdit(nickname, "");
+        Assert.False(spectate.interactable);
+        Assert.True(error.gameObject.activeSelf);
+        Host.EndEdit(nickname, "Bob");
+        Assert.False(error.gameObject.activeSelf);
+        Host.Click(spectate);
+        Host.Step(3);
+
+        Assert.Equal("WXYZ", PhotonNetwork.CurrentRoom.Name);
+        Assert.Equal("Bob", PhotonNetwork.LocalPlayer.NickName);
+        Assert.Equal("Bob", PlayerPrefs.GetString("PlayerName", ""));
+        Assert.True(PhotonNetwork.LocalPlayer.IsSpectator());
+    }
+
+    [Fact]
+    public void AFailedSpectateJoinShowsTheServersMessage()
+    {
+        (MainMenu menu, Launcher launcher) = NewMenu();
+        PlayerPrefs.SetString("PlayerName", "Ann");
+        GameObject root = new GameObject("Menus");
+        root.AddComponent<MenuContext>().RoomCode = "NONE";
+        GameObject panel = new GameObject("Spectate");
+        panel.SetActive(false);
+        panel.transform.SetParent(root.transform);
+        SpectateGameMenuController controller = panel.AddComponent<SpectateGameMenuController>();
+        Set(controller, "_roomCodeInputField", Add<TMP_InputField>());
+        Set(controller, "_nicknameInputField", Add<TMP_InputField>());
+        Set(controller, "_spectateButton", Add<Button>());
+        Set(controller, "_errorText", Text());
+        panel.SetActive(true);
+
+        Host.Click(Get<Button>(controller, "_spectateButton"));
+        Host.Step(3);
+
+        Assert.False(PhotonNetwork.InRoom);
+        Assert.True(Get<TMP_Text>(controller, "_errorText").gameObject.activeSelf);
+        Assert.NotEqual("", Get<TMP_Text>(controller, "_errorText").text);
     }
 }
