@@ -65,6 +65,7 @@ public class ShopBoatTests : GameTest
         hull.MaterialItems = new List<MaterialShopItem> { material };
         hull.FoilItems = new List<FoilShopItem> { foil, Item<FoilShopItem>("nofoil") };
         hull.FoilItems[1].Mass = 0;
+        hull.FoilItems[1].Visual = Host.CreatePrefab("NoFoilVisual");
         hull.SolarPanelItems = new List<SolarPanelShopItem> { solar };
         var motor = Item<MotorShopItem>("motor");
         motor.Mass = 10;
@@ -148,5 +149,54 @@ public class ShopBoatTests : GameTest
         Assert.True(go.transform.Find("foil").gameObject.activeSelf);
         Assert.Equal(Color.red, hull.GetComponent<Paintable>().Material.color);
         Assert.Same(inventory.GetFlagByName("flag").Icon.texture, hull.GetComponentInChildren<Sticker>().GetComponent<MeshRenderer>().material.mainTexture);
+    }
+
+    [Fact]
+    public void ShopSavesTheConfirmedItemAndANewBoatOfTheSameHull()
+    {
+        PhotonNetwork.OfflineMode = true;
+        PhotonNetwork.CreateRoom("Offline", new Photon.Realtime.RoomOptions
+        {
+            CustomRoomProperties = new ExitGames.Client.Photon.Hashtable { { "Courses", new[] { "Slalom" } }, { "CourseNr", 0 } },
+        });
+        Host.Step(1);
+        var inventory = Inventory(out BoatData data);
+        var saves = new GameObject("Saves").AddComponent<SaveManager>();
+        saves.SaveBoat(data);
+        saves.SaveSelectedBoatIndex(1);
+        var builder = NewBoat(inventory).GetComponent<ShopBoatBuilder>();
+        var shop = new GameObject("Shop");
+        shop.SetActive(false);
+        var manager = shop.AddComponent<ShopManager>();
+        Set(manager, "_inventory", inventory);
+        Set(manager, "_boatBuilder", builder);
+        Set(manager, "_timer", new GameObject("Timer"));
+        Set(manager, "_newBoatVisual", new GameObject("NewBoat"));
+        foreach (var button in new[] { "_readyButton", "_notReadyButton", "_mapButton", "_menuButton" })
+        {
+            Set(manager, button, new GameObject(button).AddComponent<UnityEngine.UI.Button>());
+        }
+        shop.SetActive(true);
+        Host.Step(1);
+        Assert.True(Get<UnityEngine.UI.Button>(manager, "_readyButton").gameObject.activeSelf);
+        Assert.False(Get<UnityEngine.UI.Button>(manager, "_mapButton").gameObject.activeSelf);
+
+        manager.SelectBoat(saves.SelectedBoat);
+        var noFoil = inventory.GetHullByName("hull").GetFoilByName("nofoil");
+        builder.UpdateSingleItem(noFoil);
+        manager.ConfirmItem(ShopItemCategory.Foil, noFoil);
+        Assert.False(builder.GetComponent<BoatConfiguration>().HasFoils);
+        Assert.False(builder.transform.Find("foil").gameObject.activeSelf);
+        Assert.Contains("\"Foil\":\"nofoil\"", PlayerPrefs.GetString(SaveManager.SAVE_DATA_KEY));
+
+        var copy = manager.CreateNewBoat();
+        Assert.Equal("Boat 3", copy.Name);
+        Assert.Equal("foil", copy.Foil);
+        Assert.Equal(2, saves.SelectedBoatIndex);
+        Assert.Same(inventory.GetHullByName("hull"), manager.ConfirmedItems[ShopItemCategory.Hull]);
+
+        manager.HidePreview();
+        Assert.False(builder.gameObject.activeSelf);
+        Assert.Equal(0, builder.GetComponent<BoatConfiguration>().Mass);
     }
 }
