@@ -215,9 +215,9 @@ public class PodiumManager : MonoBehaviourPunCallbacks
             }
             else
             {
-                Podium podiumInstance = Instantiate(_defaultPodiums[i - 1], _defaultPodiums[i].transform.position, _defaultPodiums[i].transform.rotation, _defaultPodiums[i].transform.parent);
+                Podium podiumInstance = Instantiate(_podiumInstances[i - 1], _defaultPodiums[i].transform.position, _defaultPodiums[i].transform.rotation, _defaultPodiums[i].transform.parent);
                 // join with the previous podium's height
-                podiumInstance.transform.position = new Vector3(podiumInstance.transform.position.x, _defaultPodiums[i - 1].transform.position.y, podiumInstance.transform.position.z);
+                podiumInstance.transform.position = new Vector3(podiumInstance.transform.position.x, _podiumInstances[i - 1].transform.position.y, podiumInstance.transform.position.z);
                 podiumInstance.gameObject.SetActive(true);
                 Debug.Log("PodiumManager/InitPodiums: Setting override podium to active");
                 if (_playersOrderedByPoint[i].FlagIndex != -1)
