@@ -28,6 +28,7 @@ public class ChampionshipSetup : MonoBehaviour
             {
                 SceneManager.LoadScene("Podium");
             });
+            return;
         }
 
         if (PhotonNetwork.IsMasterClient)
