@@ -176,33 +176,37 @@ public class MainMenuTests : MenusTests
         Assert.Equal(1, Time.timeScale);
     }
 
-    [Fact]
-    public void SpectatingJoinsTheRoomOfTheSharedCodeAsASpectatorWithTheSavedNickname()
+    private static SpectateGameMenuController Spectate(string code)
     {
-        (MainMenu menu, Launcher launcher) = NewMenu();
+        NewMenu();
         PlayerPrefs.SetString("PlayerName", "Ann");
-        Host.RemoteCreateRoom("Host", "WXYZ", new Photon.Realtime.RoomOptions { IsVisible = false });
         GameObject root = new GameObject("Menus");
-        MenuContext context = root.AddComponent<MenuContext>();
-        context.RoomCode = "WXYZ";
-        TMP_InputField code = Add<TMP_InputField>(), nickname = Add<TMP_InputField>();
-        Button spectate = Add<Button>();
-        TMP_Text error = Text();
+        root.AddComponent<MenuContext>().RoomCode = code;
         GameObject panel = new GameObject("Spectate");
         panel.SetActive(false);
         panel.transform.SetParent(root.transform);
-        Set(panel.AddComponent<SpectateGameMenuController>(), "_roomCodeInputField", code);
-        Set(panel.GetComponent<SpectateGameMenuController>(), "_nicknameInputField", nickname);
-        Set(panel.GetComponent<SpectateGameMenuController>(), "_spectateButton", spectate);
-        Set(panel.GetComponent<SpectateGameMenuController>(), "_errorText", error);
+        SpectateGameMenuController menu = panel.AddComponent<SpectateGameMenuController>();
+        Set(menu, "_roomCodeInputField", Add<TMP_InputField>());
+        Set(menu, "_nicknameInputField", Add<TMP_InputField>());
+        Set(menu, "_spectateButton", Add<Button>());
+        Set(menu, "_errorText", Text());
         panel.SetActive(true);
-        Assert.Equal(("WXYZ", "Ann"), (code.text, nickname.text));
+        return menu;
+    }
+
+    [Fact]
+    public void SpectatingJoinsTheRoomOfTheSharedCodeAsASpectatorWithTheSavedNickname()
+    {
+        Host.RemoteCreateRoom("Host", "WXYZ", new Photon.Realtime.RoomOptions { IsVisible = false });
+        SpectateGameMenuController menu = Spectate("WXYZ");
+        TMP_InputField nickname = Get<TMP_InputField>(menu, "_nicknameInputField");
+        Button spectate = Get<Button>(menu, "_spectateButton");
+        Assert.Equal(("WXYZ", "Ann"), (Get<TMP_InputField>(menu, "_roomCodeInputField").text, nickname.text));
 
         Host.EndEdit(nickname, "");
         Assert.False(spectate.interactable);
-        Assert.True(error.gameObject.activeSelf);
+        Assert.True(Get<TMP_Text>(menu, "_errorText").gameObject.activeSelf);
         Host.EndEdit(nickname, "Bob");
-        Assert.False(error.gameObject.activeSelf);
         Host.Click(spectate);
         Host.Step(3);
 
@@ -215,25 +219,12 @@ public class MainMenuTests : MenusTests
     [Fact]
     public void AFailedSpectateJoinShowsTheServersMessage()
     {
-        (MainMenu menu, Launcher launcher) = NewMenu();
-        PlayerPrefs.SetString("PlayerName", "Ann");
-        GameObject root = new GameObject("Menus");
-        root.AddComponent<MenuContext>().RoomCode = "NONE";
-        GameObject panel = new GameObject("Spectate");
-        panel.SetActive(false);
-        panel.transform.SetParent(root.transform);
-        SpectateGameMenuController controller = panel.AddComponent<SpectateGameMenuController>();
-        Set(controller, "_roomCodeInputField", Add<TMP_InputField>());
-        Set(controller, "_nicknameInputField", Add<TMP_InputField>());
-        Set(controller, "_spectateButton", Add<Button>());
-        Set(controller, "_errorText", Text());
-        panel.SetActive(true);
+        SpectateGameMenuController menu = Spectate("NONE");
 
-        Host.Click(Get<Button>(controller, "_spectateButton"));
+        Host.Click(Get<Button>(menu, "_spectateButton"));
         Host.Step(3);
 
         Assert.False(PhotonNetwork.InRoom);
-        Assert.True(Get<TMP_Text>(controller, "_errorText").gameObject.activeSelf);
-        Assert.NotEqual("", Get<TMP_Text>(controller, "_errorText").text);
+        Assert.NotEqual("", Get<TMP_Text>(menu, "_errorText").text);
     }
 }

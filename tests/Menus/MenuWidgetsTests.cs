@@ -10,9 +10,6 @@ using Xunit;
 
 public class MenuWidgetsTests : MenusTests
 {
-    private static MenuPopup NewPopup() => Build<MenuPopup>("_popupScreen", new GameObject("Popup"), "_yesButton", Add<Button>(),
-        "_yesButtonLabel", Text(), "_noButton", Add<Button>(), "_noButtonLabel", Text(), "_title", Text(), "_message", Text());
-
     private static void Yes(MenuPopup popup) => Host.Click(Get<Button>(popup, "_yesButton"));
 
     private static void No(MenuPopup popup) => Host.Click(Get<Button>(popup, "_noButton"));

@@ -48,6 +48,9 @@ public abstract class MenusTests : GameTest
         "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>(), "_fadeImage0", Add<Image>(),
         "_fadeImage1", Add<Image>(), "_fadeImage2", Add<Image>(), "_fadeImage3", Add<Image>(), "_fadeImage4", Add<Image>());
 
+    protected static MenuPopup NewPopup() => Build<MenuPopup>("_popupScreen", new GameObject("Popup"), "_yesButton", Add<Button>(),
+        "_yesButtonLabel", Text(), "_noButton", Add<Button>(), "_noButtonLabel", Text(), "_title", Text(), "_message", Text());
+
     protected static void OfflineRoom(Hashtable props)
     {
         PhotonNetwork.OfflineMode = true;

@@ -14,9 +14,6 @@ public class SettingsTests : MenusTests
         "_showGuideArrow", Add<Toggle>(), "_continueButton", Add<Button>(), "_restartButton", Add<Button>(),
         "_leaveButton", Add<Button>(), "_confirmLeave", confirmLeave);
 
-    private static MenuPopup NewPopup() => Build<MenuPopup>("_popupScreen", new GameObject("Popup"), "_yesButton", Add<Button>(),
-        "_yesButtonLabel", Text(), "_noButton", Add<Button>(), "_noButtonLabel", Text(), "_title", Text(), "_message", Text());
-
     private static void Click(object owner, string button) => Assert.True(Host.Click(Get<Button>(owner, button)));
 
     [Fact]
