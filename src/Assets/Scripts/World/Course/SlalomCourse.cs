@@ -133,7 +133,10 @@ public class SlalomCourse : Course
 
         if(TryGetComponent(out SecondaryCourseHelper helper))
         {
-            helper.SetSecondaryStates();
+            if (isEnabled)
+                helper.SetSecondaryStates();
+            else
+                helper.SetPrimaryStates();
         }
     }
 
