@@ -97,6 +97,37 @@ internal static class Make
         return launcher;
     }
 
+    /// <summary>The race HUD's scoreboard, with its row prefab.</summary>
+    public static Scoreboard Scoreboard()
+    {
+        GameObject go = new GameObject("Scoreboard");
+        go.SetActive(false);
+        Scoreboard board = go.AddComponent<Scoreboard>();
+        GameObject item = StandIn.Host.CreatePrefab("Scoreboard item");
+        ScoreboardItem prefab = item.AddComponent<ScoreboardItem>();
+        foreach (string field in new[] { "_positionText", "_nameText", "_timeText", "_pointText" })
+        {
+            Set(prefab, field, Ui<TextMeshProUGUI>(field, item));
+        }
+        Set(prefab, "_flagImage", Ui<Image>("Flag", item));
+        Set(board, "_layout", new GameObject("Layout").transform);
+        Set(board, "_itemPrefab", prefab);
+        Set(board, "_canvas", go.AddComponent<Canvas>());
+        Set(board, "_canvasGroup", go.AddComponent<CanvasGroup>());
+        Set(board, "_skipCountdownButton", new GameObject("Skip"));
+        Set(board, "_countdownText", Ui<TextMeshProUGUI>("Countdown", go));
+        Set(board, "_countdownImage", Ui<Image>("Countdown fill", go));
+        Set(board, "_countdownPanel", new GameObject("Countdown panel"));
+        Set(board, "_timeHeader", new GameObject("Time header"));
+        Set(board, "_timeText", Ui<TextMeshProUGUI>("Time", go));
+        Set(board, "_speedText", Ui<TextMeshProUGUI>("Speed", go));
+        Set(board, "_pointHeader", new GameObject("Point header"));
+        Set(board, "_hideOnShow", new HideableSidePanel[0]);
+        board.OnAllReadyEvent = new UnityEngine.Events.UnityEvent<List<string>>();
+        go.SetActive(true);
+        return board;
+    }
+
     public static void Set(object target, string field, object value)
     {
         for (System.Type type = target.GetType(); type != null; type = type.BaseType)

@@ -48,32 +48,8 @@ public class ScoreboardTests : GameTest
         tracker.SetActive(true);
         new GameObject("Game manager").AddComponent<GameManager>();
 
-        GameObject go = new GameObject("Scoreboard");
-        go.SetActive(false);
-        _board = go.AddComponent<Scoreboard>();
-        GameObject item = Host.CreatePrefab("Scoreboard item");
-        ScoreboardItem prefab = item.AddComponent<ScoreboardItem>();
-        foreach (string field in new[] { "_positionText", "_nameText", "_timeText", "_pointText" })
-        {
-            Set(prefab, field, Make.Ui<TextMeshProUGUI>(field, item));
-        }
-        Set(prefab, "_flagImage", Make.Ui<Image>("Flag", item));
-        Set(_board, "_layout", new GameObject("Layout").transform);
-        Set(_board, "_itemPrefab", prefab);
-        Set(_board, "_canvas", go.AddComponent<Canvas>());
-        Set(_board, "_canvasGroup", go.AddComponent<CanvasGroup>());
-        Set(_board, "_skipCountdownButton", new GameObject("Skip"));
-        Set(_board, "_countdownText", Make.Ui<TextMeshProUGUI>("Countdown", go));
-        Set(_board, "_countdownImage", Make.Ui<Image>("Countdown fill", go));
-        Set(_board, "_countdownPanel", new GameObject("Countdown panel"));
-        Set(_board, "_timeHeader", new GameObject("Time header"));
-        Set(_board, "_timeText", Make.Ui<TextMeshProUGUI>("Time", go));
-        Set(_board, "_speedText", Make.Ui<TextMeshProUGUI>("Speed", go));
-        Set(_board, "_pointHeader", new GameObject("Point header"));
-        Set(_board, "_hideOnShow", new HideableSidePanel[0]);
-        _board.OnAllReadyEvent = new UnityEvent<List<string>>();
+        _board = Make.Scoreboard();
         _board.AddAllPlayersReadyListener(_ready.Add);
-        go.SetActive(true);
         Host.Step(1);
     }
 
