@@ -161,4 +161,22 @@ public class ToolTests : SceneTest
         Assert.True(done);
         Assert.False(root.activeSelf);
     }
+
+    [Fact]
+    public void ThePropertyWatcherListsEveryPlayersPlaceWhenAPlayerReportsAChange()
+    {
+        CreateRoom();
+        Photon.Realtime.Player other = Host.RemotePlayerJoins("Other");
+        Host.Step(1);
+        GameObject utility = Root("Player utility");
+        utility.AddComponent<PlayerUtility>();
+        utility.SetActive(true);
+        PlayerUtility.GetLocalPlayer().SetCustomPropertiesLocal(new ExitGames.Client.Photon.Hashtable { ["place"] = 2 });
+        PeakPlayerProperties watcher = new GameObject("Watcher").AddComponent<PeakPlayerProperties>();
+        Host.Step(1);
+
+        Host.RemoteRaiseEvent(other, 5, new object[] { other.UserId, new ExitGames.Client.Photon.Hashtable { ["place"] = 1 } });
+        Host.Step(1);
+        Assert.Equal("Me: 2\nOther: 1\n", Get<string>(watcher, "_data"));
+    }
 }
