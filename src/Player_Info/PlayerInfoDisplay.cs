@@ -94,6 +94,7 @@ public class PlayerInfoDisplay : MonoBehaviour
             {
                 _colorChangingElements[i].color = newColor;
             }
+            _appliedColor = newColor;
         }
     }
 
