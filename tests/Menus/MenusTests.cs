@@ -10,15 +10,12 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>Setup shared by the menu tests: objects as a scene holds them, rooms, and the web server.</summary>
 public abstract class MenusTests : GameTest
 {
     private static string s_serverUrl;
 
-    /// <summary>A new active object with the component; its Awake runs at once.</summary>
     protected static T Add<T>(string name = null) where T : Component => new GameObject(name ?? typeof(T).Name).AddComponent<T>();
 
-    /// <summary>The component with its serialized fields set before Awake, as a scene loads it.</summary>
     protected static T Build<T>(params object[] fields) where T : Component
     {
         GameObject go = new GameObject(typeof(T).Name);
@@ -68,7 +65,6 @@ public abstract class MenusTests : GameTest
 
     protected static PlayerUtility NewPlayerUtility() => Add<PlayerUtility>();
 
-    /// <summary>Starts the web server once on a free local port and points the game at it.</summary>
     protected static void UseWebServer()
     {
         if (s_serverUrl == null)
@@ -84,7 +80,6 @@ public abstract class MenusTests : GameTest
         GameServer.Url = s_serverUrl;
     }
 
-    /// <summary>Runs frames until the web requests are answered and their coroutines went on.</summary>
     protected static void AwaitServer()
     {
         for (int i = 0; i < 5; i++)

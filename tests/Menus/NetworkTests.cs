@@ -102,4 +102,24 @@ public class NetworkTests : MenusTests
 
         Assert.Equal("Slalom", SceneManager.GetActiveScene().name);
     }
+
+    [Fact]
+    public void ThePlayerLabelTurnsToTheDisqualifiedColourAndBack()
+    {
+        OfflineRoom(new Hashtable());
+        NewPlayerUtility();
+        IPlayer me = PlayerUtility.GetLocalPlayer();
+        UnityEngine.UI.Image flag = Add<UnityEngine.UI.Image>();
+        PlayerInfoDisplay label = Build<PlayerInfoDisplay>("_battery_text", Text(), "_batteryImage", Add<UnityEngine.UI.Image>(),
+            "_batteryGradient", new Gradient(), "_colorChangingElements", new System.Collections.Generic.List<UnityEngine.UI.Image> { flag },
+            "_disqualifiedColor", Color.red);
+        me.SetDisqualified(true);
+
+        label.SetPlayer(me);
+        Assert.Equal(Color.red, flag.color);
+        me.SetDisqualified(false);
+        label.UpdateDataFromPlayer();
+
+        Assert.Equal(Color.white, flag.color);
+    }
 }
