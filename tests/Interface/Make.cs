@@ -16,6 +16,14 @@ internal static class Make
         return go.AddComponent<T>();
     }
 
+    public static void OfflineRoom()
+    {
+        Photon.Pun.PhotonNetwork.OfflineMode = true;
+        Photon.Pun.PhotonNetwork.CreateRoom("race");
+        Photon.Pun.PhotonNetwork.LocalPlayer.SetToPlayer();
+        StandIn.Host.Step(1);
+    }
+
     public static Sprite Sprite() => UnityEngine.Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
 
     public static FlagShopItem Flag(string name, string group = "")
