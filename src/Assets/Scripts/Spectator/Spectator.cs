@@ -103,7 +103,7 @@ public class Spectator : MonoBehaviourPunCallbacks, IOnEventCallback
                 PlayerInfoDisplay info = Instantiate(_displayPrefab);
                 info.transform.SetParent(_hudCanvas);
 
-                int flagIndex = player.FlagIndex;
+                int flagIndex = player.GetMultiplayerFlagIndex();
                 Sprite sprite = _inventory.GetFlagItems()[flagIndex].Icon;
 
                 int battery = player.GetBatteryPercentage();
@@ -240,7 +240,7 @@ public class Spectator : MonoBehaviourPunCallbacks, IOnEventCallback
 
     public void OnLookButtonOverrideCallback(InputAction.CallbackContext context)
     {
-        _isLooking = context.ReadValue<Vector2>().sqrMagnitude > 0;
+        _isLookingOverride = context.ReadValue<Vector2>().sqrMagnitude > 0;
 
         if (_isLookingOverride)
         {
@@ -328,7 +328,7 @@ public class Spectator : MonoBehaviourPunCallbacks, IOnEventCallback
 
             if(0 > newCourse)
             {
-                newCourse = maxCourse;
+                newCourse = maxCourse - 1;
             }
 
             Warp(newCourse);
@@ -343,7 +343,7 @@ public class Spectator : MonoBehaviourPunCallbacks, IOnEventCallback
         {
             int newCourse = _currentCourse + 1;
 
-            if (_warpHelper.GetCourseCount() < newCourse)
+            if (_warpHelper.GetCourseCount() <= newCourse)
             {
                 newCourse = 0;
             }
