@@ -1,0 +1,151 @@
+using System;
+using System.Reflection;
+using Cinemachine;
+using Photon.Pun;
+using Photon.Realtime;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+public class SpectatorTests : ShopSceneTest
+{
+    private Spectator _spectator;
+    private CinemachineVirtualCamera _camera;
+    private Player _host;
+    private GameObject _boat;
+
+    // A race joined as a spectator: the host races a shop boat. HUD, synchronizer, course with its warp helper, safety collider, main camera.
+    private void Watch()
+    {
+        var props = new Hashtable { ["mode"] = "Player", ["flag"] = 1, ["battery"] = 80, ["boat_data"] = BoatData.Serialize(new BoatData { Flag = "flag_nl" }) };
+        _host = Host.RemoteCreateRoom("Host", "ABCD", new RoomOptions { PublishUserId = true }, props);
+        PhotonNetwork.ConnectUsingSettings();
+        Host.Step(1);
+        PhotonNetwork.LocalPlayer.SetCustomProperties(new Hashtable { ["mode"] = "Spectator" });
+        PhotonNetwork.JoinRoom("ABCD");
+        Host.Step(1);
+        Activate(New<PlayerUtility>("Player utility"), New<PlayerSynchronizer>("Synchronizer"), New<HUD>("HUD"));
+        var course = new GameObject("Course");
+        course.AddComponent<TestCourse>();
+        Set(course.AddComponent<SpectatorWarpHelper>(), "_courseOffset", new Vector3(100, 0, 0)).SetCourseCount(2);
+        course.SetActive(false);
+        new GameObject("Safety collider").AddComponent<BoxCollider>().size = new Vector3(50, 10, 50);
+        new GameObject("Main camera") { tag = "MainCamera" }.AddComponent<Camera>();
+
+        _boat = new GameObject("Boat") { tag = "Player" };
+        new GameObject("Tag point").AddComponent<PlayerInfoDisplayTarget>().transform.SetParent(_boat.transform);
+        SpectatorCanvas canvas = New<SpectatorCanvas>("Name tag");
+        canvas.transform.SetParent(_boat.transform);
+        _boat.transform.position = new Vector3(0, 0, 20);
+        _boat.AddComponent<BoatOwnerProperties>().InitializeLocal(PlayerUtility.GetPlayer(_host.UserId));
+        Activate(canvas);
+
+        _spectator = New<Spectator>("Spectator", s => Set(Set(s, "_inventory", Inventory()), "_displayPrefab", Prefab<PlayerInfoDisplay>("Player info")));
+        _spectator.gameObject.AddComponent<Rigidbody>().useGravity = false;
+        _camera = new GameObject("Virtual camera").AddComponent<CinemachineVirtualCamera>();
+        _camera.gameObject.AddComponent<CinemachineTransposer>();
+        _camera.transform.SetParent(_spectator.transform);
+        Set(_spectator, "_virtualCamera", _camera);
+        Activate(_spectator);
+        Host.Step(1);
+    }
+
+    // What the PlayerInput component hands the editor-wired callback when its action is performed.
+    private static InputAction.CallbackContext Input(object value)
+    {
+        object performed = Enum.ToObject(typeof(InputAction).GetNestedType("InputActionPhase", BindingFlags.NonPublic), 1);
+        return (InputAction.CallbackContext)Activator.CreateInstance(typeof(InputAction.CallbackContext), BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { performed, value }, null);
+    }
+
+    [Fact]
+    public void TheSpectatorTagsEachRacersBoatOnceThePlayersAreSynchronized()
+    {
+        Watch();
+        Assert.DoesNotContain(Host.LogLines, l => l.StartsWith("[Exception]"));
+        PlayerInfoDisplay[] tags = HUD.Instance.GetComponentsInChildren<PlayerInfoDisplay>(true);
+        Assert.Equal(2, tags.Length);
+        PlayerInfoDisplay tag = tags[1];
+        Assert.Equal("Host", Get<TMP_Text>(tag, "_nameText").text);
+        Assert.Equal("80%", Get<TMP_Text>(tag, "_battery_text").text);
+        Assert.Same(Get<ShopInventory>(_spectator, "_inventory").GetFlagByName("flag_nl").Icon, Get<UnityEngine.UI.Image>(tag, "_flagImage").sprite);
+        Assert.Equal("Host", Get<TMP_Text>(_boat.GetComponentInChildren<SpectatorCanvas>(), "_nameDisplay").text);
+
+        Host.Step(70);
+        Assert.Contains("Sending sync request event...", Host.LogLines);
+        Host.RemoteRaiseEvent(_host, EventHelper.SYNC_READY_CODE, EventHelper.SetParamsForSyncResult("sync", PhotonNetwork.Time, _host.UserId));
+        Host.Step(2);
+        Assert.Same(_boat.GetComponentInChildren<PlayerInfoDisplayTarget>().transform, tag.Target);
+        Assert.True(tag.gameObject.activeSelf);
+        Assert.Equal(Camera.main.WorldToScreenPoint(tag.Target.position), tag.transform.position);
+
+        _boat.transform.position = new Vector3(0, 0, -20);
+        Host.Step(1);
+        Assert.False(tag.gameObject.activeSelf);
+
+        _spectator.OnShowBatteryCallback(Input(1f));
+        Assert.False(Get<UnityEngine.UI.Image>(tag, "_batteryImage").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheSpectatorFliesInsideTheSafetyBoundsLooksAndZooms()
+    {
+        Watch();
+        _spectator.OnMoveCallback(Input(new Vector2(0, 3)));
+        Host.Step(30);
+        float speed = _spectator.GetComponent<Rigidbody>().velocity.z;
+        Assert.True(speed > 0);
+        _spectator.OnBoostCallback(Input(1f));
+        Host.Step(30);
+        Assert.InRange(_spectator.GetComponent<Rigidbody>().velocity.z, 2.8f * speed, 3.2f * speed);
+
+        _spectator.OnMoveCallback(Input(Vector2.zero));
+        _spectator.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        _spectator.transform.position = new Vector3(30, 0, 0);
+        Host.Step(3);
+        Assert.InRange(_spectator.transform.position.x, 27, 28);
+
+        _spectator.OnLookButtonCallback(Input(1f));
+        _spectator.OnLookCallback(Input(new Vector2(10, -100)));
+        Host.Step(1);
+        Assert.Equal(10, _spectator.transform.eulerAngles.y, 3);
+        Assert.Equal(90, _camera.transform.localEulerAngles.x, 3);
+
+        _spectator.OnZoomCallback(Input(-1e5f));
+        Assert.Equal(70, _camera.m_Lens.FieldOfView);
+        _spectator.OnZoomCallback(Input(1e5f));
+        Assert.Equal(40, _camera.m_Lens.FieldOfView);
+    }
+
+    [Fact]
+    public void FollowingKeepsTheCameraOffsetUntilTheLookOverrideTakesOver()
+    {
+        Watch();
+        _camera.LookAt = _boat.transform;
+        _spectator.OnFollowButtonCallback(Input(1f));
+        Assert.Same(_boat.transform, _camera.Follow);
+        Assert.Equal(new Vector3(0, 0, -20), _camera.GetCinemachineComponent<CinemachineTransposer>().m_FollowOffset);
+
+        _spectator.OnLookButtonOverrideCallback(Input(new Vector2(1, 0)));
+        Assert.Null(_camera.LookAt);
+        Assert.Null(_camera.Follow);
+    }
+
+    [Fact]
+    public void WarpingJumpsBetweenTheCoursesAndWrapsAround()
+    {
+        Watch();
+        Assert.Equal(2, _spectator.GetMaxWarpValue());
+        _spectator.OnWarp2Callback(Input(1f));
+        Assert.Equal(100, _spectator.transform.position.x);
+        _spectator.OnWarp4Callback(Input(1f));
+        Assert.Equal(100, _spectator.transform.position.x);
+
+        _spectator.OnWarpNextCallback(Input(1f));
+        Assert.Equal(0, _spectator.transform.position.x);
+        _spectator.OnWarpPreviousCallback(Input(1f));
+        Assert.Equal(100, _spectator.transform.position.x);
+    }
+}
