@@ -38,6 +38,10 @@ namespace UnityEngine
             foreach ((Component from, Component to) in pairs)
             {
                 CopyFields(from, to, map, 0);
+                if (from is Behaviour behaviour && !behaviour.enabled)
+                {
+                    ((Behaviour)to).enabled = false;
+                }
             }
             root.name = originalObject.name + "(Clone)";
             Transform source = originalObject.transform;
@@ -129,6 +133,43 @@ namespace UnityEngine
                     if (native ? !field.IsDefined(typeof(NonSerializedAttribute), false) : IsSerialized(field))
                     {
                         field.SetValue(to, CopyValue(field.GetValue(from), map, depth));
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gives the null serialized fields of a new script or asset the empty value Unity's serializer gives them:
+        /// "" for a string, an empty array or list, a new instance of a [Serializable] class (a UnityEvent among them).
+        /// </summary>
+        internal static void InitializeFields(object target, int depth = 0)
+        {
+            const BindingFlags flags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            for (Type type = target.GetType(); type != null && !IsCoreBase(type) && !IsNative(type); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(flags))
+                {
+                    Type fieldType = field.FieldType;
+                    if (!IsSerialized(field) || field.GetValue(target) != null || typeof(Object).IsAssignableFrom(fieldType) || fieldType.IsValueType)
+                    {
+                        continue;
+                    }
+                    if (fieldType == typeof(string))
+                    {
+                        field.SetValue(target, "");
+                    }
+                    else if (fieldType.IsArray)
+                    {
+                        field.SetValue(target, Array.CreateInstance(fieldType.GetElementType(), 0));
+                    }
+                    else if (fieldType.IsGenericType || depth < k_MaxDepth)
+                    {
+                        object value = NewInstance(fieldType);
+                        field.SetValue(target, value);
+                        if (!fieldType.IsGenericType)
+                        {
+                            InitializeFields(value, depth + 1);
+                        }
                     }
                 }
             }
