@@ -1,0 +1,110 @@
+using System.Linq;
+using Photon.Pun;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+/// <summary>The build scene as its scene file holds it: an offline room, the part pool, the info card and the BuildingManagerSO.</summary>
+public abstract class BuildSceneTest : GameTest
+{
+    protected InfoCard Card;
+    protected PlayerSynchronizer Sync;
+
+    protected static T Make<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
+
+    /// <summary>Three parts of a category, tiers 1..3, prices 300, 200, 100.</summary>
+    protected static T[] Parts<T>(System.Action<T, int> setup = null) where T : BoatPropertiesSO
+    {
+        return Enumerable.Range(0, 3).Select(i =>
+        {
+            var part = ScriptableObject.CreateInstance<T>();
+            part.Tier = i + 1;
+            part.Price = 300 - 100 * i;
+            part.name = typeof(T).Name + i;
+            part._infoCardDetails = new InfoCardDetails { _name = part.name, _details = "" };
+            setup?.Invoke(part, i);
+            return part;
+        }).ToArray();
+    }
+
+    protected static readonly Color[] Colors = { Color.red, Color.green, Color.blue };
+
+    /// <summary>Hulls with their visuals (a paintable body), one foil visual per foil tier, four points; hull 0 takes no foils.</summary>
+    protected static HullPropertiesSO[] Hulls()
+    {
+        var colors = ScriptableObject.CreateInstance<ColorCollection>();
+        colors.Options = Colors;
+        var corners = new[] { new Vector3(-1, 0, -2), new Vector3(1, 0, -2), new Vector3(-1, 0, 2), new Vector3(1, 0, 2) };
+        return Parts<HullPropertiesSO>((h, i) =>
+        {
+            h.Visual = Host.CreatePrefab("hull" + i);
+            h.Visual.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            Set(h.Visual.AddComponent<Paintable>(), "_colorOptions", colors);
+            h.FoilVisuals = new[] { Host.CreatePrefab("foil a" + i), Host.CreatePrefab("foil b" + i), Host.CreatePrefab("foil c" + i) };
+            h.SupportsFoils = i != 0;
+            h.MaxIncomingPower = 1000 * i;
+            h.FloatingPoints = corners;
+            h.FoilPoints = corners;
+        });
+    }
+
+    protected static PropellerPropertiesSO[] Propellers() => Parts<PropellerPropertiesSO>((p, i) => p.Visual = Host.CreatePrefab("propeller" + i));
+
+    protected static PropertyPoolHolder Pool(HullPropertiesSO[] hulls = null, PropellerPropertiesSO[] propellers = null)
+    {
+        var pool = ScriptableObject.CreateInstance<PropertyPool>();
+        pool.HullProperties = hulls ?? Parts<HullPropertiesSO>();
+        pool.HullFairingProperties = Parts<HullFairingPropertiesSO>();
+        pool.HullMaterialProperties = Parts<HullMaterialPropertiesSO>();
+        pool.FoilProperties = Parts<FoilPropertiesSO>((f, i) => f.Mass = i == 2 ? 0 : 10);
+        pool.MotorProperties = Parts<MotorPropertiesSO>();
+        pool.PropellerProperties = propellers ?? Parts<PropellerPropertiesSO>();
+        pool.BatteryProperties = Parts<BatteryPropertiesSO>();
+        return Set(ScriptableObject.CreateInstance<PropertyPoolHolder>(), "_pools", new[] { pool });
+    }
+
+    protected static void OfflineRoom(Hashtable properties)
+    {
+        PhotonNetwork.OfflineMode = true;
+        PhotonNetwork.CreateRoom("Offline", new Photon.Realtime.RoomOptions { CustomRoomProperties = properties });
+        Host.Step(1);
+        PhotonNetwork.LocalPlayer.SetToPlayer();
+        Make<PlayerUtility>("Players");
+    }
+
+    /// <summary>Opens the build scene in the offline room; setup sets the manager's other fields before it wakes.</summary>
+    protected BuildingManagerSO OpenBuildScene(PropertyPoolHolder pool, System.Action<BuildingManagerSO> setup = null)
+    {
+        var card = new GameObject("InfoCard");
+        card.SetActive(false);
+        Card = card.AddComponent<InfoCard>();
+        Set(Card, "_cardPanel", new GameObject("Card"));
+        Set(Card, "_overviewPanel", new GameObject("Overview"));
+        foreach (var field in new[] { "_itemNameText", "_descriptionText", "_detailsText" })
+        {
+            Set(Card, field, Make<TextMeshProUGUI>(field));
+        }
+        Set(Card, "_icon", Make<UnityEngine.UI.Image>("Icon"));
+        card.SetActive(true);
+
+        Sync = Make<PlayerSynchronizer>("Synchronizer");
+        var prefab = Host.CreatePrefab("BuildPlayer");
+        prefab.tag = "Player";
+        prefab.AddComponent<PhotonView>();
+        prefab.AddComponent<BuildPlayerManager>();
+        Host.AddPhotonPrefab(prefab);
+
+        var go = new GameObject("BuildingManager");
+        go.SetActive(false);
+        var manager = go.AddComponent<BuildingManagerSO>();
+        Set(manager, "_budgetDisplay", Make<TextMeshProUGUI>("Budget"));
+        Set(manager, "_playerMenu", new GameObject("PlayerMenu"));
+        Set(manager, "_spectatorMenu", new GameObject("SpectatorMenu"));
+        Set(manager, "_buildPlayerPrefab", prefab);
+        Set(manager, "_propertyPool", pool);
+        setup?.Invoke(manager);
+        go.SetActive(true);
+        return manager;
+    }
+}
