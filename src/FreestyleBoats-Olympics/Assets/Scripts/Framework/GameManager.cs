@@ -99,7 +99,7 @@ public class GameManager : MonoBehaviourPunCallbacks, IOnEventCallback
 
         RecalculatePlayerNumbers();
 
-        if (player.IsPlayer() && !ResultTracker.Instance.HasFinished(CourseName, player.UserID))
+        if (player.IsPlayer() && !ResultTracker.Instance.HasFinished(CourseName, player.UserID) && !ResultTracker.Instance.HasFinished(CourseName + DesiredPlayerCount, player.UserID))
         {
             HUD.Instance.RegisterResult(player, new PlayerResult(player, 0, 0, 0, true, ResultType));
         }
