@@ -113,6 +113,7 @@ namespace UnityEngine
             }
 
             var component = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.InitializeFields(component);
             Attach(component);
             if (component is MonoBehaviour behaviour && IsLive)
             {
