@@ -451,10 +451,10 @@ public class ResultTracker : MonoBehaviour
 			if (GameManager.DesiredPlayerCount == 8 && qualifiedPlayers == 2)
 			{
 				PlayerResult[] qualResults = new PlayerResult[4];
-				qualResults[0] = results.Find(res => res.Place == 0 && !res.Disqualified);
-				qualResults[1] = results.Find(res => res.Place == 1 && !res.Disqualified);
-				qualResults[2] = results.Find(res => res.Place == 2 && !res.Disqualified);
-				qualResults[3] = results.Find(res => res.Place == 3 && !res.Disqualified);
+				qualResults[0] = results.Find(res => GetNextRoundPlaceQuaterFinal(res.Place) == 0 && !res.Disqualified);
+				qualResults[1] = results.Find(res => GetNextRoundPlaceQuaterFinal(res.Place) == 1 && !res.Disqualified);
+				qualResults[2] = results.Find(res => GetNextRoundPlaceQuaterFinal(res.Place) == 2 && !res.Disqualified);
+				qualResults[3] = results.Find(res => GetNextRoundPlaceQuaterFinal(res.Place) == 3 && !res.Disqualified);
 
 
 				if (qualResults[0] != null && qualResults[1] != null || qualResults[2] != null && qualResults[3] != null)
