@@ -132,3 +132,29 @@ public class ChampionshipTests : FlowTest
         Assert.Single(ResultTracker.Instance.GetResults("Championship2"));
     }
 }
+
+public class QuarterFinalTests : FlowTest
+{
+    [Fact]
+    public void TwoWinnersFromDifferentSemiFinalPairsGoStraightToTheFinal()
+    {
+        string[] n = { "A", "B", "C", "D", "E", "F", "G", "H" };
+        OnlineRoom(new[] { "Championship" }, n[1..]);
+        PointTable table = ScriptableObject.CreateInstance<PointTable>();
+        table.points = new[] { 100, 50, 25, 10 };
+        ResultTracker tracker = NewObject<ResultTracker>("Results", ("_multiplayerPointTable", table));
+        GameManager.DesiredPlayerCount = 8;
+        RaceScene("Championship");
+        for (int i = 0; i < 8; i++)
+        {
+            Player(n[i]).SetPlace(i);
+            tracker.RegisterResult("Championship8", new PlayerResult(Player(n[i]), 10, 0, 0, i < 6) { Place = i });
+        }
+
+        tracker.SetChampionshipResults();
+
+        Assert.Equal(2, GameManager.DesiredPlayerCount);
+        Assert.Equal(new[] { 0, 1 }, new[] { Player("H").GetPlace(), Player("G").GetPlace() });
+        Assert.Equal(4, tracker.GetResults("Championship4").Count);
+    }
+}
