@@ -186,6 +186,7 @@ public class BotController : MonoBehaviour, IOwnerInitialized
     {
         GetComponentInChildren<Battery>().Initialize();
         _inputHandler.IsInputEnabled = true;
+        Initialize(_boatOwnerProperties.Owner as Bot);
         _sideOffset = Vector3.Cross(_splineProjector.result.position - transform.position, _splineProjector.result.forward).y;
     }
 
