@@ -15,7 +15,7 @@ public class BotTests : GameTest
         return item;
     }
 
-    private static ShopItemBotTemplate Template(string id, string name, string motor)
+    internal static ShopItemBotTemplate Template(string id, string name, string motor)
     {
         ShopItemBotTemplate t = ScriptableObject.CreateInstance<ShopItemBotTemplate>();
         t.UniqueId = id;
@@ -38,7 +38,7 @@ public class BotTests : GameTest
     }
 
     // The object that holds PlayerUtility in the race scenes, with the bot manager beside it.
-    private static ShopItemBotManager NewBotManager()
+    internal static ShopItemBotManager NewBotManager()
     {
         GameObject go = new GameObject("Player utility");
         go.SetActive(false);
@@ -49,7 +49,7 @@ public class BotTests : GameTest
     }
 
     // A course along +z whose own start (spawning the players) is the race flow's part: only its spline is used here.
-    private static void NewCourse()
+    internal static void NewCourse()
     {
         GameObject go = new GameObject("Course");
         SplineComputer spline = go.AddComponent<SplineComputer>();
@@ -64,7 +64,7 @@ public class BotTests : GameTest
     }
 
     // The bot prefab: a boat with its battery, motor and input handler, driven by a BotController along a projector.
-    private static BotController NewBotBoat(Vector3 position, float yaw)
+    internal static BotController NewBotBoat(Vector3 position, float yaw)
     {
         GameObject go = new GameObject("Bot");
         go.SetActive(false);
@@ -109,7 +109,7 @@ public class BotTests : GameTest
     }
 
     // The steering and power the bot last gave its boat, rounded to the thousandth.
-    private static Vector2 Input(BotController controller)
+    internal static Vector2 Input(BotController controller)
     {
         Vector2 input = Get<Vector2>(controller._inputHandler, "_touchMotorInput");
         return new Vector2((float)System.Math.Round(input.x, 3), (float)System.Math.Round(input.y, 3));

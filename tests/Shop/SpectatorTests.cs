@@ -17,7 +17,7 @@ public class SpectatorTests : ShopSceneTest
     private Player _host;
     private GameObject _boat;
 
-    // A race joined as a spectator: the host races a shop boat. HUD, synchronizer, course with its warp helper, safety collider, main camera.
+    // A race joined as a spectator; the host races a shop boat.
     private void Watch()
     {
         var props = new Hashtable { ["mode"] = "Player", ["flag"] = 1, ["battery"] = 80, ["boat_data"] = BoatData.Serialize(new BoatData { Flag = "flag_nl" }) };
@@ -43,7 +43,7 @@ public class SpectatorTests : ShopSceneTest
         _boat.AddComponent<BoatOwnerProperties>().InitializeLocal(PlayerUtility.GetPlayer(_host.UserId));
         Activate(canvas);
 
-        _spectator = New<Spectator>("Spectator", s => Set(Set(s, "_inventory", Inventory()), "_displayPrefab", Prefab<PlayerInfoDisplay>("Player info")));
+        _spectator = New<Spectator>("Spectator", s => Set(Set(s, "_inventory", Inventory()), "_displayPrefab", New<PlayerInfoDisplay>("Player info", null, true)));
         _spectator.gameObject.AddComponent<Rigidbody>().useGravity = false;
         _camera = new GameObject("Virtual camera").AddComponent<CinemachineVirtualCamera>();
         _camera.gameObject.AddComponent<CinemachineTransposer>();
@@ -53,7 +53,7 @@ public class SpectatorTests : ShopSceneTest
         Host.Step(1);
     }
 
-    // What the PlayerInput component hands the editor-wired callback when its action is performed.
+    // What PlayerInput hands an editor-wired callback.
     private static InputAction.CallbackContext Input(object value)
     {
         object performed = Enum.ToObject(typeof(InputAction).GetNestedType("InputActionPhase", BindingFlags.NonPublic), 1);
@@ -70,7 +70,7 @@ public class SpectatorTests : ShopSceneTest
         PlayerInfoDisplay tag = tags[1];
         Assert.Equal("Host", Get<TMP_Text>(tag, "_nameText").text);
         Assert.Equal("80%", Get<TMP_Text>(tag, "_battery_text").text);
-        Assert.Same(Get<ShopInventory>(_spectator, "_inventory").GetFlagByName("flag_nl").Icon, Get<UnityEngine.UI.Image>(tag, "_flagImage").sprite);
+        Assert.Same(Get<ShopInventory>(_spectator, "_inventory").GetFlagItems()[1].Icon, Get<UnityEngine.UI.Image>(tag, "_flagImage").sprite);
         Assert.Equal("Host", Get<TMP_Text>(_boat.GetComponentInChildren<SpectatorCanvas>(), "_nameDisplay").text);
 
         Host.Step(70);
@@ -95,14 +95,15 @@ public class SpectatorTests : ShopSceneTest
         Watch();
         _spectator.OnMoveCallback(Input(new Vector2(0, 3)));
         Host.Step(30);
-        float speed = _spectator.GetComponent<Rigidbody>().velocity.z;
+        var body = _spectator.GetComponent<Rigidbody>();
+        float speed = body.velocity.z;
         Assert.True(speed > 0);
         _spectator.OnBoostCallback(Input(1f));
         Host.Step(30);
-        Assert.InRange(_spectator.GetComponent<Rigidbody>().velocity.z, 2.8f * speed, 3.2f * speed);
+        Assert.InRange(body.velocity.z, 2.8f * speed, 3.2f * speed);
 
         _spectator.OnMoveCallback(Input(Vector2.zero));
-        _spectator.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        body.velocity = Vector3.zero;
         _spectator.transform.position = new Vector3(30, 0, 0);
         Host.Step(3);
         Assert.InRange(_spectator.transform.position.x, 27, 28);
