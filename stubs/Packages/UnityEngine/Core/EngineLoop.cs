@@ -16,7 +16,21 @@ namespace UnityEngine
         /// <summary>Raised after the FixedUpdates of each fixed step, where physics integrates.</summary>
         internal static event Action PhysicsStepped;
 
-        internal static void RaiseFrameStarted() => FrameStarted?.Invoke();
+        /// <summary>An exception from one package's work is logged, as Unity logs it, and the frame goes on.</summary>
+        internal static void RaiseFrameStarted()
+        {
+            foreach (Action work in FrameStarted?.GetInvocationList() ?? Array.Empty<Delegate>())
+            {
+                try
+                {
+                    work();
+                }
+                catch (Exception exception)
+                {
+                    Debug.LogException(exception);
+                }
+            }
+        }
 
         internal static void RaisePhysicsStepped() => PhysicsStepped?.Invoke();
 
