@@ -64,6 +64,22 @@ public abstract class BuildSceneTest : GameTest
         return Set(ScriptableObject.CreateInstance<PropertyPoolHolder>(), "_pools", new[] { pool });
     }
 
+    protected static void NewLoadingScreen()
+    {
+        var root = new GameObject("Loading screen");
+        root.SetActive(false);
+        var screen = root.AddComponent<LoadingScreen>();
+        Set(screen, "_LoadingScreen", Make<CanvasGroup>("Overlay"));
+        Set(screen, "_welcomeScreen", Make<CanvasGroup>("Welcome"));
+        Set(screen, "_message", Make<TextMeshProUGUI>("Message"));
+        Set(screen, "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>());
+        for (int i = 0; i < 5; i++)
+        {
+            Set(screen, "_fadeImage" + i, Make<UnityEngine.UI.Image>("Fade" + i));
+        }
+        root.SetActive(true);
+    }
+
     protected static void OfflineRoom(Hashtable properties)
     {
         PhotonNetwork.OfflineMode = true;

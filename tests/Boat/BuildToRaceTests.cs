@@ -1,31 +1,13 @@
-using Photon.Pun;
 using Photon.Pun.UtilityScripts;
 using StandIn;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class BuildToRaceTests : BuildSceneTest
 {
-    private static void NewLoadingScreen()
-    {
-        var root = new GameObject("Loading screen");
-        root.SetActive(false);
-        var screen = root.AddComponent<LoadingScreen>();
-        Set(screen, "_LoadingScreen", Make<CanvasGroup>("Overlay"));
-        Set(screen, "_welcomeScreen", Make<CanvasGroup>("Welcome"));
-        Set(screen, "_message", Make<TextMeshProUGUI>("Message"));
-        Set(screen, "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>());
-        for (int i = 0; i < 5; i++)
-        {
-            Set(screen, "_fadeImage" + i, Make<Image>("Fade" + i));
-        }
-        root.SetActive(true);
-    }
-
     // Synchronized players start the build (the scene wires SynchronizedEvent to StartBuild); ready loads the course.
     [Fact]
     public void SynchronizedBuildStartsTheTimerAndReadyLoadsTheCourse()

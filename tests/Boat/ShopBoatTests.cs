@@ -32,7 +32,7 @@ public class ShopBoatTests : GameTest
     }
 
     // An inventory with one hull (its visual holds the paintable body and the flag sticker) and its parts.
-    private static ShopInventory Inventory(out BoatData boat)
+    internal static ShopInventory Inventory(out BoatData boat)
     {
         var hullVisual = Host.CreatePrefab("HullVisual");
         var paint = new Material(Shader.Find("Standard"));
@@ -99,7 +99,7 @@ public class ShopBoatTests : GameTest
     }
 
     // The race boat prefab: physics parts, the shop builder and its preview.
-    private static GameObject NewBoat(ShopInventory inventory)
+    internal static GameObject NewBoat(ShopInventory inventory)
     {
         var go = new GameObject("Boat");
         go.SetActive(false);
