@@ -19,7 +19,7 @@ namespace StandIn
         }
 
         /// <summary>
-        /// A fresh start: forgets every object (DontDestroyOnLoad ones too) without running any script, sets the clock
+        /// A fresh start, as leaving play mode: destroys every object (DontDestroyOnLoad ones too), sets the clock
         /// back to zero, deletes PlayerPrefs, makes the first scene of the build active, clears the log, and lets every
         /// stand-in clear its own state.
         /// </summary>

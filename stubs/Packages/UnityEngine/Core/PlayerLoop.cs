@@ -381,9 +381,16 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Forgets every object without sending any message (the host's reset).</summary>
+        /// <summary>The host's reset, as leaving play mode: destroys every object (OnDisable, OnDestroy), then forgets what is left.</summary>
         internal static void Clear()
         {
+            foreach (GameObject go in GameObject.s_All.ToArray())
+            {
+                if (!go.m_Destroyed && go.transform.m_Parent == null)
+                {
+                    DestroyGameObject(go);
+                }
+            }
             foreach (GameObject go in GameObject.s_All)
             {
                 foreach (Component component in go.m_Components)
