@@ -211,6 +211,10 @@ public class ShopBoatBuilder : MonoBehaviourPun, IOwnerInitialized
                 }
             }
         }
+        else if (TryGetComponent<Foils>(out var noFoils))
+        {
+            noFoils.enabled = false;
+        }
 
         if (TryGetComponent<Boat>(out var boat))
         {
