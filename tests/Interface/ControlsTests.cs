@@ -4,10 +4,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ControlsTests : GameTest
+public class ControlsTests : InterfaceTest
 {
     [Fact]
-    public void TheCameraOrbitsWithTheMouseOnlyWhileTheButtonIsHeld()
+    public void CameraOrbitsOnlyWhileHeld()
     {
         new GameObject("Camera").AddComponent<FreeLookCameraController>();
         Host.Step(1);
@@ -21,7 +21,7 @@ public class ControlsTests : GameTest
     }
 
     [Fact]
-    public void ATouchSliderSpringsBackWhenLetGo()
+    public void TouchSliderSpringsBack()
     {
         GameObject go = new GameObject("Throttle");
         Slider slider = go.AddComponent<Slider>();
@@ -34,11 +34,11 @@ public class ControlsTests : GameTest
     }
 
     [Fact]
-    public void TheJoystickFollowsTheFingerThatStartedInsideItUpToItsRim()
+    public void JoystickFollowsFingerToRim()
     {
         GameObject holder = new GameObject("Spectator controls");
         holder.SetActive(false);
-        RectTransform joystick = Make.Ui<RectTransform>("Joystick", holder), knob = Make.Ui<RectTransform>("Knob", joystick.gameObject);
+        RectTransform joystick = Ui<RectTransform>("Joystick", holder), knob = Ui<RectTransform>("Knob", joystick.gameObject);
         joystick.sizeDelta = new Vector2(200, 200);
         holder.transform.position = new Vector3(100, 100, 0);
         TouchJoystick stick = holder.AddComponent<TouchJoystick>();
@@ -65,17 +65,14 @@ public class ControlsTests : GameTest
     }
 
     [Fact]
-    public void InSinglePlayerTheLocalPlayerStartsNoFurtherBackThanTheMaximumPlace()
+    public void SinglePlayerStartPlaceCapped()
     {
-        Make.OfflineRoom();
-        PlayerUtility utility = new GameObject("Player utility").AddComponent<PlayerUtility>();
-        List<Bot> bots = new List<Bot>();
+        Race(null, "A", "B", "C", "D", "E");
+        List<Bot> bots = PlayerUtility.GetBots();
         for (int i = 0; i < 5; i++)
         {
-            bots.Add(new Bot(ScriptableObject.CreateInstance<BotTemplate>(), i));
             bots[i].SetPlace(i < 4 ? i : 5);
         }
-        utility.SetBots(bots);
         PlayerUtility.GetLocalPlayer().SetPlace(4);
 
         new GameObject("Course").AddComponent<SlalomPlayerPlaceModifier>();

@@ -1,42 +1,30 @@
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using Photon.Pun;
-using Photon.Realtime;
 using StandIn;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
-public class CourseSetupTests : GameTest
+public class CourseSetupTests : InterfaceTest
 {
     private readonly List<Checkpoint> _checkpoints = new List<Checkpoint>();
     private PlayerSpawner _spawner;
-    private Scoreboard _board;
     private Stopwatch _stopwatch;
 
-    /// <summary>An offline race scene: the local player, a HUD, a spawner with the boat prefab and four checkpoints along z.</summary>
     private GameObject RaceScene(params string[] courses)
     {
-        PhotonNetwork.OfflineMode = true;
-        PhotonNetwork.CreateRoom("race", new RoomOptions { CustomRoomProperties = new Hashtable { { "Courses", courses } } });
-        PhotonNetwork.LocalPlayer.SetToPlayer();
-        Host.Step(1);
-        new GameObject("Player utility").AddComponent<PlayerUtility>();
-        GameObject hud = new GameObject("HUD");
-        hud.SetActive(false);
-        _stopwatch = Make.Ui<Stopwatch>("Stopwatch", hud);
-        Set(_stopwatch, "_penaltyDisplay", Make.Ui<TextMeshProUGUI>("Penalty", hud));
-        Set(hud.AddComponent<HUD>(), "_stopWatch", _stopwatch);
-        Set(hud.GetComponent<HUD>(), "_scoreboard", _board = Make.Scoreboard());
-        hud.SetActive(true);
+        Race(new Hashtable { { "Courses", courses } });
+        HUD hud = Wired<HUD>("HUD");
+        Set(hud, "_stopWatch", _stopwatch = On(Wired<Stopwatch>("Stopwatch", hud.gameObject)));
+        On(Set(hud, "_scoreboard", NewScoreboard()));
 
         GameObject boat = Host.CreatePrefab("Boat");
         boat.AddComponent<PhotonView>();
         boat.AddComponent<BoatOwnerProperties>();
-        Make.Ui<BoxCollider>("Hull", boat);
+        Ui<BoxCollider>("Hull", boat);
         Host.AddPhotonPrefab(boat);
         SpawnData spawnData = ScriptableObject.CreateInstance<SpawnData>();
-        spawnData.legacyPlayerPrefab = boat;
+        spawnData.legacyPlayerPrefab = spawnData.botPrefab = boat;
         _spawner = new GameObject("Player Spawn points").AddComponent<PlayerSpawner>();
         Set(_spawner, "_playerPoints", new List<Transform>());
         Set(_spawner, "_spawnData", spawnData);
@@ -66,7 +54,7 @@ public class CourseSetupTests : GameTest
     private static IPlayer Local => PlayerUtility.GetLocalPlayer();
 
     [Fact]
-    public void ASlalomStartsBehindTheFirstGateOnThePrimaryCheckpointsAndTurnsAround()
+    public void SlalomStartsOnPrimaryAndTurnsAround()
     {
         GameObject go = RaceScene("Slalom");
         SecondaryCourseHelper scenery = go.AddComponent<SecondaryCourseHelper>();
@@ -101,7 +89,7 @@ public class CourseSetupTests : GameTest
     }
 
     [Fact]
-    public void ASpeedRecordOnSeparateLanesOpensOneLanePerExtraPlayer()
+    public void SpeedRecordLanesAndProgress()
     {
         GameObject go = RaceScene("Speed record", "Slalom");
         GameObject[] lanes = { new GameObject("Lane 2"), new GameObject("Lane 3") };
@@ -112,32 +100,17 @@ public class CourseSetupTests : GameTest
         }
         SpeedRecordCourse course = go.AddComponent<SpeedRecordCourse>();
         Set(course, "_spawnSeparteLanes", true);
+        Set(course, "_isClosedLoop", true);
         Set(course, "_lanes", lanes);
-        BotTemplate template = ScriptableObject.CreateInstance<BotTemplate>();
-        Bot bot = new Bot(template, 0);
-        bot.SetPlace(1);
-        PlayerUtility.Instance.SetBots(new List<Bot> { bot });
+        PlayerUtility.Instance.SetBots(new List<Bot> { new Bot(ScriptableObject.CreateInstance<BotTemplate>(), 0) });
+        PlayerUtility.GetBots()[0].SetPlace(1);
         Start(course);
 
         Assert.True(lanes[0].activeSelf);
         Assert.False(lanes[1].activeSelf);
-        Assert.Equal(Course.ResultType.MAX_SPEED, course.GetResultType());
-    }
-
-    [Fact]
-    public void AClosedSpeedRecordLoopRecordsProgressUntilTheFirstGateIsReachedAgain()
-    {
-        GameObject go = RaceScene("Speed record");
-        SpeedRecordCourse course = go.AddComponent<SpeedRecordCourse>();
-        Set(course, "_isClosedLoop", true);
-        Start(course);
-        Assert.Equal(new Vector3(0, 0, -8), _spawner.transform.GetChild(0).position);
-
         Set(_stopwatch, "_counter", 3.5);
         Host.SendTriggerEnter(_checkpoints[1].gameObject, Hull());
         Host.Step(1);
-
-        Assert.Equal(1, Local.GetCurrentCheckpoint());
         Assert.Equal("03-00003500", Local.GetCheckpointString());
         Assert.False(Local.GetFinished());
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ExitGames.Client.Photon;
 using Photon.Pun;
 using StandIn;
@@ -8,7 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class HostGameMenuTests : GameTest
+public class HostGameMenuTests : InterfaceTest
 {
     private HostGameMenuController _menu;
     private TMP_InputField _roomCode, _buildTime;
@@ -16,42 +17,39 @@ public class HostGameMenuTests : GameTest
     private Image _flagImage;
     private Slider _players, _spectators;
     private Toggle _spectator;
-    private Button _start, _slalomNext;
+    private Button _start;
     private TMP_Text _error;
     private CourseScrollSelector _speed, _slalom, _circuit, _championship;
 
     public HostGameMenuTests()
     {
         PlayerPrefs.SetString("PlayerName", "Ann");
-        Make.Launcher();
-        Make.LoadingScreen();
+        On(Wired<Launcher>("Launcher"));
+        NewLoadingScreen();
         MenuContext context = new GameObject("Main menu").AddComponent<MenuContext>();
-        GameObject go = new GameObject("Host menu");
-        go.SetActive(false);
-        go.transform.SetParent(context.transform);
-        _menu = go.AddComponent<HostGameMenuController>();
-        Set(_menu, "_roomCodeInputField", _roomCode = Make.Ui<TMP_InputField>("Room code", go));
-        Set(_menu, "_nicknameInputField", Make.Ui<TMP_InputField>("Nickname", go));
-        Set(_menu, "_flagDropdown", _flags = Make.Ui<TMP_Dropdown>("Flags", go));
-        Set(_menu, "_flagImage", _flagImage = Make.Ui<Image>("Flag", go));
-        Set(_menu, "_maxPlayersSlider", _players = Make.Ui<Slider>("Players", go));
-        Set(_menu, "_maxSpectatorsSlider", _spectators = Make.Ui<Slider>("Spectators", go));
-        Set(_menu, "_buildTimeInputField", _buildTime = Make.Ui<TMP_InputField>("Build time", go));
-        Set(_menu, "_spectatorToggle", _spectator = Make.Ui<Toggle>("Spectate", go));
-        Set(_menu, "_raceTypeDropdown", _raceType = Make.Ui<TMP_Dropdown>("Race type", go));
-        Set(_menu, "_speedRecordSelector", _speed = Make.Selector("Speed", go, out _, out _));
-        Set(_menu, "_slalomSelector", _slalom = Make.Selector("Slalom", go, out _, out _slalomNext));
-        Set(_menu, "_manoeuvrabilitySelector", _circuit = Make.Selector("Circuit", go, out _, out _));
-        Set(_menu, "_championshipSelector", _championship = Make.Selector("Championship", go, out _, out _));
-        Set(_menu, "_errorText", _error = Make.Ui<TextMeshProUGUI>("Error", go));
-        Set(_menu, "_startButton", _start = Make.Ui<Button>("Start", go));
-        Set(_menu, "_inventory", Make.Inventory(Make.Flag("Estonia"), Make.Flag("Finland")));
+        _menu = Wired<HostGameMenuController>("Host menu", context.gameObject);
+        GameObject go = _menu.gameObject;
+        _roomCode = Get<TMP_InputField>(_menu, "_roomCodeInputField");
+        _buildTime = Get<TMP_InputField>(_menu, "_buildTimeInputField");
+        _flags = Get<TMP_Dropdown>(_menu, "_flagDropdown");
+        _raceType = Get<TMP_Dropdown>(_menu, "_raceTypeDropdown");
+        _flagImage = Get<Image>(_menu, "_flagImage");
+        _players = Get<Slider>(_menu, "_maxPlayersSlider");
+        _spectators = Get<Slider>(_menu, "_maxSpectatorsSlider");
+        _spectator = Get<Toggle>(_menu, "_spectatorToggle");
+        _start = Get<Button>(_menu, "_startButton");
+        _error = Get<TMP_Text>(_menu, "_errorText");
+        Set(_menu, "_speedRecordSelector", _speed = Selector("Speed", go));
+        Set(_menu, "_slalomSelector", _slalom = Selector("Slalom", go));
+        Set(_menu, "_manoeuvrabilitySelector", _circuit = Selector("Circuit", go));
+        Set(_menu, "_championshipSelector", _championship = Selector("Championship", go));
+        Set(_menu, "_inventory", Inventory(Flag("Estonia"), Flag("Finland")));
         CourseOptions courses = ScriptableObject.CreateInstance<CourseOptions>();
-        courses.speedRecordData.Add(Make.Map("Speed bay", 10, MapWeatherInfo.Sunny, "Speed record"));
-        courses.slalomData.Add(Make.Map("Slalom bay", 10, MapWeatherInfo.Sunny, "Slalom"));
-        courses.slalomData.Add(Make.Map("Slalom river", 6, MapWeatherInfo.CloudLow, "Slalom"));
-        courses.circuitData.Add(Make.Map("Circuit bay", 4, MapWeatherInfo.Sunny, "Manoeuvrability"));
-        courses.championshipData.Add(Make.Map("Championship bay", 8, MapWeatherInfo.Sunny, "Championship setup scene", "Championship"));
+        courses.speedRecordData.Add(Map("Speed bay", 10, MapWeatherInfo.Sunny, "Speed record"));
+        courses.slalomData.Add(Map("Slalom bay", 10, MapWeatherInfo.Sunny, "Slalom"));
+        courses.slalomData.Add(Map("Slalom river", 6, MapWeatherInfo.CloudLow, "Slalom"));
+        courses.circuitData.Add(Map("Circuit bay", 4, MapWeatherInfo.Sunny, "Manoeuvrability"));
+        courses.championshipData.Add(Map("Championship bay", 8, MapWeatherInfo.Sunny, "Championship setup scene", "Championship"));
         Set(_menu, "_courseOptions", courses);
         _raceType.AddOptions(new List<string> { "Speed record", "Slalom", "Manoeuvrability", "Championship", "Energy boat challenge" });
         _players.maxValue = 10;
@@ -69,10 +67,10 @@ public class HostGameMenuTests : GameTest
     }
 
     [Fact]
-    public void HostingASlalomCreatesTheRoomWithTheChosenSettingsAndOpensTheLobby()
+    public void HostingASlalomCreatesTheRoomAndOpensTheLobby()
     {
         Host.Choose(_raceType, 1);
-        Host.Click(_slalomNext);
+        Host.Click(Get<Button>(_slalom, "_nextButton"));
         Host.EndEdit(_roomCode, "HOSTED");
         Host.EndEdit(_buildTime, "600");
         Host.Slide(_players, 8);
@@ -84,11 +82,7 @@ public class HostGameMenuTests : GameTest
         Assert.Equal("HOSTED", PhotonNetwork.CurrentRoom.Name);
         Assert.Equal(new[] { "Slalom" }, (string[])room["Courses"]);
         Assert.Equal(new[] { "Slalom river" }, (string[])room[RoomPropertiesUtility.MAP_KEY]);
-        Assert.Equal(1, room["RaceType"]);
-        Assert.Equal(6, room["MaxPlayers"]);
-        Assert.Equal(2, room["MaxSpectators"]);
-        Assert.Equal((int)PropertyPoolHolder.PoolType.Random, room["Pool"]);
-        Assert.Equal(600, room["BuildTime"]);
+        Assert.Equal((1, 6, 2, (int)PropertyPoolHolder.PoolType.Random, 600), ((int)room["RaceType"], (int)room["MaxPlayers"], (int)room["MaxSpectators"], (int)room["Pool"], (int)room["BuildTime"]));
         Assert.Equal(1, PhotonNetwork.LocalPlayer.GetFlag());
         Assert.True(PhotonNetwork.LocalPlayer.IsPlayer());
 
@@ -97,19 +91,18 @@ public class HostGameMenuTests : GameTest
     }
 
     [Fact]
-    public void TheRaceTypeShowsItsCoursePickersAndTheWholeChallengeTakesAllFour()
+    public void RaceTypeShowsPickersSpectatorHostsAll()
     {
-        Assert.True(_speed.gameObject.activeInHierarchy);
-        Assert.False(_slalom.gameObject.activeInHierarchy);
-
+        System.Func<bool[]> shown = () => new[] { _speed, _slalom, _circuit, _championship }.Select(s => s.gameObject.activeInHierarchy).ToArray();
+        Assert.Equal(new[] { true, false, false, false }, shown());
         Host.Choose(_raceType, 2);
-        Assert.False(_speed.gameObject.activeInHierarchy);
-        Assert.True(_circuit.gameObject.activeInHierarchy);
-
+        Assert.Equal(new[] { false, false, true, false }, shown());
         Host.Choose(_raceType, 4);
-        Assert.True(_speed.gameObject.activeInHierarchy && _slalom.gameObject.activeInHierarchy && _circuit.gameObject.activeInHierarchy && _championship.gameObject.activeInHierarchy);
+        Assert.Equal(new[] { true, true, true, true }, shown());
         Host.EndEdit(_buildTime, "300");
         Host.Slide(_players, 9);
+        Host.Click(_spectator);
+        Assert.False(_flags.interactable || _flagImage.gameObject.activeSelf);
 
         Hashtable room = HostAndReadRoom();
 
@@ -117,22 +110,11 @@ public class HostGameMenuTests : GameTest
         Assert.Equal(new[] { "Speed bay", "Slalom bay", "Circuit bay", "Championship bay" }, (string[])room[RoomPropertiesUtility.MAP_KEY]);
         Assert.Equal(4, room["RaceType"]);
         Assert.Equal(9, room["MaxPlayers"]);
-    }
-
-    [Fact]
-    public void HostingAsASpectatorHidesTheFlagAndJoinsAsSpectator()
-    {
-        Host.EndEdit(_buildTime, "300");
-        Host.Click(_spectator);
-
-        Assert.False(_flags.interactable);
-        Assert.False(_flagImage.gameObject.activeSelf);
-        HostAndReadRoom();
         Assert.True(PhotonNetwork.LocalPlayer.IsSpectator());
     }
 
     [Fact]
-    public void TheBuildTimeMustBeASecondCountUnderAnHour()
+    public void BuildTimeMustBeUnderAnHour()
     {
         Host.EndEdit(_buildTime, "ten");
         Assert.False(_start.interactable);

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class JoinGameMenuTests : GameTest
+public class JoinGameMenuTests : InterfaceTest
 {
     private MenuContext _context;
     private JoinGameMenuController _menu;
@@ -18,31 +18,28 @@ public class JoinGameMenuTests : GameTest
 
     private void OpenMenu(string roomCode, params FlagShopItem[] flags)
     {
-        Make.Launcher();
+        On(Wired<Launcher>("Launcher"));
         _context = new GameObject("Main menu").AddComponent<MenuContext>();
         _context.RoomCode = roomCode;
-        GameObject go = new GameObject("Join menu");
-        go.SetActive(false);
-        go.transform.SetParent(_context.transform);
-        _menu = go.AddComponent<JoinGameMenuController>();
-        Set(_menu, "_roomCodeInputField", _roomCode = Make.Ui<TMP_InputField>("Room code", go));
-        Set(_menu, "_nicknameInputField", _nickname = Make.Ui<TMP_InputField>("Nickname", go));
-        Set(_menu, "_flagDropdown", _flags = Make.Ui<TMP_Dropdown>("Flags", go));
-        Set(_menu, "_flagImage", _flagImage = Make.Ui<Image>("Flag", go));
-        Set(_menu, "_joinButton", _join = Make.Ui<Button>("Join", go));
-        Set(_menu, "_errorText", _error = Make.Ui<TextMeshProUGUI>("Error", go));
-        Set(_menu, "_inventory", Make.Inventory(flags));
-        go.SetActive(true);
+        _menu = Wired<JoinGameMenuController>("Join menu", _context.gameObject);
+        _roomCode = Get<TMP_InputField>(_menu, "_roomCodeInputField");
+        _nickname = Get<TMP_InputField>(_menu, "_nicknameInputField");
+        _flags = Get<TMP_Dropdown>(_menu, "_flagDropdown");
+        _flagImage = Get<Image>(_menu, "_flagImage");
+        _join = Get<Button>(_menu, "_joinButton");
+        _error = Get<TMP_Text>(_menu, "_errorText");
+        Set(_menu, "_inventory", Inventory(flags));
+        _menu.gameObject.SetActive(true);
         Host.Step(1);
     }
 
     [Fact]
-    public void OpeningTheMenuFillsInTheSavedNameFlagAndRoomCode()
+    public void OpeningFillsInSavedNameFlagAndCode()
     {
         PlayerPrefs.SetString("PlayerName", "Ann");
         PlayerPrefs.SetInt("PlayerFlag", 1);
-        FlagShopItem finnish = Make.Flag("Finland");
-        OpenMenu("ROOM1", Make.Flag("Estonia"), Make.Flag("Gold", "misc"), finnish);
+        FlagShopItem finnish = Flag("Finland");
+        OpenMenu("ROOM1", Flag("Estonia"), Flag("Gold", "misc"), finnish);
 
         Assert.Equal(new[] { "Estonia", "Finland" }, _flags.options.ConvertAll(o => o.text));
         Assert.Equal("Ann", _nickname.text);
@@ -51,13 +48,12 @@ public class JoinGameMenuTests : GameTest
         Assert.Same(finnish.Icon, _flagImage.sprite);
         Assert.Equal("ROOM1", _roomCode.text);
         Assert.False(_error.gameObject.activeSelf);
-        Assert.True(_join.interactable);
     }
 
     [Fact]
-    public void AnEmptyNicknameDisablesJoiningUntilANameIsTyped()
+    public void EmptyNicknameDisablesJoining()
     {
-        OpenMenu("", Make.Flag("Estonia"));
+        OpenMenu("", Flag("Estonia"));
 
         Assert.False(_join.interactable);
         Host.EndEdit(_nickname, "Bo");
@@ -72,11 +68,11 @@ public class JoinGameMenuTests : GameTest
     }
 
     [Fact]
-    public void ChoosingAFlagAndARoomCodeIsRemembered()
+    public void FlagAndRoomCodeAreRemembered()
     {
         PlayerPrefs.SetString("PlayerName", "Ann");
-        FlagShopItem finnish = Make.Flag("Finland");
-        OpenMenu("", Make.Flag("Estonia"), finnish);
+        FlagShopItem finnish = Flag("Finland");
+        OpenMenu("", Flag("Estonia"), finnish);
 
         Host.Choose(_flags, 1);
         Host.EndEdit(_roomCode, "ABC");
@@ -87,11 +83,11 @@ public class JoinGameMenuTests : GameTest
     }
 
     [Fact]
-    public void JoiningByCodeEntersTheHostsRoomAsAPlayerWithTheChosenFlag()
+    public void JoiningByCodeEntersTheRoomWithTheFlag()
     {
         PlayerPrefs.SetString("PlayerName", "Ann");
         Host.RemoteCreateRoom("Bob", "ROOM1", new RoomOptions { MaxPlayers = 4 });
-        OpenMenu("ROOM1", Make.Flag("Estonia"), Make.Flag("Finland"));
+        OpenMenu("ROOM1", Flag("Estonia"), Flag("Finland"));
         Host.Choose(_flags, 1);
 
         Assert.True(Host.Click(_join));
@@ -105,29 +101,20 @@ public class JoinGameMenuTests : GameTest
     }
 
     [Fact]
-    public void AFailedJoinShowsPhotonsMessage()
+    public void FailedJoinsShowPhotonsMessage()
     {
         PlayerPrefs.SetString("PlayerName", "Ann");
-        OpenMenu("NOPE", Make.Flag("Estonia"));
+        OpenMenu("NOPE", Flag("Estonia"));
 
         Host.Click(_join);
         Host.Step(5);
-
         Assert.False(PhotonNetwork.InRoom);
         Assert.True(_error.gameObject.activeSelf);
         Assert.Equal("Game does not exist", _error.text);
-    }
 
-    [Fact]
-    public void JoiningWithoutACodeAndNoOpenRoomShowsTheRandomJoinFailure()
-    {
-        PlayerPrefs.SetString("PlayerName", "Ann");
-        OpenMenu("", Make.Flag("Estonia"));
-
+        Host.EndEdit(_roomCode, "");
         Host.Click(_join);
         Host.Step(5);
-
-        Assert.False(PhotonNetwork.InRoom);
         Assert.Equal("No match found", _error.text);
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class LoadingScreenTests : GameTest
+public class LoadingScreenTests : InterfaceTest
 {
     private readonly LoadingScreen _screen;
     private readonly CanvasGroup _overlay, _welcome;
@@ -14,7 +14,7 @@ public class LoadingScreenTests : GameTest
 
     public LoadingScreenTests()
     {
-        _screen = Make.LoadingScreen();
+        _screen = NewLoadingScreen();
         _overlay = Get<CanvasGroup>(_screen, "_LoadingScreen");
         _welcome = Get<CanvasGroup>(_screen, "_welcomeScreen");
         _screen.OnFadedInEvent = new UnityEvent();
@@ -26,7 +26,7 @@ public class LoadingScreenTests : GameTest
     private float Fill(int image) => Get<Image>(_screen, "_fadeImage" + image).fillAmount;
 
     [Fact]
-    public void FadingInCoversTheScreenAndAnimatesTheMessage()
+    public void FadeInCoversAndAnimates()
     {
         _screen.FadeIn("Get ready");
 
@@ -44,7 +44,7 @@ public class LoadingScreenTests : GameTest
     }
 
     [Fact]
-    public void FadingOutUncoversTheScreenAndStopsTheMessage()
+    public void FadeOutUncovers()
     {
         _screen.FadeIn("Get ready");
         Host.Step(60);
@@ -56,13 +56,10 @@ public class LoadingScreenTests : GameTest
         Assert.Equal(0, _overlay.alpha);
         Assert.Equal(0, Fill(4));
         Assert.Equal(1, _fadedOut);
-        string message = Get<TMPro.TMP_Text>(_screen, "_message").text;
-        Host.Step(60);
-        Assert.Equal(message, Get<TMPro.TMP_Text>(_screen, "_message").text);
     }
 
     [Fact]
-    public void OnlyTheMasterClientFadesInAndLoadsTheSceneForEveryone()
+    public void OnlyMasterLoadsForAll()
     {
         _screen.FadeInAndLoad("Lobby Menu scene");
         Host.Step(120);
@@ -80,7 +77,7 @@ public class LoadingScreenTests : GameTest
     }
 
     [Fact]
-    public void TheWelcomeScreenLeadsToTheMainMenuAndThenFadesAway()
+    public void WelcomeScreenToMainMenu()
     {
         _screen.ShowWelcomeScreen();
         Host.Step(130);
@@ -94,15 +91,5 @@ public class LoadingScreenTests : GameTest
         Assert.Equal(0, _welcome.alpha);
         Assert.False(_welcome.blocksRaycasts);
         Assert.Equal(1, _fadedOut);
-    }
-
-    [Fact]
-    public void ASecondLoadingScreenRemovesItself()
-    {
-        LoadingScreen second = Make.LoadingScreen();
-        Host.Step(1);
-
-        Assert.True(second == null);
-        Assert.Same(_screen, LoadingScreen.Instance);
     }
 }

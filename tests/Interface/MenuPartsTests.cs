@@ -5,10 +5,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class MenuPartsTests : GameTest
+public class MenuPartsTests : InterfaceTest
 {
     [Fact]
-    public void ANumberFieldClampsToItsRangeAndClearsWhatIsNotANumber()
+    public void NumberFieldClampsOrClears()
     {
         GameObject go = new GameObject("Players");
         go.SetActive(false);
@@ -28,11 +28,11 @@ public class MenuPartsTests : GameTest
     }
 
     [Fact]
-    public void TheCourseCarouselWrapsAroundAndShowsEachMap()
+    public void CourseCarouselWrapsAndShowsMaps()
     {
-        CourseScrollSelector selector = Make.Selector("Slalom", new GameObject("Menu"), out Button previous, out Button next);
-        MapData bay = Make.Map("Bay", 10, MapWeatherInfo.Sunny, "Slalom");
-        MapData river = Make.Map("River", 6, MapWeatherInfo.CloudHigh, "Slalom");
+        CourseScrollSelector selector = Selector("Slalom", new GameObject("Menu"));
+        MapData bay = Map("Bay", 10, MapWeatherInfo.Sunny, "Slalom");
+        MapData river = Map("River", 6, MapWeatherInfo.CloudHigh, "Slalom");
         List<MapData> picked = new List<MapData>();
         selector.OnCourseSelected = new UnityEngine.Events.UnityEvent<MapData>();
         selector.OnCourseSelected.AddListener(picked.Add);
@@ -40,7 +40,7 @@ public class MenuPartsTests : GameTest
         Image weather = Get<Image>(selector, "_weatherImage");
         DottedSlider dots = Get<DottedSlider>(selector, "_indexerSlider");
 
-        Host.Click(previous);
+        Host.Click(Get<Button>(selector, "_previousButton"));
 
         Assert.Same(river, selector.GetSelected());
         Assert.Same(river.MapSprite, Get<Image>(selector, "_mapImage").sprite);
@@ -50,7 +50,7 @@ public class MenuPartsTests : GameTest
         Assert.Equal(Color.white, dots.transform.GetChild(1).GetComponent<Image>().color);
         Assert.NotEqual(Color.white, dots.transform.GetChild(0).GetComponent<Image>().color);
 
-        Host.Click(next);
+        Host.Click(Get<Button>(selector, "_nextButton"));
 
         Assert.Same(bay, selector.GetSelected());
         Assert.Same(Get<Sprite>(selector, "_sunnySprite"), weather.sprite);
@@ -60,22 +60,15 @@ public class MenuPartsTests : GameTest
     }
 
     [Fact]
-    public void OpeningTheHostMenuPresetsTheChampionshipCourses()
+    public void HostMenuPresetsChampionship()
     {
-        Launcher launcher = Make.Launcher();
-        GameObject menu = new GameObject("Main menu");
-        menu.SetActive(false);
-        Set(menu.AddComponent<MainMenu>(), "_launcher", launcher);
-        GameObject go = new GameObject("Host menu");
-        go.SetActive(false);
-        HostGameMenu hostMenu = go.AddComponent<HostGameMenu>();
-        Button championship = Make.Ui<Button>("Championship", go), single = Make.Ui<Button>("Single", go);
+        Launcher launcher = On(Wired<Launcher>("Launcher"));
+        MainMenu menu = Set(Wired<MainMenu>("Main menu"), "_launcher", launcher);
+        HostGameMenu hostMenu = Set(Wired<HostGameMenu>("Host menu"), "_mainMenu", menu);
+        Button championship = Get<Button>(hostMenu, "_championshipButton"), single = Get<Button>(hostMenu, "_singleRaceButton");
         single.interactable = false;
-        Set(hostMenu, "_championshipButton", championship);
-        Set(hostMenu, "_singleRaceButton", single);
-        Set(hostMenu, "_mainMenu", menu.GetComponent<MainMenu>());
 
-        go.SetActive(true);
+        On(hostMenu);
 
         Assert.Equal(new[] { "Speed record", "Manoeuvrability", "Slalom", "Championship setup scene", "Championship" }, Get<string[]>(launcher, "_courses"));
         Assert.False(championship.interactable);
@@ -83,31 +76,23 @@ public class MenuPartsTests : GameTest
     }
 
     [Fact]
-    public void TheVersionIsShownWithAV()
+    public void VersionIsShown()
     {
         Host.ApplicationVersion = "1.4.2";
-        GameObject go = new GameObject("Version");
-        go.SetActive(false);
-        Set(go.AddComponent<GameVersionDisplay>(), "_versionText", go.AddComponent<TextMeshProUGUI>());
-        go.SetActive(true);
+        GameVersionDisplay display = On(Wired<GameVersionDisplay>("Version"));
 
         Host.Step(1);
 
-        Assert.Equal("v1.4.2", go.GetComponent<TMP_Text>().text);
+        Assert.Equal("v1.4.2", Get<TMP_Text>(display, "_versionText").text);
     }
 
     [Fact]
-    public void ADropdownWindowOpensAndClosesWithItsToggle()
+    public void DropdownWindowFollowsToggle()
     {
-        GameObject go = new GameObject("Window");
-        go.SetActive(false);
-        Toggle toggle = go.AddComponent<Toggle>();
-        DropdownWindow window = go.AddComponent<DropdownWindow>();
-        GameObject open = new GameObject("Open"), closed = new GameObject("Closed"), content = new GameObject("Content");
-        Set(window, "_openGraphics", open);
-        Set(window, "_closedGraphics", closed);
-        Set(window, "_children", new[] { content });
-        go.SetActive(true);
+        GameObject content = new GameObject("Content");
+        DropdownWindow window = On(Set(Wired<DropdownWindow>("Window"), "_children", new[] { content }));
+        GameObject open = Get<GameObject>(window, "_openGraphics"), closed = Get<GameObject>(window, "_closedGraphics");
+        Toggle toggle = window.GetComponent<Toggle>();
         Host.Step(1);
 
         Host.Click(toggle);
@@ -120,7 +105,7 @@ public class MenuPartsTests : GameTest
     }
 
     [Fact]
-    public void AGameObjectLastsUntilTheGameReturnsToTheFrontEndScenes()
+    public void KeptUntilBackToFrontEnd()
     {
         GameObject tracker = new GameObject("Result tracker");
         tracker.AddComponent<DestroyAfterGameOver>();
@@ -136,7 +121,7 @@ public class MenuPartsTests : GameTest
     }
 
     [Fact]
-    public void DeveloperOnlyObjectsRemoveThemselves()
+    public void DevOnlyObjectsGo()
     {
         GameObject go = new GameObject("Debug panel");
         go.AddComponent<DevOnlyObject>();

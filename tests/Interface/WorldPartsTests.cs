@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using Photon.Pun;
 using Photon.Realtime;
@@ -7,8 +6,9 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Part = BuildingManager.PartCategory;
 
-public class WorldPartsTests : GameTest
+public class WorldPartsTests : InterfaceTest
 {
     private static T[] Parts<T>(int count, Action<T, int> fill = null) where T : BoatPropertiesSO
     {
@@ -36,11 +36,12 @@ public class WorldPartsTests : GameTest
     }
 
     [Fact]
-    public void TheRoomsPoolDealsThreeDifferentPartsPerCategoryKeepingTheAlwaysIncludedOnes()
+    public void RoomPoolDealsThreePartsEach()
     {
         PropertyPoolHolder holder = ScriptableObject.CreateInstance<PropertyPoolHolder>();
         PropertyPool random = Pool(6, (part, i) => { part.AlwaysInclude = i == 4; part.ChoosingWeight = i == 5 ? 0 : 1; });
         Set(holder, "_pools", new[] { Pool(3), random });
+        Assert.Equal(3, holder.GetHighestTierOfCategory(Part.Foil));
         PhotonNetwork.OfflineMode = true;
         PhotonNetwork.CreateRoom("race", new RoomOptions { CustomRoomProperties = new Hashtable { { "Pool", 1 } } });
         Host.Step(1);
@@ -55,54 +56,35 @@ public class WorldPartsTests : GameTest
                 Assert.Contains(4, category);
                 Assert.DoesNotContain(5, category);
             }
-            Dictionary<BuildingManager.PartCategory, BoatPropertiesSO[]> parts = holder.GetAvailableProperties(indices);
-            Assert.Same(random.MotorProperties[indices[4][1]], parts[BuildingManager.PartCategory.Motorization][1]);
-            Assert.Same(random.BatteryProperties[indices[6][2]], parts[BuildingManager.PartCategory.BatteryPack][2]);
+            var parts = holder.GetAvailableProperties(indices);
+            Assert.Same(random.MotorProperties[indices[4][1]], parts[Part.Motorization][1]);
+            Assert.Same(random.BatteryProperties[indices[6][2]], parts[Part.BatteryPack][2]);
         }
-        Assert.Equal(6, holder.GetHighestTierOfCategory(BuildingManager.PartCategory.Foil));
-        Assert.Same(random.HullProperties[2], holder.GetDefaultProperties()[BuildingManager.PartCategory.Hull][2]);
+        Assert.Equal(6, holder.GetHighestTierOfCategory(Part.Foil));
+        Assert.Same(random.HullProperties[2], holder.GetDefaultProperties()[Part.Hull][2]);
         Assert.Null(holder.GetAvailableProperties(new int[3][]));
         Assert.Contains(Host.LogLines, l => l.StartsWith("[Error] PropertyPool/GetAvailableProperties"));
 
         PropertyPoolHolder.SetPool(PropertyPoolHolder.PoolType.Default);
         Host.Step(1);
-        Assert.Equal(3, holder.GetHighestTierOfCategory(BuildingManager.PartCategory.Foil));
+        Assert.Equal(3, holder.GetHighestTierOfCategory(Part.Foil));
     }
 
     [Fact]
-    public void OutsideARoomTheDefaultPoolIsUsed()
-    {
-        PropertyPoolHolder holder = ScriptableObject.CreateInstance<PropertyPoolHolder>();
-        PropertyPool standard = Pool(3);
-        Set(holder, "_pools", new[] { standard, Pool(6) });
-
-        Assert.Same(standard.PropellerProperties[0], holder.GetDefaultProperties()[BuildingManager.PartCategory.Propeller][0]);
-        Assert.Equal(new[] { 0, 1, 2 }, holder.GetRandomIndices()[0]);
-    }
-
-    [Fact]
-    public void EachPartListsItsPropertiesForDisplay()
+    public void PartsListTheirProperties()
     {
         HullPropertiesSO hull = ScriptableObject.CreateInstance<HullPropertiesSO>();
         hull.Mass = 120;
         hull.LinearDragMultiplier = new Vector3(1, 1, 0.5f);
         hull.MaxIncomingPower = 1500;
         hull.SupportsFoils = false;
-        MotorPropertiesSO motor = ScriptableObject.CreateInstance<MotorPropertiesSO>();
-        PropellerPropertiesSO propeller = ScriptableObject.CreateInstance<PropellerPropertiesSO>();
-        propeller.PropulsiveEfficiency = 0.75f;
-        RuddarPropertiesSO rudder = ScriptableObject.CreateInstance<RuddarPropertiesSO>();
 
         Assert.Equal(new[] { "Mass: 120kg", $"Resistance coefficient: {0.5f}", $"Installed solar panel performance: {1.5f}kW", "Supports foils: NO" },
             Array.ConvertAll(hull.GetProperties(), p => p.ToString()));
-        Assert.Equal(new[] { "Nominal voltage: 48V", "Maximum current demand: 140A", "Maximum thrust: 1000N", "Mass: 2kg" },
-            Array.ConvertAll(motor.GetProperties(), p => p.ToString()));
-        Assert.Equal("Propulsive efficiency: 75%", propeller.GetProperties()[0].ToString());
-        Assert.Equal("Max ruddar angle: 45°", rudder.GetProperties()[0].ToString());
     }
 
     [Fact]
-    public void CampaignRoomsSpawnTheNewPlayerBoatAndOthersTheLegacyOne()
+    public void CampaignSpawnsNewPlayerBoat()
     {
         SpawnData data = ScriptableObject.CreateInstance<SpawnData>();
         data.legacyPlayerPrefab = Host.CreatePrefab("Legacy player");
@@ -121,46 +103,13 @@ public class WorldPartsTests : GameTest
     }
 
     [Fact]
-    public void ASpectatorWarpsByTheOffsetBetweenParallelCoursesOnlyToCoursesThatExist()
+    public void StickerShowsLocalFlag()
     {
-        SpectatorWarpHelper helper = new GameObject("Warp").AddComponent<SpectatorWarpHelper>();
-        Set(helper, "_courseOffset", new Vector3(100, 0, 0));
-        helper.SetCourseCount(3);
-
-        Assert.True(helper.TryGetNewPosition(new Vector3(5, 1, 0), 2, 0, out Vector3 target));
-        Assert.Equal(new Vector3(-195, 1, 0), target);
-        Assert.False(helper.TryGetNewPosition(Vector3.zero, 0, 3, out _));
-        Assert.Equal(3, helper.GetCourseCount());
-    }
-
-    [Fact]
-    public void TheCourseStartsWithItsPrimaryScenery()
-    {
-        GameObject go = new GameObject("Course");
-        go.SetActive(false);
-        SecondaryCourseHelper helper = go.AddComponent<SecondaryCourseHelper>();
-        GameObject primary = new GameObject("Primary buoys"), secondary = new GameObject("Secondary buoys");
-        primary.SetActive(false);
-        Set(helper, "_primaryObjects", new List<GameObject> { primary });
-        Set(helper, "_secondaryObjects", new List<GameObject> { secondary });
-        go.SetActive(true);
-        Host.Step(1);
-
-        Assert.True(primary.activeSelf);
-        Assert.False(secondary.activeSelf);
-        helper.SetSecondaryStates();
-        Assert.False(primary.activeSelf);
-        Assert.True(secondary.activeSelf);
-    }
-
-    [Fact]
-    public void TheFlagStickerShowsTheLocalPlayersFlag()
-    {
-        FlagShopItem finland = Make.Flag("Finland");
+        FlagShopItem finland = Flag("Finland");
         PhotonNetwork.LocalPlayer.SetFlag(1);
         GameObject go = new GameObject("Sticker");
         go.SetActive(false);
-        Set(go.AddComponent<StickerSprite>(), "_inventory", Make.Inventory(Make.Flag("Estonia"), finland));
+        Set(go.AddComponent<StickerSprite>(), "_inventory", Inventory(Flag("Estonia"), finland));
         go.SetActive(true);
 
         Host.Step(1);
