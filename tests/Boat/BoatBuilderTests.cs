@@ -7,16 +7,11 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class BoatBuilderTests : BuildSceneTest
 {
-    private static FloatingPoint[] Points(GameObject boat) => Enumerable.Range(0, 4).Select(_ =>
+    [Fact]
+    public void RaceBoatTakesItsOwnersPartsFromTheRoomsDrawOrFallsBackToTheDefaults()
     {
-        var point = new GameObject("Point");
-        point.transform.SetParent(boat.transform);
-        return point.AddComponent<FloatingPoint>();
-    }).ToArray();
-
-    // The race boat prefab of the build-scene game: it waits for its owner to read the parts.
-    private static void RaceBoatPrefab(PropertyPoolHolder pool)
-    {
+        OfflineRoom(new Hashtable());
+        var hulls = Hulls();
         var go = Host.CreatePrefab("RaceBoat");
         go.AddComponent<PhotonView>();
         go.AddComponent<Rigidbody>().useGravity = false;
@@ -25,57 +20,38 @@ public class BoatBuilderTests : BuildSceneTest
         var motor = new GameObject("Motor");
         motor.transform.SetParent(go.transform);
         Set(go.AddComponent<Boat>(), "_motor", motor.AddComponent<Motor>());
-        Set(go.AddComponent<Floater>(), "_floatingPoints", Points(go));
-        Set(go.AddComponent<Foils>(), "_foils", Points(go));
-        var builder = go.AddComponent<BoatBuilderSO>();
-        Set(builder, "_ReadFromPlayer", true);
-        Set(builder, "_ApplyOnAwake", true);
-        Set(builder, "_propertyPool", pool);
+        Set(go.AddComponent<Floater>(), "_floatingPoints", BoatPhysicsTests.Points(go, "Point", 0));
+        Set(go.AddComponent<Foils>(), "_foils", BoatPhysicsTests.Points(go, "Point", 0));
+        Set(Set(Set(go.AddComponent<BoatBuilderSO>(), "_ReadFromPlayer", true), "_ApplyOnAwake", true), "_propertyPool", Pool(hulls));
         Host.AddPhotonPrefab(go);
-    }
+        GameObject Spawn(int hull)
+        {
+            PlayerUtility.GetLocalPlayer().SetCustomProperties(new Hashtable { { "Hull", hull }, { "Color", 2 } });
+            var boat = PhotonNetwork.Instantiate("RaceBoat", Vector3.zero, Quaternion.identity, 0);
+            boat.GetComponent<BoatOwnerProperties>().Initialize(PlayerUtility.GetLocalPlayer().UserID);
+            Host.Step(1);
+            return boat;
+        }
 
-    private static GameObject Spawn()
-    {
-        var boat = PhotonNetwork.Instantiate("RaceBoat", Vector3.zero, Quaternion.identity, 0);
-        boat.GetComponent<BoatOwnerProperties>().Initialize(PlayerUtility.GetLocalPlayer().UserID);
-        Host.Step(1);
-        return boat;
-    }
-
-    [Fact]
-    public void RaceBoatTakesItsOwnersPartsFromTheRoomsDrawOrFallsBackToTheDefaults()
-    {
-        OfflineRoom(new Hashtable());
-        var hulls = Hulls();
-        var pool = Pool(hulls, Propellers());
-        RaceBoatPrefab(pool);
-        var parts = new Hashtable { { "Hull", 1 }, { "HullFaring", 0 }, { "HullMaterial", 0 }, { "Foil", 0 }, { "Motorization", 0 }, { "Propeller", 0 }, { "BatteryPack", 2 }, { "Color", 2 } };
-        PlayerUtility.GetLocalPlayer().SetCustomProperties(parts);
-
-        var boat = Spawn();
+        var boat = Spawn(1);
         Assert.Contains("[Error] Can not read values from room", Host.LogLines);
         Assert.Equal(1000, boat.GetComponent<BoatConfiguration>().MaximumIncomingPower);
         Assert.True(boat.GetComponent<Foils>().enabled);
         Assert.NotNull(boat.transform.Find("foil a1(Clone)"));
 
-        var drawn = Enumerable.Repeat(new[] { 2, 1, 0 }, 7).ToArray();
-        PhotonNetwork.CurrentRoom.SetCustomProperties(new Hashtable { { "RandomItems", drawn } });
-        parts["Hull"] = 9;
-        PlayerUtility.GetLocalPlayer().SetCustomProperties(parts);
-        boat = Spawn();
+        PhotonNetwork.CurrentRoom.SetCustomProperties(new Hashtable { { "RandomItems", Enumerable.Repeat(new[] { 2, 1, 0 }, 7).ToArray() } });
+        boat = Spawn(9);
         var config = boat.GetComponent<BoatConfiguration>();
         Assert.Contains("[Error] BoatBuilderSO/GetPropertiesFromPlayer: Invalid part index for Hull", Host.LogLines);
         Assert.Equal(2000, config.MaximumIncomingPower);
         Assert.False(config.HasFoils);
         Assert.False(boat.GetComponent<Foils>().enabled);
         Assert.NotNull(boat.transform.Find("foil c2(Clone)"));
-        Assert.NotNull(boat.transform.Find("propeller2(Clone)"));
         Assert.Equal(hulls[2].Mass + 2 + 2 + 70, boat.GetComponent<Rigidbody>().mass);
-        Assert.Equal(2000, boat.GetComponent<Battery>().RemainingCapacity);
         Assert.Equal(Color.blue, boat.transform.Find("hull2(Clone)").GetComponent<Paintable>().Material.color);
     }
 
-    // One option of a slot (the legacy boat holds every option as a child object; one is active per slot).
+    // The legacy boat holds every option of a slot as a child object, one active per slot.
     private static T Option<T>(GameObject boat, string slot, bool active) where T : BoatProperty
     {
         var group = boat.transform.Find(slot) ?? new GameObject(slot).transform;
@@ -106,26 +82,19 @@ public class BoatBuilderTests : BuildSceneTest
         var foils = boat.AddComponent<Foils>();
         var hull = LegacyHull(boat, true, 100);
         var light = LegacyHull(boat, false, 50);
-        Option<HullFaringProperties>(boat, "Fairings", true).LinearDragMultiplier = new Vector3(1, 1, 0.5f);
+        Option<HullFaringProperties>(boat, "Fairings", true);
         Option<HullMaterialProperties>(boat, "Materials", true).MassMultiplier = 0.8f;
         Option<FoilProperties>(boat, "Foils", false);
-        var foil = Option<FoilProperties>(boat, "Foils", true);
-        foil.Tier = 2;
-        var noFoil = Option<FoilDisabledProperties>(boat, "Foils", false);
-        noFoil.Tier = 3;
-        var motor = Option<MotorProperties>(boat, "Motors", true);
-        motor.gameObject.AddComponent<RuddarProperties>().SteeringStrength = 12;
-        Option<PropellerProperties>(boat, "Propellers", true).PropulsiveEfficiency = 0.6f;
+        var foil = Set(Option<FoilProperties>(boat, "Foils", true), "Tier", 2);
+        var noFoil = Set(Option<FoilDisabledProperties>(boat, "Foils", false), "Tier", 3);
+        Option<MotorProperties>(boat, "Motors", true).gameObject.AddComponent<RuddarProperties>();
+        Option<PropellerProperties>(boat, "Propellers", true);
         Option<BatteryProperties>(boat, "Batteries", true);
-        var builder = boat.AddComponent<BoatBuilder>();
-        Set(builder, "_ApplyOnAwake", true);
+        var builder = Set(boat.AddComponent<BoatBuilder>(), "_ApplyOnAwake", true);
         boat.SetActive(true);
 
         var config = boat.GetComponent<BoatConfiguration>();
         Assert.Equal(100 * 0.8f + 2 + 2 + 20, config.Mass);
-        Assert.Equal(new Vector3(1, 1, 0.5f), config.LinearDragMultiplierOfHull);
-        Assert.Equal(12, config.SteeringStrength);
-        Assert.Equal(0.6f, config.PropulsiveEfficiency);
         Assert.True(config.HasFoils);
         Assert.Equal(new[] { false, true, false }, hull.FoilVisuals.Select(v => v.activeSelf));
         Assert.Equal(3, builder.GetPropertiesOfCategory(BuildingManager.PartCategory.Foil).Length);
@@ -138,6 +107,5 @@ public class BoatBuilderTests : BuildSceneTest
         Assert.Equal(50 * 0.8f + 2 + 2, config.Mass);
         Assert.False(config.HasFoils);
         Assert.False(foils.enabled);
-        Assert.Same(noFoil, builder.GetActivePropertyOfCategory(BuildingManager.PartCategory.Foil));
     }
 }

@@ -47,7 +47,7 @@ public class BoatPhysicsTests : GameTest
         return boat;
     }
 
-    private static FloatingPoint[] Points(GameObject boat, string name, float y)
+    internal static FloatingPoint[] Points(GameObject boat, string name, float y)
     {
         var points = new FloatingPoint[4];
         for (int i = 0; i < 4; i++)

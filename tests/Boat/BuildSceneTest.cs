@@ -5,15 +5,15 @@ using TMPro;
 using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-/// <summary>The build scene as its scene file holds it: an offline room, the part pool, the info card and the BuildingManagerSO.</summary>
+// The scene objects of the build and shop tests, as the scene files hold them.
 public abstract class BuildSceneTest : GameTest
 {
     protected InfoCard Card;
     protected PlayerSynchronizer Sync;
 
-    protected static T Make<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
+    internal static T Make<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
 
-    /// <summary>Three parts of a category, tiers 1..3, prices 300, 200, 100.</summary>
+    // Three parts of a category: tiers 1..3, prices 300, 200, 100.
     protected static T[] Parts<T>(System.Action<T, int> setup = null) where T : BoatPropertiesSO
     {
         return Enumerable.Range(0, 3).Select(i =>
@@ -28,13 +28,11 @@ public abstract class BuildSceneTest : GameTest
         }).ToArray();
     }
 
-    protected static readonly Color[] Colors = { Color.red, Color.green, Color.blue };
-
-    /// <summary>Hulls with their visuals (a paintable body), one foil visual per foil tier, four points; hull 0 takes no foils.</summary>
+    // Hulls with a paintable visual, a foil visual per foil tier and four points; hull 0 takes no foils.
     protected static HullPropertiesSO[] Hulls()
     {
         var colors = ScriptableObject.CreateInstance<ColorCollection>();
-        colors.Options = Colors;
+        colors.Options = new[] { Color.red, Color.green, Color.blue };
         var corners = new[] { new Vector3(-1, 0, -2), new Vector3(1, 0, -2), new Vector3(-1, 0, 2), new Vector3(1, 0, 2) };
         return Parts<HullPropertiesSO>((h, i) =>
         {
@@ -49,17 +47,15 @@ public abstract class BuildSceneTest : GameTest
         });
     }
 
-    protected static PropellerPropertiesSO[] Propellers() => Parts<PropellerPropertiesSO>((p, i) => p.Visual = Host.CreatePrefab("propeller" + i));
-
-    protected static PropertyPoolHolder Pool(HullPropertiesSO[] hulls = null, PropellerPropertiesSO[] propellers = null)
+    protected static PropertyPoolHolder Pool(HullPropertiesSO[] hulls = null)
     {
         var pool = ScriptableObject.CreateInstance<PropertyPool>();
-        pool.HullProperties = hulls ?? Parts<HullPropertiesSO>();
+        pool.HullProperties = hulls ?? Hulls();
         pool.HullFairingProperties = Parts<HullFairingPropertiesSO>();
         pool.HullMaterialProperties = Parts<HullMaterialPropertiesSO>();
         pool.FoilProperties = Parts<FoilPropertiesSO>((f, i) => f.Mass = i == 2 ? 0 : 10);
         pool.MotorProperties = Parts<MotorPropertiesSO>();
-        pool.PropellerProperties = propellers ?? Parts<PropellerPropertiesSO>();
+        pool.PropellerProperties = Parts<PropellerPropertiesSO>((p, i) => p.Visual = Host.CreatePrefab("propeller" + i));
         pool.BatteryProperties = Parts<BatteryPropertiesSO>();
         return Set(ScriptableObject.CreateInstance<PropertyPoolHolder>(), "_pools", new[] { pool });
     }
@@ -69,18 +65,16 @@ public abstract class BuildSceneTest : GameTest
         var root = new GameObject("Loading screen");
         root.SetActive(false);
         var screen = root.AddComponent<LoadingScreen>();
-        Set(screen, "_LoadingScreen", Make<CanvasGroup>("Overlay"));
-        Set(screen, "_welcomeScreen", Make<CanvasGroup>("Welcome"));
-        Set(screen, "_message", Make<TextMeshProUGUI>("Message"));
-        Set(screen, "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>());
+        Set(Set(screen, "_LoadingScreen", Make<CanvasGroup>("Overlay")), "_welcomeScreen", Make<CanvasGroup>("Welcome"));
+        Set(Set(screen, "_message", Make<TextMeshProUGUI>("Message")), "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>());
         for (int i = 0; i < 5; i++)
         {
-            Set(screen, "_fadeImage" + i, Make<UnityEngine.UI.Image>("Fade" + i));
+            Set(screen, "_fadeImage" + i, Make<UnityEngine.UI.Image>("Fade"));
         }
         root.SetActive(true);
     }
 
-    protected static void OfflineRoom(Hashtable properties)
+    internal static void OfflineRoom(Hashtable properties)
     {
         PhotonNetwork.OfflineMode = true;
         PhotonNetwork.CreateRoom("Offline", new Photon.Realtime.RoomOptions { CustomRoomProperties = properties });
@@ -89,7 +83,7 @@ public abstract class BuildSceneTest : GameTest
         Make<PlayerUtility>("Players");
     }
 
-    /// <summary>Opens the build scene in the offline room; setup sets the manager's other fields before it wakes.</summary>
+    // The build scene; setup sets the manager's other fields before it wakes.
     protected BuildingManagerSO OpenBuildScene(PropertyPoolHolder pool, System.Action<BuildingManagerSO> setup = null)
     {
         var card = new GameObject("InfoCard");
@@ -115,10 +109,8 @@ public abstract class BuildSceneTest : GameTest
         go.SetActive(false);
         var manager = go.AddComponent<BuildingManagerSO>();
         Set(manager, "_budgetDisplay", Make<TextMeshProUGUI>("Budget"));
-        Set(manager, "_playerMenu", new GameObject("PlayerMenu"));
-        Set(manager, "_spectatorMenu", new GameObject("SpectatorMenu"));
-        Set(manager, "_buildPlayerPrefab", prefab);
-        Set(manager, "_propertyPool", pool);
+        Set(Set(manager, "_playerMenu", new GameObject("PlayerMenu")), "_spectatorMenu", new GameObject("SpectatorMenu"));
+        Set(Set(manager, "_buildPlayerPrefab", prefab), "_propertyPool", pool);
         setup?.Invoke(manager);
         go.SetActive(true);
         return manager;

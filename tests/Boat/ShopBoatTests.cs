@@ -19,18 +19,6 @@ public class ShopBoatTests : GameTest
         return new[] { new Vector3(-1, y, -2), new Vector3(1, y, -2), new Vector3(-1, y, 2), new Vector3(1, y, 2) };
     }
 
-    private static FloatingPoint[] Points(GameObject boat)
-    {
-        var points = new FloatingPoint[4];
-        for (int i = 0; i < 4; i++)
-        {
-            var point = new GameObject("Point");
-            point.transform.SetParent(boat.transform);
-            points[i] = point.AddComponent<FloatingPoint>();
-        }
-        return points;
-    }
-
     // An inventory with one hull (its visual holds the paintable body and the flag sticker) and its parts.
     internal static ShopInventory Inventory(out BoatData boat)
     {
@@ -112,8 +100,8 @@ public class ShopBoatTests : GameTest
         motorObject.transform.SetParent(go.transform);
         var boat = go.AddComponent<Boat>();
         Set(boat, "_motor", motorObject.AddComponent<Motor>());
-        Set(go.AddComponent<Floater>(), "_floatingPoints", Points(go));
-        Set(go.AddComponent<Foils>(), "_foils", Points(go));
+        Set(go.AddComponent<Floater>(), "_floatingPoints", BoatPhysicsTests.Points(go, "Float", 0));
+        Set(go.AddComponent<Foils>(), "_foils", BoatPhysicsTests.Points(go, "Foil", 0));
         go.AddComponent<ShopPreview>();
         var builder = go.AddComponent<ShopBoatBuilder>();
         Set(builder, "_inventory", inventory);
@@ -154,29 +142,8 @@ public class ShopBoatTests : GameTest
     [Fact]
     public void ShopSavesTheConfirmedItemAndANewBoatOfTheSameHull()
     {
-        PhotonNetwork.OfflineMode = true;
-        PhotonNetwork.CreateRoom("Offline", new Photon.Realtime.RoomOptions
-        {
-            CustomRoomProperties = new ExitGames.Client.Photon.Hashtable { { "Courses", new[] { "Slalom" } }, { "CourseNr", 0 } },
-        });
-        Host.Step(1);
-        var inventory = Inventory(out BoatData data);
-        var saves = new GameObject("Saves").AddComponent<SaveManager>();
-        saves.SaveBoat(data);
-        saves.SaveSelectedBoatIndex(1);
-        var builder = NewBoat(inventory).GetComponent<ShopBoatBuilder>();
-        var shop = new GameObject("Shop");
-        shop.SetActive(false);
-        var manager = shop.AddComponent<ShopManager>();
-        Set(manager, "_inventory", inventory);
-        Set(manager, "_boatBuilder", builder);
-        Set(manager, "_timer", new GameObject("Timer"));
-        Set(manager, "_newBoatVisual", new GameObject("NewBoat"));
-        foreach (var button in new[] { "_readyButton", "_notReadyButton", "_mapButton", "_menuButton" })
-        {
-            Set(manager, button, new GameObject(button).AddComponent<UnityEngine.UI.Button>());
-        }
-        shop.SetActive(true);
+        var manager = ShopPanelTests.OpenShop(out ShopInventory inventory, out ShopBoatBuilder builder);
+        var saves = SaveManager.Instance;
         Host.Step(1);
         Assert.True(Get<UnityEngine.UI.Button>(manager, "_readyButton").gameObject.activeSelf);
         Assert.False(Get<UnityEngine.UI.Button>(manager, "_mapButton").gameObject.activeSelf);
@@ -186,6 +153,7 @@ public class ShopBoatTests : GameTest
         builder.UpdateSingleItem(noFoil);
         manager.ConfirmItem(ShopItemCategory.Foil, noFoil);
         Assert.False(builder.GetComponent<BoatConfiguration>().HasFoils);
+        Assert.False(builder.GetComponent<Foils>().enabled);
         Assert.False(builder.transform.Find("foil").gameObject.activeSelf);
         Assert.Contains("\"Foil\":\"nofoil\"", PlayerPrefs.GetString(SaveManager.SAVE_DATA_KEY));
 

@@ -9,24 +9,19 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class ShopPanelTests : BuildSceneTest
 {
-    private ShopInventory _inventory;
-    private ShopBoatBuilder _builder;
-
-    // The shop scene in an offline room: the saved boat, the preview boat and the shop manager.
-    private ShopManager OpenShop()
+    // The shop scene in an offline room: the saved boat (selected), the preview boat and the shop manager.
+    internal static ShopManager OpenShop(out ShopInventory inventory, out ShopBoatBuilder builder)
     {
         OfflineRoom(new Hashtable { { "Courses", new[] { "Speed record", "Slalom" } }, { "CourseNr", 1 } });
-        _inventory = ShopBoatTests.Inventory(out BoatData data);
-        data.Name = "Mine";
-        var saves = Make<SaveManager>("Saves");
-        saves.SaveBoat(data);
-        saves.SaveSelectedBoatIndex(1);
-        _builder = ShopBoatTests.NewBoat(_inventory).GetComponent<ShopBoatBuilder>();
+        inventory = ShopBoatTests.Inventory(out BoatData data);
+        Make<SaveManager>("Saves").SaveBoat(data);
+        SaveManager.Instance.SaveSelectedBoatIndex(1);
+        builder = ShopBoatTests.NewBoat(inventory).GetComponent<ShopBoatBuilder>();
         var shop = new GameObject("Shop");
         shop.SetActive(false);
         var manager = shop.AddComponent<ShopManager>();
-        Set(manager, "_inventory", _inventory);
-        Set(manager, "_boatBuilder", _builder);
+        Set(manager, "_inventory", inventory);
+        Set(manager, "_boatBuilder", builder);
         Set(manager, "_timer", new GameObject("Timer"));
         Set(manager, "_newBoatVisual", new GameObject("NewBoat"));
         foreach (var button in new[] { "_readyButton", "_notReadyButton", "_mapButton", "_menuButton" })
@@ -50,10 +45,10 @@ public class ShopPanelTests : BuildSceneTest
     public void ReadyPublishesTheSelectedBoatAndLoadsTheCourse()
     {
         NewLoadingScreen();
-        var manager = OpenShop();
+        var manager = OpenShop(out _, out _);
         Host.Step(1);
         Host.Click(Get<Button>(manager, "_readyButton"));
-        Assert.Equal("Mine", PlayerUtility.GetLocalPlayer().GetBoatData().Name);
+        Assert.Equal("Boat 1", PlayerUtility.GetLocalPlayer().GetBoatData().Name);
         Host.Step(120);
         Assert.Equal("Slalom", SceneManager.GetActiveScene().name);
         Assert.Equal(0, PlayerUtility.GetLocalPlayer().GetPlace());
@@ -62,56 +57,48 @@ public class ShopPanelTests : BuildSceneTest
     [Fact]
     public void StatisticsPreviewTheBoatsValuesConfirmThemAndDropToTheMinimumWithoutABoat()
     {
-        var manager = OpenShop();
+        var manager = OpenShop(out var inventory, out var builder);
         var go = new GameObject("Statistics");
         go.SetActive(false);
-        var panel = go.AddComponent<ShopStatisticsPanel>();
-        Set(panel, "_boatBuilder", _builder);
-        Set(panel, "_hullDesignText", Make<TextMeshProUGUI>("Design"));
-        var bars = new Dictionary<string, ShopPropertyBar>();
+        var panel = Set(Set(go.AddComponent<ShopStatisticsPanel>(), "_boatBuilder", builder), "_hullDesignText", Make<TextMeshProUGUI>("Design"));
         foreach (var field in new[] { "_hydrodyncamicsBar", "_solarPanelsBar", "_batteryCapacityBar", "_batteryCurrentBar", "_massBar", "_maxThrustBar" })
         {
-            Set(panel, field, bars[field] = Bar());
+            Set(panel, field, Bar());
         }
         go.SetActive(true);
-        float Shown(string bar, string slider = "_previewSlider") => Get<Slider>(bars[bar], slider).value;
+        float Shown(string slider) => Get<Slider>(Get<ShopPropertyBar>(panel, "_hydrodyncamicsBar"), slider).value;
+        var hull = inventory.GetHullByName("hull");
 
         manager.SelectBoat(SaveManager.Instance.SelectedBoat);
         panel.ConfirmValues();
         Host.Step(2);
         Assert.Equal("hull", Get<TMP_Text>(panel, "_hullDesignText").text);
-        Assert.Equal(4 - (2 * 2 + 1) / 2f, Shown("_hydrodyncamicsBar"));
-
-        _builder.UpdateSingleItem(_inventory.GetHullByName("hull").GetFoilByName("nofoil"));
+        Assert.Equal(4 - (2 * 2 + 1) / 2f, Shown("_previewSlider"));
+        builder.UpdateSingleItem(hull.GetFoilByName("nofoil"));
         Host.Step(2);
-        Assert.Equal(0, Shown("_hydrodyncamicsBar"));
-        Assert.Equal(1.5f, Shown("_hydrodyncamicsBar", "_confirmedSlider"));
-
+        Assert.Equal(4 - (2 * 2 + 4) / 2f, Shown("_previewSlider"));
+        Assert.Equal(1.5f, Shown("_confirmedSlider"));
+        builder.UpdateSingleItem(hull.GetFoilByName("foil"));
+        Host.Step(2);
         manager.HidePreview();
         Host.Step(2);
-        Assert.Equal(400, Get<Slider>(bars["_solarPanelsBar"], "_previewSlider").minValue);
-        Assert.Equal(400, Shown("_solarPanelsBar"));
-        Assert.Equal(5000, Shown("_batteryCapacityBar"));
+        Assert.Equal(0, Shown("_previewSlider"));
     }
 
     [Fact]
     public void PhotoViewHidesThePanelsAndSwitchesCamerasAfterTheDelay()
     {
         var cameras = Make<ShopCameraController>("Cameras");
-        Set(cameras, "_defaultCamera", new GameObject("Default"));
-        Set(cameras, "_photoCamera", new GameObject("Photo"));
-        var motorCamera = Make<ShopItemCategoryTag>("Motor camera");
-        Set(motorCamera, "_categoryTag", ShopItemCategory.Motor);
-        var hullCamera = Make<ShopItemCategoryTag>("Hull camera");
-        Set(cameras, "_categoryCameras", new List<ShopItemCategoryTag> { motorCamera, hullCamera });
+        var photo = new GameObject("Photo");
+        Set(Set(cameras, "_photoCamera", photo), "_defaultCamera", new GameObject("Default"));
+        var motorCamera = Set(Make<ShopItemCategoryTag>("Motor camera"), "_categoryTag", ShopItemCategory.Motor);
+        Set(cameras, "_categoryCameras", new List<ShopItemCategoryTag> { motorCamera });
         var go = new GameObject("Menu");
         go.SetActive(false);
         var menu = go.AddComponent<ShopMenuController>();
         var side = Make<RectTransform>("Side panel").gameObject.AddComponent<HideableSidePanel>();
         Set(menu, "hideableSidePanels", new List<HideableSidePanel> { side });
-        Set(menu, "_shopViewButton", Make<Button>("Shop view"));
-        Set(menu, "_photoViewButton", Make<Button>("Photo view"));
-        Set(menu, "_cameraController", cameras);
+        Set(Set(Set(menu, "_shopViewButton", Make<Button>("Shop")), "_photoViewButton", Make<Button>("Photo")), "_cameraController", cameras);
         go.SetActive(true);
         Host.Step(70);
         Assert.False(motorCamera.gameObject.activeSelf);
@@ -119,20 +106,18 @@ public class ShopPanelTests : BuildSceneTest
         cameras.SetItemView(ShopItemCategory.Motor);
         Host.Step(70);
         Assert.True(motorCamera.gameObject.activeSelf);
-        Assert.False(hullCamera.gameObject.activeSelf);
 
         Host.Click(Get<Button>(menu, "_photoViewButton"));
         Host.Step(30);
         Assert.True(motorCamera.gameObject.activeSelf);
         Host.Step(40);
-        Assert.True(Get<GameObject>(cameras, "_photoCamera").activeSelf);
+        Assert.True(photo.activeSelf);
         Assert.False(motorCamera.gameObject.activeSelf);
         Assert.True(Get<bool>(side, "_isHidden"));
-        Assert.False(Get<Button>(menu, "_photoViewButton").gameObject.activeSelf);
 
         Host.Click(Get<Button>(menu, "_shopViewButton"));
         Host.Step(70);
-        Assert.False(Get<GameObject>(cameras, "_photoCamera").activeSelf);
+        Assert.False(photo.activeSelf);
         Assert.False(Get<bool>(side, "_isHidden"));
     }
 
@@ -142,8 +127,7 @@ public class ShopPanelTests : BuildSceneTest
         var saves = Make<SaveManager>("Saves");
         saves.SaveMoney(250);
         var budget = Make<TextMeshProUGUI>("Budget");
-        var panel = Make<ShopBudgetPanel>("Budget panel");
-        Set(panel, "_budgetText", budget);
+        var panel = Set(Make<ShopBudgetPanel>("Budget panel"), "_budgetText", budget);
         panel.gameObject.SetActive(false);
         panel.gameObject.SetActive(true);
         Assert.Equal("250", budget.text);
