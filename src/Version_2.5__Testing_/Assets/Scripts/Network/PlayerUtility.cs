@@ -184,7 +184,7 @@ public class PlayerUtility : MonoBehaviourPunCallbacks, IOnEventCallback
             return emp1.GetCheckpointString().CompareTo(emp2.GetCheckpointString());
         });
 
-        foreach (Bot bot in bots)
+        foreach (Bot bot in bots.ToArray())
         {
             if (bot.IsPlayer())
             {
