@@ -60,10 +60,5 @@ namespace UnityEngine
         {
             m_Invocations.Add(new PlayerLoop.Invocation(methodName, Time.s_Time + time));
         }
-
-        public void CancelInvoke()
-        {
-            m_Invocations.Clear();
-        }
     }
 }

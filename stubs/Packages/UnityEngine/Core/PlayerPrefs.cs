@@ -48,12 +48,6 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) => Set(key, value ?? "");
 
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();

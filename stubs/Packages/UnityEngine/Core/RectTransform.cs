@@ -18,18 +18,6 @@ namespace UnityEngine
         {
         }
 
-        public Vector2 anchorMin
-        {
-            get => m_AnchorMin;
-            set => KeepAnchoredPosition(() => m_AnchorMin = value);
-        }
-
-        public Vector2 anchorMax
-        {
-            get => m_AnchorMax;
-            set => KeepAnchoredPosition(() => m_AnchorMax = value);
-        }
-
         public Vector2 pivot
         {
             get => m_Pivot;

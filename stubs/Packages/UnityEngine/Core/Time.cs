@@ -40,18 +40,6 @@ namespace UnityEngine
             set => s_TimeScale = value;
         }
 
-        internal static float unscaledDeltaTime => s_FrameCount == 0 ? 0f : (float)k_FrameStep;
-
-        internal static float unscaledTime => (float)s_UnscaledTime;
-
-        internal static float realtimeSinceStartup => (float)s_UnscaledTime;
-
-        internal static int frameCount => s_FrameCount;
-
-        internal static float timeSinceLevelLoad => (float)(s_Time - s_LevelLoadTime);
-
-        internal static float fixedTime => (float)s_FixedTime;
-
         internal static void BeginFrame()
         {
             s_FrameCount++;

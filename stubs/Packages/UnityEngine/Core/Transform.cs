@@ -184,8 +184,6 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
 
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion turn = Quaternion.AngleAxis(angle, axis);

@@ -27,7 +27,6 @@ namespace UnityEngine.Events
         /// <summary>The listeners at the start of an Invoke: listeners added or removed meanwhile take effect next time.</summary>
         protected Delegate[] Snapshot() => Listeners.ToArray();
 
-        public void RemoveAllListeners() => Listeners.Clear();
     }
 
     [Serializable]
