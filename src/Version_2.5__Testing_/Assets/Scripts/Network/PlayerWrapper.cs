@@ -230,7 +230,9 @@ public class PlayerWrapper : IPlayer
     {
         foreach (DictionaryEntry kv in updatedProperties)
         {
-            if (_customProperties.ContainsKey(kv.Key))
+            if (kv.Value == null)
+                _customProperties.Remove(kv.Key);
+            else if (_customProperties.ContainsKey(kv.Key))
                 _customProperties[kv.Key] = kv.Value;
             else
                 _customProperties.Add(kv.Key, kv.Value);
