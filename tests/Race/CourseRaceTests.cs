@@ -122,4 +122,31 @@ public class CourseRaceTests : RaceTest
         Assert.InRange(bots[1].Penalty, 20, 38);
         Assert.DoesNotContain(Host.LogLines, l => l.StartsWith("[Exception]"));
     }
+
+    [Fact]
+    public void TwoLapsFinishTheManoeuvrabilityRaceThenPlayersAreRankedAndTheSpectatorLosesRankAndPlace()
+    {
+        Race<ManeuverabilityCourse>(true, "_numberOfRounds", 2);
+        Bot watcher = PlayerUtility.GetBots()[1];
+        watcher.SetPlace(2);
+        Near(new Vector3(92, 0, -2.5f), Mine.transform.position);
+        IPlayer me = PlayerUtility.GetLocalPlayer();
+        Collider hull = Mine.GetComponentInChildren<Collider>();
+
+        foreach (int gate in new[] { 0, 1, 2, 0, 1 })
+        {
+            Host.SendTriggerEnter(_gates[gate].gameObject, hull);
+        }
+        Assert.Equal((1, 1, "01-02-00000000"), (me.GetRound(), me.GetCurrentCheckpoint(), me.GetCheckpointString()));
+        Host.SendTriggerEnter(_gates[2].gameObject, hull);
+        Assert.False(me.GetFinished());
+        Host.SendTriggerEnter(_gates[0].gameObject, hull);
+        Host.Step(2);
+
+        Assert.True(me.GetFinished());
+        Assert.Equal((0, 0, 1), (me.GetRank(), me.GetPlace(), PlayerUtility.GetBots().Find(b => b != watcher).GetRank()));
+        Assert.Equal(new[] { 10, 0 }, ResultTracker.Instance.GetResults(GameManager.CourseName).ConvertAll(r => r.Points));
+        Assert.Equal((-1, -1), (watcher.GetRank(), watcher.GetPlace()));
+        Assert.DoesNotContain(Host.LogLines, l => l.StartsWith("[Exception]"));
+    }
 }
