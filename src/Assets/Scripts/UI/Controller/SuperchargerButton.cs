@@ -27,7 +27,7 @@ public class SuperchargerButton : MonoBehaviour, ICustomUpdate
             yield break;
         }
 
-        yield return 0;
+        yield return new WaitUntil(() => _inputHandler.GetSuperchargerDuration() > 0);
 
         _duration = _inputHandler.GetSuperchargerDuration();
         _delay = new WaitForSeconds(_duration);
