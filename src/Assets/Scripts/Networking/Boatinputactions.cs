@@ -1,7 +1,6 @@
-using System;
 using UnityEngine.InputSystem;
 
-public partial class @Boatinputactions : IInputActionCollection2, IDisposable
+public partial class @Boatinputactions
 {
     public InputActionAsset asset { get; }
     public @Boatinputactions()
@@ -260,14 +259,8 @@ public partial class @Boatinputactions : IInputActionCollection2, IDisposable
         m_Player_Lookback = m_Player.FindAction("Lookback", throwIfNotFound: true);
     }
 
-    public void Dispose()
-    {
-        UnityEngine.Object.Destroy(asset);
-    }
-
     // Player
     private readonly InputActionMap m_Player;
-    private IPlayerActions m_PlayerActionsCallbackInterface;
     private readonly InputAction m_Player_Motor;
     private readonly InputAction m_Player_Turn;
     private readonly InputAction m_Player_Lock;
@@ -286,63 +279,6 @@ public partial class @Boatinputactions : IInputActionCollection2, IDisposable
         public InputAction @Lookback => m_Wrapper.m_Player_Lookback;
         public InputActionMap Get() { return m_Wrapper.m_Player; }
         public void Enable() { Get().Enable(); }
-        public void Disable() { Get().Disable(); }
-        public bool enabled => Get().enabled;
-        public void SetCallbacks(IPlayerActions instance)
-        {
-            if (m_Wrapper.m_PlayerActionsCallbackInterface != null)
-            {
-                @Motor.started -= m_Wrapper.m_PlayerActionsCallbackInterface.OnMotor;
-                @Motor.performed -= m_Wrapper.m_PlayerActionsCallbackInterface.OnMotor;
-                @Motor.canceled -= m_Wrapper.m_PlayerActionsCallbackInterface.OnMotor;
-                @Turn.started -= m_Wrapper.m_PlayerActionsCallbackInterface.OnTurn;
-                @Turn.performed -= m_Wrapper.m_PlayerActionsCallbackInterface.OnTurn;
-                @Turn.canceled -= m_Wrapper.m_PlayerActionsCallbackInterface.OnTurn;
-                @Lock.started -= m_Wrapper.m_PlayerActionsCallbackInterface.OnLock;
-                @Lock.performed -= m_Wrapper.m_PlayerActionsCallbackInterface.OnLock;
-                @Lock.canceled -= m_Wrapper.m_PlayerActionsCallbackInterface.OnLock;
-                @Escape.started -= m_Wrapper.m_PlayerActionsCallbackInterface.OnEscape;
-                @Escape.performed -= m_Wrapper.m_PlayerActionsCallbackInterface.OnEscape;
-                @Escape.canceled -= m_Wrapper.m_PlayerActionsCallbackInterface.OnEscape;
-                @Supercharge.started -= m_Wrapper.m_PlayerActionsCallbackInterface.OnSupercharge;
-                @Supercharge.performed -= m_Wrapper.m_PlayerActionsCallbackInterface.OnSupercharge;
-                @Supercharge.canceled -= m_Wrapper.m_PlayerActionsCallbackInterface.OnSupercharge;
-                @Lookback.started -= m_Wrapper.m_PlayerActionsCallbackInterface.OnLookback;
-                @Lookback.performed -= m_Wrapper.m_PlayerActionsCallbackInterface.OnLookback;
-                @Lookback.canceled -= m_Wrapper.m_PlayerActionsCallbackInterface.OnLookback;
-            }
-            m_Wrapper.m_PlayerActionsCallbackInterface = instance;
-            if (instance != null)
-            {
-                @Motor.started += instance.OnMotor;
-                @Motor.performed += instance.OnMotor;
-                @Motor.canceled += instance.OnMotor;
-                @Turn.started += instance.OnTurn;
-                @Turn.performed += instance.OnTurn;
-                @Turn.canceled += instance.OnTurn;
-                @Lock.started += instance.OnLock;
-                @Lock.performed += instance.OnLock;
-                @Lock.canceled += instance.OnLock;
-                @Escape.started += instance.OnEscape;
-                @Escape.performed += instance.OnEscape;
-                @Escape.canceled += instance.OnEscape;
-                @Supercharge.started += instance.OnSupercharge;
-                @Supercharge.performed += instance.OnSupercharge;
-                @Supercharge.canceled += instance.OnSupercharge;
-                @Lookback.started += instance.OnLookback;
-                @Lookback.performed += instance.OnLookback;
-                @Lookback.canceled += instance.OnLookback;
-            }
-        }
     }
     public PlayerActions @Player => new PlayerActions(this);
-    public interface IPlayerActions
-    {
-        void OnMotor(InputAction.CallbackContext context);
-        void OnTurn(InputAction.CallbackContext context);
-        void OnLock(InputAction.CallbackContext context);
-        void OnEscape(InputAction.CallbackContext context);
-        void OnSupercharge(InputAction.CallbackContext context);
-        void OnLookback(InputAction.CallbackContext context);
-    }
 }
