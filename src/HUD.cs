@@ -7,7 +7,8 @@ public class HUD : MonoBehaviour
     [SerializeField]
     private Stopwatch _stopWatch;
     [SerializeField]
-    private IScoreDisplay _scoreboard;
+    [Tooltip("The race's IScoreDisplay")]
+    private MonoBehaviour _scoreboard;
     [SerializeField]
     private PauseMenu _pauseMenu;
     [SerializeField]
@@ -20,7 +21,7 @@ public class HUD : MonoBehaviour
     public static HUD Instance { get; private set; }
 
     public Stopwatch StopWatch => _stopWatch;
-    public IScoreDisplay Scoreboard => _scoreboard;
+    public IScoreDisplay Scoreboard => (IScoreDisplay)_scoreboard;
 
     private void Awake()
     {
@@ -86,12 +87,12 @@ public class HUD : MonoBehaviour
 
     public void RegisterResult(IPlayer player, PlayerResult result)
     {
-        _scoreboard.AddPlayerResult(player, result);
+        Scoreboard.AddPlayerResult(player, result);
     }
 
     public void ShowScoreboard()
     {
-        _scoreboard.Show();
+        Scoreboard.Show();
     }
 
     /// <summary>
