@@ -66,19 +66,6 @@ namespace StandIn
             PhotonNetwork.RemotePlayerLeaves(player, becomeInactive);
         }
 
-        /// <summary>The remote player sets its properties (a null value removes a key): OnPlayerPropertiesUpdate next frame.</summary>
-        public static void SetRemotePlayerProperties(Player player, Hashtable props)
-        {
-            RemoteInRoom(player);
-            player.SetCustomProperties(props);
-        }
-
-        /// <summary>A remote player sets room properties (a null value removes a key), seen here next frame.</summary>
-        public static void SetRemoteRoomProperties(Player player, Hashtable props)
-        {
-            RemoteInRoom(player).SetCustomProperties(props);
-        }
-
         /// <summary>The remote player raises an event that reaches this client: OnEvent next frame.</summary>
         public static void RemoteRaiseEvent(Player player, byte eventCode, object content)
         {
@@ -112,17 +99,6 @@ namespace StandIn
                 room.MasterClientId = player.ActorNumber;
                 return () => PhotonNetwork.Callback(c => c.OnMasterClientSwitched(player));
             });
-        }
-
-        /// <summary>The connection to the server is lost: next frame the client leaves its room (kept inactive with PlayerTtl), OnLeftRoom, then OnDisconnected(cause).</summary>
-        public static void ServerDisconnects(DisconnectCause cause)
-        {
-            if (!PhotonNetwork.IsConnected || PhotonNetwork.OfflineMode)
-            {
-                throw new InvalidOperationException("The local client is not connected to the server.");
-            }
-
-            PhotonNetwork.Send(() => PhotonNetwork.Drop(cause));
         }
 
         private static Room LocalOnlineRoom()

@@ -168,7 +168,7 @@ namespace Photon.Pun
             }
 
             _state = ClientState.Disconnecting;
-            Incoming.Add(() => Drop(DisconnectCause.DisconnectByClientLogic));
+            Incoming.Add(Drop);
         }
 
         public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null)
@@ -667,11 +667,6 @@ namespace Photon.Pun
             }
         }
 
-        internal static void Send(Action message)
-        {
-            Incoming.Add(message);
-        }
-
         /// <summary>A player of another client leaves the room (or stays inactive, with PlayerTtl).</summary>
         internal static void RemotePlayerLeaves(Player player, bool becomeInactive)
         {
@@ -865,7 +860,7 @@ namespace Photon.Pun
         }
 
         /// <summary>The connection is closed: out of the room (kept inactive with PlayerTtl), then OnDisconnected.</summary>
-        internal static void Drop(DisconnectCause cause)
+        private static void Drop()
         {
             if (_state == ClientState.Disconnected)
             {
@@ -878,7 +873,7 @@ namespace Photon.Pun
             }
 
             _state = ClientState.Disconnected;
-            Callback(c => c.OnDisconnected(cause));
+            Callback(c => c.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
         }
 
         private static void DestroyInstantiated(Func<GameObject, bool> which)

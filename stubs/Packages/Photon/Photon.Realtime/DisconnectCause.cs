@@ -3,9 +3,6 @@ namespace Photon.Realtime
 {
     public enum DisconnectCause
     {
-        ServerTimeout,
-        ClientTimeout,
-        DisconnectByServerLogic,
         DisconnectByClientLogic,
     }
 }
