@@ -24,29 +24,12 @@ namespace UnityEngine.InputSystem
 
         internal string Name { get; }
         internal string Id { get; }
-        internal bool Enabled { get; private set; }
         internal List<InputBinding> Bindings => _bindings;
 
         /// <summary>The action's current value; the default when none of its controls is actuated.</summary>
         public TValue ReadValue<TValue>() where TValue : struct => Convert<TValue>(_value);
 
-        internal void Enable()
-        {
-            Enabled = true;
-            InputSystemState.SetEnabled(this, true);
-        }
-
-        internal void Disable()
-        {
-            Enabled = false;
-            InputSystemState.SetEnabled(this, false);
-            _value = null;
-            if (_inProgress)
-            {
-                _inProgress = false;
-                canceled?.Invoke(new CallbackContext(InputActionPhase.Canceled, null));
-            }
-        }
+        internal void Enable() => InputSystemState.Enable(this);
 
         /// <summary>Reads the bindings again and raises the callbacks the change calls for, as Unity does for
         /// Button (pressed past half way), Value (any actuation, each change) and PassThrough (each change) actions.</summary>

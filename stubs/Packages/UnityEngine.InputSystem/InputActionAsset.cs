@@ -64,10 +64,6 @@ namespace UnityEngine.InputSystem
             return found;
         }
 
-        public void Enable() => _maps.ForEach(map => map.Enable());
-
-        public void Disable() => _maps.ForEach(map => map.Disable());
-
         private static string Text(JsonElement element, string property) =>
             element.TryGetProperty(property, out JsonElement value) && value.ValueKind == JsonValueKind.String ? value.GetString() : null;
 

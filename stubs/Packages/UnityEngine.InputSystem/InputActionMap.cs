@@ -1,4 +1,4 @@
-// Stand-in for the Input System's InputActionMap: a named set of actions, enabled and disabled together.
+// Stand-in for the Input System's InputActionMap: a named set of actions, enabled together.
 using System;
 using System.Collections.Generic;
 
@@ -16,9 +16,6 @@ namespace UnityEngine.InputSystem
         internal string Id { get; }
         internal List<InputAction> Actions { get; } = new List<InputAction>();
 
-        /// <summary>Whether any action of the map is enabled.</summary>
-        public bool enabled => Actions.Exists(action => action.Enabled);
-
         public InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false)
         {
             InputAction found = Actions.Find(action =>
@@ -32,7 +29,5 @@ namespace UnityEngine.InputSystem
         }
 
         public void Enable() => Actions.ForEach(action => action.Enable());
-
-        public void Disable() => Actions.ForEach(action => action.Disable());
     }
 }

@@ -33,15 +33,11 @@ namespace UnityEngine.InputSystem
 
         internal static bool IsPressed(string keyName) => _pressedKeys.Contains(keyName);
 
-        internal static void SetEnabled(InputAction action, bool enabled)
+        internal static void Enable(InputAction action)
         {
-            if (enabled && !_enabledActions.Contains(action))
+            if (!_enabledActions.Contains(action))
             {
                 _enabledActions.Add(action);
-            }
-            else if (!enabled)
-            {
-                _enabledActions.Remove(action);
             }
         }
 
