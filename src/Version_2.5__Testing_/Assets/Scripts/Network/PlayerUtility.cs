@@ -227,7 +227,7 @@ public class PlayerUtility : MonoBehaviourPunCallbacks, IOnEventCallback
             return emp1.GetPlace().CompareTo(emp2.GetPlace());
         });
 
-        foreach (Bot bot in bots)
+        foreach (Bot bot in bots.ToArray())
         {
             if (bot.IsPlayer() && !bot.GetFinished())
             {
