@@ -9,7 +9,7 @@ using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 /// <summary>An offline race of the local "A" and two bots on a course whose first gate stands at (100,0,0) facing +x.</summary>
-public class CourseRaceTests : RaceTest
+public partial class CourseRaceTests : RaceTest
 {
     private readonly Checkpoint[] _gates = new Checkpoint[3];
     private PlayerSpawner _spawner;
@@ -39,7 +39,7 @@ public class CourseRaceTests : RaceTest
     {
         PhotonNetwork.OfflineMode = true;
         PhotonNetwork.NickName = "A";
-        PhotonNetwork.CreateRoom("Room", new RoomOptions());
+        PhotonNetwork.CreateRoom("Room", new RoomOptions { CustomRoomProperties = new Hashtable { { "Courses", new[] { "Championship" } } } });
         Host.Step(1);
         PhotonNetwork.LocalPlayer.SetCustomProperties(new Hashtable { { "mode", "Player" }, { "flag", 0 } });
         GameObject players = Go();
@@ -49,7 +49,12 @@ public class CourseRaceTests : RaceTest
         players.SetActive(true);
         BotTemplate template = ScriptableObject.CreateInstance<BotTemplate>();
         template.Name = "Bot";
-        PlayerUtility.Instance.SetBots(new List<Bot> { new Bot(template, 0), new Bot(template, 1) });
+        var bots = new List<Bot>();
+        for (int i = 0; i < _bots; i++)
+        {
+            bots.Add(new Bot(template, i));
+        }
+        PlayerUtility.Instance.SetBots(bots);
         if (spectatingBot)
         {
             PlayerUtility.GetBots()[1].SetToSpectator();
@@ -66,11 +71,11 @@ public class CourseRaceTests : RaceTest
         {
             Set(item, field, Text(row.transform));
         }
-        Scoreboard board = Add<Scoreboard>("_layout", Go().transform, "_itemPrefab", item, "_canvas", Go().AddComponent<Canvas>(),
+        MonoBehaviour board = _board?.Invoke() ?? Add<Scoreboard>("_layout", Go().transform, "_itemPrefab", item, "_canvas", Go().AddComponent<Canvas>(),
             "_canvasGroup", Go().AddComponent<CanvasGroup>(), "_skipCountdownButton", Go(), "_countdownText", Text(),
             "_countdownImage", Go().AddComponent<Image>(), "_countdownPanel", Go(), "_timeHeader", Go(), "_pointHeader", Go(),
             "_timeText", Text(), "_speedText", Text());
-        Add<HUD>("_stopWatch", Add<Stopwatch>("_penaltyDisplay", Text()), "_scoreboard", board);
+        Add<HUD>("_stopWatch", Add<Stopwatch>("_penaltyDisplay", Text()), "_scoreboard", board, "_opponentsPanel", Go(), "_localPlayerText", Text(), "_opponentText", Text());
 
         SpawnData spawn = ScriptableObject.CreateInstance<SpawnData>();
         spawn.legacyPlayerPrefab = BoatPrefab("Boat", false);
