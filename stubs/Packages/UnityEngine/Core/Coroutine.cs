@@ -137,18 +137,6 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly double m_ResumeAt;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            m_ResumeAt = Time.s_UnscaledTime + time;
-        }
-
-        public override bool keepWaiting => Time.s_UnscaledTime + 1e-6 < m_ResumeAt;
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> m_Predicate;
@@ -159,18 +147,6 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting => m_Predicate();
     }
 
     /// <summary>

@@ -9,9 +9,6 @@ namespace UnityEngine
         /// <summary>Every line logged since the start or the last reset, with its prefix ("", "[Warning] ", "[Error] ", "[Exception] ").</summary>
         internal static readonly List<string> s_Lines = new List<string>();
 
-        /// <summary>Whether log lines are also written to standard output.</summary>
-        internal static bool s_WriteToConsole = true;
-
         public static void Log(object message) => Write("", message);
 
         public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
@@ -31,10 +28,7 @@ namespace UnityEngine
         private static void Write(string prefix, object message)
         {
             string line = prefix + (message ?? "Null");
-            if (s_WriteToConsole)
-            {
-                Console.WriteLine(line);
-            }
+            Console.WriteLine(line);
             s_Lines.Add(line);
         }
     }

@@ -65,13 +65,6 @@ namespace StandIn
         /// <summary>The lines logged through Debug since the start or the last Reset ("[Warning] ", "[Error] ", "[Exception] " prefixes).</summary>
         public static IReadOnlyList<string> LogLines => Debug.s_Lines;
 
-        /// <summary>Whether Debug also writes its lines to standard output (on by default).</summary>
-        public static bool EchoLog
-        {
-            get => Debug.s_WriteToConsole;
-            set => Debug.s_WriteToConsole = value;
-        }
-
         /// <summary>True once the game called Application.Quit.</summary>
         public static bool QuitRequested => Application.s_QuitRequested;
 
@@ -94,8 +87,6 @@ namespace StandIn
         }
 
         public static void SendTriggerEnter(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerEnter", other, typeof(Collider));
-
-        public static void SendTriggerStay(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerStay", other, typeof(Collider));
 
         public static void SendTriggerExit(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerExit", other, typeof(Collider));
 

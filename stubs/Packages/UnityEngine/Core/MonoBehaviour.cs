@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour: scripts receiving the engine's messages, with coroutines and Invoke.
+// Stand-in for Unity's MonoBehaviour: scripts receiving the engine's messages, with coroutines.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -13,7 +13,6 @@ namespace UnityEngine
         internal bool m_EnabledCalled;
 
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
-        internal readonly List<PlayerLoop.Invocation> m_Invocations = new List<PlayerLoop.Invocation>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -39,26 +38,12 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == this)
-            {
-                routine.Stop();
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine coroutine in m_Coroutines.ToArray())
             {
                 coroutine.Stop();
             }
-        }
-
-        /// <summary>Calls the named method of this script after the given time (scaled).</summary>
-        public void Invoke(string methodName, float time)
-        {
-            m_Invocations.Add(new PlayerLoop.Invocation(methodName, Time.s_Time + time));
         }
     }
 }

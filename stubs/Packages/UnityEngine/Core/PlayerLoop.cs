@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop: the order of script messages within a frame, object activation and
-// destruction, coroutines and Invoke timers.
+// destruction, coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,18 +15,6 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         private static readonly List<Object> s_DestroyQueue = new List<Object>();
         private static readonly Dictionary<(Type, string, Type), MethodInfo> s_Messages = new Dictionary<(Type, string, Type), MethodInfo>();
-
-        internal sealed class Invocation
-        {
-            internal readonly string m_MethodName;
-            internal readonly double m_Due;
-
-            internal Invocation(string methodName, double due)
-            {
-                m_MethodName = methodName;
-                m_Due = due;
-            }
-        }
 
         internal static void Register(MonoBehaviour behaviour) => s_Behaviours.Add(behaviour);
 
@@ -55,7 +43,7 @@ namespace UnityEngine
             }
             RunStarts();
             SendToAll("Update");
-            RunCoroutinesAndInvokes();
+            RunCoroutines();
             SendToAll("LateUpdate");
             ProcessDestroys();
             SceneManager.LoadPending();
@@ -96,7 +84,7 @@ namespace UnityEngine
             }
         }
 
-        private static void RunCoroutinesAndInvokes()
+        private static void RunCoroutines()
         {
             foreach (MonoBehaviour behaviour in s_Behaviours.ToArray())
             {
@@ -106,20 +94,6 @@ namespace UnityEngine
                     {
                         coroutine.Step();
                     }
-                }
-                foreach (Invocation invocation in behaviour.m_Invocations.ToArray())
-                {
-                    if (behaviour.m_Destroyed || Time.s_Time + 1e-6 < invocation.m_Due || !behaviour.m_Invocations.Remove(invocation))
-                    {
-                        continue;
-                    }
-                    MethodInfo method = FindMessage(behaviour.GetType(), invocation.m_MethodName, null);
-                    if (method == null)
-                    {
-                        Debug.LogError($"Trying to Invoke method: {behaviour.GetType().Name}.{invocation.m_MethodName} couldn't be called.");
-                        continue;
-                    }
-                    Call(behaviour, method, null);
                 }
             }
         }
@@ -229,14 +203,10 @@ namespace UnityEngine
                 Send(behaviour, "OnDisable");
             }
             behaviour.StopAllCoroutines();
-            if (destroying)
+            if (destroying && behaviour.m_Awoken)
             {
-                behaviour.m_Invocations.Clear();
-                if (behaviour.m_Awoken)
-                {
-                    behaviour.m_Awoken = false;
-                    Send(behaviour, "OnDestroy");
-                }
+                behaviour.m_Awoken = false;
+                Send(behaviour, "OnDestroy");
             }
         }
 
@@ -398,7 +368,6 @@ namespace UnityEngine
                     if (component is MonoBehaviour behaviour)
                     {
                         behaviour.m_Coroutines.Clear();
-                        behaviour.m_Invocations.Clear();
                     }
                     component.m_Destroyed = true;
                 }

@@ -6,7 +6,6 @@ namespace UnityEngine
         public enum Axis
         {
             Horizontal = 0,
-            Vertical = 1,
         }
 
         private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
@@ -16,12 +15,6 @@ namespace UnityEngine
 
         internal RectTransform()
         {
-        }
-
-        public Vector2 pivot
-        {
-            get => m_Pivot;
-            set => KeepAnchoredPosition(() => m_Pivot = value);
         }
 
         public Vector2 sizeDelta
@@ -88,13 +81,6 @@ namespace UnityEngine
             return new Vector2(
                 parentRect.x + parentRect.width * Mathf.Lerp(m_AnchorMin.x, m_AnchorMax.x, m_Pivot.x),
                 parentRect.y + parentRect.height * Mathf.Lerp(m_AnchorMin.y, m_AnchorMax.y, m_Pivot.y));
-        }
-
-        private void KeepAnchoredPosition(System.Action change)
-        {
-            Vector2 anchored = anchoredPosition;
-            change();
-            anchoredPosition = anchored;
         }
     }
 }

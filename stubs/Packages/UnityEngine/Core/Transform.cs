@@ -82,8 +82,6 @@ namespace UnityEngine
 
         public Vector3 right => rotation * Vector3.right;
 
-        public Vector3 up => rotation * Vector3.up;
-
         public Vector3 forward => rotation * Vector3.forward;
 
         public Matrix4x4 localToWorldMatrix
