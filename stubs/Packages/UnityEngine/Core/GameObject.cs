@@ -87,12 +87,10 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in componentType.GetCustomAttributes<RequireComponent>(true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                Type required = require.m_Type0;
+                if (GetComponent(required) == null && !required.IsAbstract)
                 {
-                    if (required != null && GetComponent(required) == null && !required.IsAbstract)
-                    {
-                        AddComponent(required);
-                    }
+                    AddComponent(required);
                 }
             }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's LayerMask: a bit mask of layers, convertible to and from int.
+// Stand-in for Unity's LayerMask: a bit mask of layers, convertible to int.
 using System;
 
 namespace UnityEngine
@@ -8,9 +8,6 @@ namespace UnityEngine
     {
         private int m_Mask;
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
     }
 }
