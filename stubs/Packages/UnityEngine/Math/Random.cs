@@ -32,13 +32,6 @@ namespace UnityEngine
             return s3;
         }
 
-        /// <summary>A float in [0, 1], both ends included.</summary>
-        public static float value => (NextUInt() & 0x7FFFFFu) / 8388607f;
-
-        /// <summary>A float in [minInclusive, maxInclusive].</summary>
-        public static float Range(float minInclusive, float maxInclusive) =>
-            minInclusive + (maxInclusive - minInclusive) * value;
-
         /// <summary>An int in [minInclusive, maxExclusive); min when both are equal; (max, min] when max is below min.</summary>
         public static int Range(int minInclusive, int maxExclusive)
         {

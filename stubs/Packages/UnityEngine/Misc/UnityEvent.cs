@@ -47,8 +47,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => AddDelegate(call);
 
-        public void RemoveListener(UnityAction<T0> call) => RemoveDelegate(call);
-
         public void Invoke(T0 arg0)
         {
             foreach (Delegate call in Snapshot()) ((UnityAction<T0>)call)(arg0);

@@ -1,12 +1,10 @@
 // Stand-in for Unity's Camera: holds its settings and converts between world, viewport and screen points with a plain
-// pinhole (or orthographic) projection over the screen's size.
+// pinhole projection over the screen's size.
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
         [SerializeField] private float m_FieldOfView = 60f;
-        [SerializeField] private bool m_Orthographic;
-        [SerializeField] private float m_OrthographicSize = 5f;
         [SerializeField] private float m_NearClipPlane = 0.3f;
 
         /// <summary>The first enabled camera tagged "MainCamera", or else the first enabled camera.</summary>
@@ -26,24 +24,19 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Vertical field of view in degrees.</summary>
-        public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
-        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
-        public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
-
         private static int PixelWidth => Screen.width;
         private static int PixelHeight => Screen.height;
         private static float Aspect => PixelHeight > 0 ? (float)PixelWidth / PixelHeight : 1f;
 
-        // Half the view's height and width at one unit from the camera (perspective) or in all (orthographic).
-        private float HalfHeight => m_Orthographic ? m_OrthographicSize : Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+        // Half the view's height and width at one unit from the camera (m_FieldOfView is the vertical field of view in degrees).
+        private float HalfHeight => Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
         private float HalfWidth => HalfHeight * Aspect;
 
         /// <summary>x and y from 0 to 1 across the view, z the distance in front of the camera.</summary>
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float depth = m_Orthographic ? 1f : local.z;
+            float depth = local.z;
             if (depth == 0f) depth = Mathf.Epsilon;
             return new Vector3(
                 0.5f + local.x / (depth * HalfWidth) * 0.5f,
@@ -66,11 +59,6 @@ namespace UnityEngine
             float sx = (vx * 2f - 1f) * HalfWidth;
             float sy = (vy * 2f - 1f) * HalfHeight;
             Quaternion rotation = transform.rotation;
-            if (m_Orthographic)
-            {
-                Vector3 origin = transform.position + rotation * new Vector3(sx, sy, m_NearClipPlane);
-                return new Ray(origin, rotation * Vector3.forward);
-            }
             Vector3 direction = new Vector3(sx, sy, 1f);
             return new Ray(transform.position + rotation * (direction * m_NearClipPlane), rotation * direction);
         }

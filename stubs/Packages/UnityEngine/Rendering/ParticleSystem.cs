@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior
     {
-        StopEmittingAndClear = 0,
         StopEmitting = 1,
     }
 
@@ -30,8 +29,6 @@ namespace UnityEngine
         {
             foreach (ParticleSystem system in Targets(withChildren)) system.m_IsPlaying = true;
         }
-
-        public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
 
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
