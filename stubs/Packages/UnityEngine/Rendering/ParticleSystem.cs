@@ -20,7 +20,7 @@ namespace UnityEngine
 
         public MainModule main => new MainModule(this);
         public SizeOverLifetimeModule sizeOverLifetime => new SizeOverLifetimeModule(this);
-        public ForceOverLifetimeModule forceOverLifetime => new ForceOverLifetimeModule(this);
+        public ForceOverLifetimeModule forceOverLifetime => new ForceOverLifetimeModule();
         public CollisionModule collision => new CollisionModule(this);
 
         public void Play() => Play(true);
@@ -81,12 +81,6 @@ namespace UnityEngine
 
         public struct ForceOverLifetimeModule
         {
-            private readonly ParticleSystem m_System;
-
-            internal ForceOverLifetimeModule(ParticleSystem system)
-            {
-                m_System = system;
-            }
         }
 
         public struct CollisionModule
