@@ -9,11 +9,7 @@ namespace UnityEngine
 
         public Transform transform => m_GameObject.transform;
 
-        public string tag
-        {
-            get => m_GameObject.tag;
-            set => m_GameObject.tag = value;
-        }
+        public string tag => m_GameObject.tag;
 
         internal override string GetName() => m_GameObject != null ? m_GameObject.name : base.GetName();
 

@@ -28,11 +28,7 @@ namespace UnityEngine
 
         public static float deltaTime => s_InFixedStep ? s_FixedDeltaTime : (float)s_DeltaTime;
 
-        public static float fixedDeltaTime
-        {
-            get => s_FixedDeltaTime;
-            set => s_FixedDeltaTime = value;
-        }
+        public static float fixedDeltaTime => s_FixedDeltaTime;
 
         public static float timeScale
         {

@@ -17,11 +17,7 @@ namespace UnityEngine
         {
         }
 
-        public Transform parent
-        {
-            get => m_Parent;
-            set => SetParent(value, true);
-        }
+        public Transform parent => m_Parent;
 
         public Transform root
         {

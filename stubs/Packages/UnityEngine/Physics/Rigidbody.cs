@@ -55,7 +55,7 @@ namespace UnityEngine
         public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
 
         /// <summary>Angular velocity in radians per second, world space.</summary>
-        public Vector3 angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
+        public Vector3 angularVelocity => m_AngularVelocity;
 
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 
