@@ -66,6 +66,13 @@ namespace StandIn
             PhotonNetwork.RemotePlayerLeaves(player, becomeInactive);
         }
 
+        /// <summary>The remote player sets its properties (a null value removes a key): OnPlayerPropertiesUpdate next frame.</summary>
+        public static void SetRemotePlayerProperties(Player player, Hashtable props)
+        {
+            RemoteInRoom(player);
+            player.SetCustomProperties(props);
+        }
+
         /// <summary>The remote player raises an event that reaches this client: OnEvent next frame.</summary>
         public static void RemoteRaiseEvent(Player player, byte eventCode, object content)
         {
