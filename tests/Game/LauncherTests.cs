@@ -96,6 +96,7 @@ public class LauncherTests : FlowTest
         Assert.False(room.IsVisible);
         Assert.Equal(new[] { "Speed record", "Slalom" }, RoomProperties["Courses"]);
         Assert.Equal(4, RoomProperties["MaxPlayers"]);
+        Assert.Equal(2, RoomProperties["MaxSpectators"]);
         Assert.Equal(120, RoomProperties["BuildTime"]);
         Assert.Equal("ABCD", ReconnectHelper.LastRoomCode);
         Assert.Equal("ABCD", PlayerPrefs.GetString("Last room"));

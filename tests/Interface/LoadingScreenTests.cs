@@ -9,14 +9,13 @@ using Xunit;
 public class LoadingScreenTests : InterfaceTest
 {
     private readonly LoadingScreen _screen;
-    private readonly CanvasGroup _overlay, _welcome;
+    private readonly CanvasGroup _overlay;
     private int _fadedIn, _fadedOut;
 
     public LoadingScreenTests()
     {
         _screen = NewLoadingScreen();
         _overlay = Get<CanvasGroup>(_screen, "_LoadingScreen");
-        _welcome = Get<CanvasGroup>(_screen, "_welcomeScreen");
         _screen.OnFadedInEvent = new UnityEvent();
         _screen.OnFadedOutEvent = new UnityEvent();
         _screen.OnFadedInEvent.AddListener(() => _fadedIn++);
@@ -26,7 +25,7 @@ public class LoadingScreenTests : InterfaceTest
     private float Fill(int image) => Get<Image>(_screen, "_fadeImage" + image).fillAmount;
 
     [Fact]
-    public void FadeInCoversAndAnimates()
+    public void FadeInCoversAndAnimatesThenFadeOutUncovers()
     {
         _screen.FadeIn("Get ready");
 
@@ -41,13 +40,6 @@ public class LoadingScreenTests : InterfaceTest
         Assert.Equal(1, _fadedIn);
         Assert.StartsWith("Get ready\n", Get<TMPro.TMP_Text>(_screen, "_message").text);
         Assert.Contains("Loading", Get<TMPro.TMP_Text>(_screen, "_message").text);
-    }
-
-    [Fact]
-    public void FadeOutUncovers()
-    {
-        _screen.FadeIn("Get ready");
-        Host.Step(60);
 
         _screen.FadeOut();
         Assert.False(_overlay.blocksRaycasts);
@@ -74,22 +66,5 @@ public class LoadingScreenTests : InterfaceTest
         Assert.Equal("Building scene", SceneManager.GetActiveScene().name);
         Assert.True(_screen != null);
         Assert.Same(_screen, LoadingScreen.Instance);
-    }
-
-    [Fact]
-    public void WelcomeScreenToMainMenu()
-    {
-        _screen.ShowWelcomeScreen();
-        Host.Step(130);
-
-        Assert.Equal(1, _welcome.alpha);
-        Assert.Equal("Main Menu scene", SceneManager.GetActiveScene().name);
-
-        _screen.FadeOutWelcomeScreen();
-        Host.Step(130);
-
-        Assert.Equal(0, _welcome.alpha);
-        Assert.False(_welcome.blocksRaycasts);
-        Assert.Equal(1, _fadedOut);
     }
 }

@@ -34,6 +34,7 @@ public class MainMenuTests : MenusTests
         Host.Step(Seconds(2.5f));
 
         Assert.Equal(0, welcome.alpha);
+        Assert.False(welcome.blocksRaycasts);
         Assert.Same(music, Get<AudioSource>(audio, "_musicSource").clip);
         Assert.True(PhotonNetwork.LocalPlayer.IsPlayer());
     }
@@ -81,57 +82,6 @@ public class MainMenuTests : MenusTests
         Assert.Equal(new[] { "Speed record", "Manoeuvrability", "Slalom", "Championship setup scene", "Championship" }, Courses(launcher));
         Assert.False(championship.interactable);
         Assert.True(single.interactable);
-    }
-
-    [Fact]
-    public void PlayingOfflineOpensAnOfflineRoomAndLoadsTheBuildingScene()
-    {
-        NewLoadingScreen();
-        (MainMenu menu, Launcher launcher) = NewMenu();
-        menu.SetChampionshipCoursesOffline();
-
-        menu.PlayOffline();
-        Host.Step(Seconds(2));
-
-        Assert.True(PhotonNetwork.OfflineMode);
-        Assert.Equal("Building scene", SceneManager.GetActiveScene().name);
-        Assert.Equal(1, PhotonNetwork.CurrentRoom.CustomProperties["MaxPlayers"]);
-        Assert.Equal("Multiplayer", PhotonNetwork.CurrentRoom.CustomProperties["Game mode"]);
-    }
-
-    [Fact]
-    public void HostingWithACodeCreatesAHiddenRoomOfThatNameWithTheTypedCountsAndLoadsTheLobby()
-    {
-        NewLoadingScreen();
-        (MainMenu menu, Launcher launcher) = NewMenu();
-        menu.SetChampionshipCourses();
-        menu.SetRoomCode("ABCD");
-        menu.SetPlayerCount("4");
-        menu.SetSpectatorCount("2");
-
-        menu.HostGame();
-        Host.Step(Seconds(2));
-
-        Assert.Equal("ABCD", PhotonNetwork.CurrentRoom.Name);
-        Assert.False(PhotonNetwork.CurrentRoom.IsVisible);
-        Assert.Equal(4, PhotonNetwork.CurrentRoom.CustomProperties["MaxPlayers"]);
-        Assert.Equal(2, PhotonNetwork.CurrentRoom.CustomProperties["MaxSpectators"]);
-        Assert.Equal("Lobby Menu scene", SceneManager.GetActiveScene().name);
-    }
-
-    [Fact]
-    public void JoiningWithTheCodeOfAnotherClientsRoomEntersThatRoom()
-    {
-        (MainMenu menu, Launcher launcher) = NewMenu();
-        Host.RemoteCreateRoom("Host", "WXYZ", new Photon.Realtime.RoomOptions { IsVisible = false });
-        menu.SetRoomCode("WXYZ");
-
-        menu.JoinGame();
-        Host.Step(3);
-
-        Assert.True(PhotonNetwork.InRoom);
-        Assert.Equal("WXYZ", PhotonNetwork.CurrentRoom.Name);
-        Assert.False(PhotonNetwork.IsMasterClient);
     }
 
     [Fact]
