@@ -60,20 +60,6 @@ public abstract class BuildSceneTest : GameTest
         return Set(ScriptableObject.CreateInstance<PropertyPoolHolder>(), "_pools", new[] { pool });
     }
 
-    protected static void NewLoadingScreen()
-    {
-        var root = new GameObject("Loading screen");
-        root.SetActive(false);
-        var screen = root.AddComponent<LoadingScreen>();
-        Set(Set(screen, "_LoadingScreen", Make<CanvasGroup>("Overlay")), "_welcomeScreen", Make<CanvasGroup>("Welcome"));
-        Set(Set(screen, "_message", Make<TextMeshProUGUI>("Message")), "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>());
-        for (int i = 0; i < 5; i++)
-        {
-            Set(screen, "_fadeImage" + i, Make<UnityEngine.UI.Image>("Fade"));
-        }
-        root.SetActive(true);
-    }
-
     internal static void OfflineRoom(Hashtable properties)
     {
         PhotonNetwork.OfflineMode = true;

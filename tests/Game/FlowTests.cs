@@ -54,24 +54,6 @@ public abstract class FlowTest : GameTest, IDisposable
         return component;
     }
 
-    protected static LoadingScreen NewLoadingScreen()
-    {
-        if (LoadingScreen.Instance != null)
-        {
-            return LoadingScreen.Instance;
-        }
-        return NewObject<LoadingScreen>("Loading screen",
-            ("_LoadingScreen", new GameObject("Fade").AddComponent<CanvasGroup>()),
-            ("_welcomeScreen", new GameObject("Welcome").AddComponent<CanvasGroup>()),
-            ("_message", NewText("Message")),
-            ("_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>()),
-            ("_fadeImage0", new GameObject("0").AddComponent<Image>()),
-            ("_fadeImage1", new GameObject("1").AddComponent<Image>()),
-            ("_fadeImage2", new GameObject("2").AddComponent<Image>()),
-            ("_fadeImage3", new GameObject("3").AddComponent<Image>()),
-            ("_fadeImage4", new GameObject("4").AddComponent<Image>()));
-    }
-
     /// <summary>The main menu scene's launcher, with its error and version texts.</summary>
     protected static Launcher NewLauncher()
     {

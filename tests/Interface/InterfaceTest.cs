@@ -106,13 +106,6 @@ public abstract class InterfaceTest : GameTest
         return On(selector);
     }
 
-    protected static LoadingScreen NewLoadingScreen()
-    {
-        LoadingScreen screen = Wired<LoadingScreen>("Loading screen");
-        Set(screen, "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>());
-        return On(screen);
-    }
-
     protected static T On<T>(T component) where T : Component
     {
         component.gameObject.SetActive(true);

@@ -42,22 +42,6 @@ public abstract class SceneTest : GameTest
         return Set(ScriptableObject.CreateInstance<ShopInventory>(), "_flags", flags);
     }
 
-    protected static LoadingScreen NewLoadingScreen()
-    {
-        GameObject root = Root("Loading screen");
-        LoadingScreen screen = root.AddComponent<LoadingScreen>();
-        Set(screen, "_LoadingScreen", Child<CanvasGroup>(root));
-        Set(screen, "_welcomeScreen", Child<CanvasGroup>(root));
-        Set(screen, "_message", Child<TextMeshProUGUI>(root));
-        Set(screen, "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>());
-        for (int i = 0; i < 5; i++)
-        {
-            Set(screen, "_fadeImage" + i, Child<Image>(root));
-        }
-        root.SetActive(true);
-        return screen;
-    }
-
     protected static MenuPopup NewMenuPopup()
     {
         GameObject root = Root("Popup");

@@ -1,7 +1,3 @@
-using System;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using ExitGames.Client.Photon;
 using Photon.Pun;
 using Photon.Realtime;
@@ -12,22 +8,7 @@ using UnityEngine.UI;
 
 public abstract class MenusTests : GameTest
 {
-    private static string s_serverUrl;
-
     protected static T Add<T>(string name = null) where T : Component => new GameObject(name ?? typeof(T).Name).AddComponent<T>();
-
-    protected static T Build<T>(params object[] fields) where T : Component
-    {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        T component = go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            Set(component, (string)fields[i], fields[i + 1]);
-        }
-        go.SetActive(true);
-        return component;
-    }
 
     protected static Sprite NewSprite() => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
 
@@ -39,11 +20,6 @@ public abstract class MenusTests : GameTest
         dropdown.AddOptions(new System.Collections.Generic.List<string>(options));
         return dropdown;
     }
-
-    protected static LoadingScreen NewLoadingScreen() => Build<LoadingScreen>(
-        "_LoadingScreen", Add<CanvasGroup>(), "_welcomeScreen", Add<CanvasGroup>(), "_message", Text(),
-        "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>(), "_fadeImage0", Add<Image>(),
-        "_fadeImage1", Add<Image>(), "_fadeImage2", Add<Image>(), "_fadeImage3", Add<Image>(), "_fadeImage4", Add<Image>());
 
     protected static MenuPopup NewPopup() => Build<MenuPopup>("_popupScreen", new GameObject("Popup"), "_yesButton", Add<Button>(),
         "_yesButtonLabel", Text(), "_noButton", Add<Button>(), "_noButtonLabel", Text(), "_title", Text(), "_message", Text());
@@ -64,21 +40,6 @@ public abstract class MenusTests : GameTest
     }
 
     protected static PlayerUtility NewPlayerUtility() => Add<PlayerUtility>();
-
-    protected static void UseWebServer()
-    {
-        if (s_serverUrl == null)
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            new Thread(() => Program.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
-            s_serverUrl = "http://127.0.0.1:" + port;
-            Thread.Sleep(300);
-        }
-        GameServer.Url = s_serverUrl;
-    }
 
     protected static void AwaitServer()
     {

@@ -31,11 +31,11 @@ public partial class CourseRaceTests
         {
             for (int i = 0; i < 4; i++)
             {
-                lanes[i] = Add<ChampionshipSubcourse>("_checkpoints", new List<Checkpoint> { Add<Checkpoint>() }, "_spawnPoint", Go().transform,
-                    "_guideArrow", Add<MeshRenderer>().gameObject.AddComponent<GuideArrowSettings>());
+                lanes[i] = Build<ChampionshipSubcourse>("_checkpoints", new List<Checkpoint> { Build<Checkpoint>() }, "_spawnPoint", Go().transform,
+                    "_guideArrow", Build<MeshRenderer>().gameObject.AddComponent<GuideArrowSettings>());
             }
             gate = Get<List<Checkpoint>>(lanes[0], "_checkpoints")[0];
-            return Add<ChampionshipScoreboard>("_canvas", Go().AddComponent<Canvas>(), "_canvasGroup", Go().AddComponent<CanvasGroup>(),
+            return Build<ChampionshipScoreboard>("_canvas", Go().AddComponent<Canvas>(), "_canvasGroup", Go().AddComponent<CanvasGroup>(),
                 "_skipCountdownButton", Go(), "_countdownText", Text(), "_countdownImage", Go().AddComponent<Image>(), "_countdownPanel", Go(),
                 "_quaterFinalRoundPanel", Go(), "_semiFinalRoundPanel", Go(), "_finalRoundPanel", Go(),
                 "_semiFinalRoundNames", Names(4), "_finalRoundNames", Names(2), "_winnerName", Names(1)[0]);

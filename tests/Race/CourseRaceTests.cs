@@ -62,8 +62,8 @@ public partial class CourseRaceTests : RaceTest
         GameManager.SetInitialPlaces();
         PointTable table = ScriptableObject.CreateInstance<PointTable>();
         table.points = new[] { 10 };
-        Add<ResultTracker>("_multiplayerPointTable", table);
-        Add<PlayerSynchronizer>();
+        Build<ResultTracker>("_multiplayerPointTable", table);
+        Build<PlayerSynchronizer>();
 
         GameObject row = Host.CreatePrefab("Row");
         ScoreboardItem item = row.AddComponent<ScoreboardItem>();
@@ -71,25 +71,25 @@ public partial class CourseRaceTests : RaceTest
         {
             Set(item, field, Text(row.transform));
         }
-        MonoBehaviour board = _board?.Invoke() ?? Add<Scoreboard>("_layout", Go().transform, "_itemPrefab", item, "_canvas", Go().AddComponent<Canvas>(),
+        MonoBehaviour board = _board?.Invoke() ?? Build<Scoreboard>("_layout", Go().transform, "_itemPrefab", item, "_canvas", Go().AddComponent<Canvas>(),
             "_canvasGroup", Go().AddComponent<CanvasGroup>(), "_skipCountdownButton", Go(), "_countdownText", Text(),
             "_countdownImage", Go().AddComponent<Image>(), "_countdownPanel", Go(), "_timeHeader", Go(), "_pointHeader", Go(),
             "_timeText", Text(), "_speedText", Text());
-        Add<HUD>("_stopWatch", Add<Stopwatch>("_penaltyDisplay", Text()), "_scoreboard", board, "_opponentsPanel", Go(), "_localPlayerText", Text(), "_opponentText", Text());
+        Build<HUD>("_stopWatch", Build<Stopwatch>("_penaltyDisplay", Text()), "_scoreboard", board, "_opponentsPanel", Go(), "_localPlayerText", Text(), "_opponentText", Text());
 
         SpawnData spawn = ScriptableObject.CreateInstance<SpawnData>();
         spawn.legacyPlayerPrefab = BoatPrefab("Boat", false);
         spawn.botPrefab = BoatPrefab("Bot", true);
-        _spawner = Add<PlayerSpawner>("_spawnData", spawn);
+        _spawner = Build<PlayerSpawner>("_spawnData", spawn);
         for (int i = 0; i < _gates.Length; i++)
         {
-            _gates[i] = Add<Checkpoint>();
+            _gates[i] = Build<Checkpoint>();
         }
         _gates[0].transform.position = new Vector3(100, 0, 0);
         _gates[0].transform.rotation = Quaternion.Euler(0, 90, 0);
         object[] fields = { "_checkpoints", new List<Checkpoint>(_gates), "_playerSpawner", _spawner };
-        Add<T>(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(fields, courseFields)));
-        Add<GameManager>();
+        Build<T>(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(fields, courseFields)));
+        Build<GameManager>();
         Host.Step(60);
     }
 

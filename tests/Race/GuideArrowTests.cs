@@ -13,7 +13,7 @@ public class GuideArrowTests : RaceTest
             anchors[i].position = new Vector3(0, 0, 100 * i - 100);
         }
         LineRenderer path = Go().AddComponent<LineRenderer>();
-        Add<GuideArrow>("_anchorPoints", anchors, "_trail", Go().AddComponent<TrailRenderer>(), "_path", path);
+        Build<GuideArrow>("_anchorPoints", anchors, "_trail", Go().AddComponent<TrailRenderer>(), "_path", path);
 
         Vector3[] points = Get<Vector3[]>(path, "m_Positions");
         Assert.Equal(200, points.Length);

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using Photon.Pun;
 using Photon.Realtime;
 using StandIn;
@@ -22,19 +20,14 @@ public class PodiumCampaignTests : RaceTest
 
     private static RectTransform Section()
     {
-        ChampionshipScoreboard board = Add<ChampionshipScoreboard>("_canvas", Go().AddComponent<Canvas>(), "_canvasGroup", Go().AddComponent<CanvasGroup>(), "_autoHide", false, "_autoFillState", false);
+        ChampionshipScoreboard board = Build<ChampionshipScoreboard>("_canvas", Go().AddComponent<Canvas>(), "_canvasGroup", Go().AddComponent<CanvasGroup>(), "_autoHide", false, "_autoFillState", false);
         return Go(board.transform).AddComponent<RectTransform>();
     }
 
     [Fact]
     public void CampaignPodiumSavesTheCappedMoneyUnlocksMapsPostsTheResultAndShowsTheRewardsBeforeLeaving()
     {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        new System.Threading.Thread(() => Program.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
-        GameServer.Url = "http://127.0.0.1:" + port;
+        UseWebServer();
 
         MapData harbour = Map("harbour", CourseType.Circuit, 0), castle = Map("castle", CourseType.Slalom, 3);
         PhotonNetwork.OfflineMode = true;
@@ -44,17 +37,17 @@ public class PodiumCampaignTests : RaceTest
         PhotonNetwork.LocalPlayer.SetCustomProperties(new Hashtable { { "mode", "Player" }, { "flag", 0 } });
         FlagShopItem flag = ScriptableObject.CreateInstance<FlagShopItem>();
         ShopInventory inventory = Set(ScriptableObject.CreateInstance<ShopInventory>(), "_flags", new List<FlagShopItem> { flag });
-        Add<SaveManager>("_inventory", inventory).TryUnlockMap(harbour);
+        Build<SaveManager>("_inventory", inventory).TryUnlockMap(harbour);
         SaveManager.Instance.SaveResult("harbour", 90, 20, 80, 2);
-        Add<PlayerUtility>();
-        Add<ResultTracker>();
+        Build<PlayerUtility>();
+        Build<ResultTracker>();
         PlayerResult result = new PlayerResult(PlayerUtility.GetLocalPlayer(), 61.5, 0, 30);
         result.Points = 25;
         ResultTracker.Instance.RegisterResult("harbour scene", result);
-        Add<LoadingScreen>("_LoadingScreen", Go().AddComponent<CanvasGroup>(), "_welcomeScreen", Go().AddComponent<CanvasGroup>(), "_message", Text(),
+        Build<LoadingScreen>("_LoadingScreen", Go().AddComponent<CanvasGroup>(), "_welcomeScreen", Go().AddComponent<CanvasGroup>(), "_message", Text(),
             "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>(), "_fadeImage0", Go().AddComponent<Image>(), "_fadeImage1", Go().AddComponent<Image>(),
             "_fadeImage2", Go().AddComponent<Image>(), "_fadeImage3", Go().AddComponent<Image>(), "_fadeImage4", Go().AddComponent<Image>());
-        RewardPopup popup = Add<RewardPopup>("_rewardPanel", Go(), "_headerTest", Text(), "_image", Go().AddComponent<Image>(), "_text", Text(),
+        RewardPopup popup = Build<RewardPopup>("_rewardPanel", Go(), "_headerTest", Text(), "_image", Go().AddComponent<Image>(), "_text", Text(),
             "_continueButton", Go().AddComponent<Button>(), "_moneyIcon", Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero), "_currency", "coins");
 
         GameObject row = Host.CreatePrefab("Row");
@@ -63,17 +56,17 @@ public class PodiumCampaignTests : RaceTest
         {
             Set(item, field, Text(row.transform));
         }
-        Podium podium = Add<Podium>("_podium", Go().AddComponent<RectTransform>(), "_nameText", Text(), "_logoImage", Go().AddComponent<Image>(),
+        Podium podium = Build<Podium>("_podium", Go().AddComponent<RectTransform>(), "_nameText", Text(), "_logoImage", Go().AddComponent<Image>(),
             "_cup", Go().transform, "_cupParticles", new ParticleSystem[0], "_cupParticlesSecondary", new ParticleSystem[0], "_startPosition", Go().transform);
         CourseOptions options = ScriptableObject.CreateInstance<CourseOptions>();
         options.circuitData.Add(harbour);
-        SteppingScrollRect scroll = Add<SteppingScrollRect>("_content", Go().AddComponent<HorizontalLayoutGroup>(), "_leftButton", Go().AddComponent<Button>(), "_rightButton", Go().AddComponent<Button>());
+        SteppingScrollRect scroll = Build<SteppingScrollRect>("_content", Go().AddComponent<HorizontalLayoutGroup>(), "_leftButton", Go().AddComponent<Button>(), "_rightButton", Go().AddComponent<Button>());
         TMP_Text leave = Text();
-        PodiumManager manager = Add<PodiumManager>("_leaveGameButtonText", leave, "_defaultPodiums", new[] { podium }, "_scoreboardHolder", Go().AddComponent<CanvasGroup>(),
+        PodiumManager manager = Build<PodiumManager>("_leaveGameButtonText", leave, "_defaultPodiums", new[] { podium }, "_scoreboardHolder", Go().AddComponent<CanvasGroup>(),
             "_podiums", Go().AddComponent<CanvasGroup>(), "_leaderboardLayout", Go().AddComponent<RectTransform>(), "_leaderboardItemPrefab", item, "_timeItemPrefab", item,
             "_speedRecordScoreboard", Section(), "_speedRecordPointsHeader", Go(), "_slalomScoreboard", Section(), "_manoeuvrabilityScoreboard", Section(),
             "_championshipScoreboard", Section().GetComponentInParent<ChampionshipScoreboard>(), "_scoreboardScroller", scroll, "_courseOptions", options,
-            "_unlockManager", Add<UnlockManager>("_maps", new[] { harbour, castle }));
+            "_unlockManager", Build<UnlockManager>("_maps", new[] { harbour, castle }));
         Host.Step(2);
         Assert.True(Host.WaitForWebRequests());
 

@@ -8,28 +8,6 @@ using Xunit;
 
 public class CustomScenarioTests : GameTest
 {
-    private static T Child<T>(GameObject parent) where T : Component
-    {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.transform.SetParent(parent.transform);
-        return go.AddComponent<T>();
-    }
-
-    private static void NewLoadingScreen()
-    {
-        GameObject root = new GameObject("Loading screen");
-        root.SetActive(false);
-        LoadingScreen screen = root.AddComponent<LoadingScreen>();
-        Set(screen, "_LoadingScreen", Child<CanvasGroup>(root));
-        Set(screen, "_welcomeScreen", Child<CanvasGroup>(root));
-        Set(screen, "_message", Child<TextMeshProUGUI>(root));
-        for (int i = 0; i < 5; i++)
-        {
-            Set(screen, "_fadeImage" + i, Child<Image>(root));
-        }
-        root.SetActive(true);
-    }
-
     [Fact]
     public void ASlalomScenarioMakesAHiddenOfflineRoomWithItsBotsAndOpensTheBuildScene()
     {

@@ -1,7 +1,4 @@
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Threading;
 using System.Threading.Tasks;
 using StandIn;
 using UnityEngine;
@@ -9,8 +6,6 @@ using Xunit;
 
 public class DeviceTests : GameTest
 {
-    private static string s_serverUrl;
-
     [Fact]
     public void AnElementNotMeantForDesktopIsHiddenOnStart()
     {
@@ -29,17 +24,7 @@ public class DeviceTests : GameTest
     [Fact]
     public async Task StatisticsArePostedToTheGameServerOnStart()
     {
-        if (s_serverUrl == null)
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            new Thread(() => Program.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
-            s_serverUrl = "http://127.0.0.1:" + port;
-            Thread.Sleep(300);
-        }
-        GameServer.Url = s_serverUrl;
+        string url = UseWebServer();
         Host.ApplicationVersion = "4.2.1";
 
         new GameObject("Statistics").AddComponent<PlayerStatisticSender>();
@@ -49,7 +34,7 @@ public class DeviceTests : GameTest
             Host.WaitForWebRequests();
         }
 
-        string posted = await new HttpClient().GetStringAsync(s_serverUrl + "/statistics");
+        string posted = await new HttpClient().GetStringAsync(url + "/statistics");
         Assert.Contains("\"platform\":\"" + Application.platform + "\",\"version\":\"4.2.1\"", posted);
         Assert.Contains(Host.LogLines, l => l.StartsWith("GameServer: Posted to /statistics"));
     }
