@@ -13,6 +13,7 @@ public class ChampionshipTests : FlowTest
     private readonly List<Checkpoint>[] _gates = { new List<Checkpoint>(), new List<Checkpoint>() };
     private ChampionshipScoreboard _board;
     private HUD _hud;
+    private GuideArrowDisplayController _minimapArrow;
     private TMP_Text _speed = NewText();
     private Player _b;
 
@@ -39,6 +40,7 @@ public class ChampionshipTests : FlowTest
         RaceScene("Championship", null, () =>
         {
             new GameObject("Sync").AddComponent<PlayerSynchronizer>();
+            _minimapArrow = new GameObject("Minimap arrow").AddComponent<GuideArrowDisplayController>();
             _board = NewObject<ChampionshipScoreboard>("Board", ("_canvas", new GameObject().AddComponent<Canvas>()),
                 ("_canvasGroup", new GameObject().AddComponent<CanvasGroup>()), ("_skipCountdownButton", new GameObject()),
                 ("_countdownText", NewText()), ("_countdownImage", new GameObject().AddComponent<Image>()), ("_countdownPanel", new GameObject()),
@@ -65,6 +67,8 @@ public class ChampionshipTests : FlowTest
         start.position = new Vector3(i * 150, 0, 0);
         GameObject arrow = new GameObject();
         arrow.AddComponent<MeshRenderer>();
+        arrow.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+        arrow.transform.position = new Vector3(i * 150, 0, 20);
         return NewObject<ChampionshipSubcourse>("Lane", ("_checkpoints", _gates[i]), ("_spawnPoint", start), ("_guideArrow", arrow.AddComponent<GuideArrowSettings>()));
     }
 
@@ -92,7 +96,11 @@ public class ChampionshipTests : FlowTest
         Assert.Equal(Player("A"), mine.Owner);
         Assert.Equal(Vector3.zero, mine.transform.position);
         Assert.Equal("2. B", Get<TMP_Text>(_hud, "_opponentText").text);
-        Assert.False(Get<GuideArrowSettings>(Get<ChampionshipSubcourse[]>(Course.Instance, "_subcourses")[1], "_guideArrow").gameObject.activeSelf);
+        ChampionshipSubcourse[] lanes = Get<ChampionshipSubcourse[]>(Course.Instance, "_subcourses");
+        Assert.False(Get<GuideArrowSettings>(lanes[1], "_guideArrow").gameObject.activeSelf);
+        MeshFilter ownArrow = Get<GuideArrowSettings>(lanes[0], "_guideArrow").GetMeshFilter();
+        Assert.Same(ownArrow.sharedMesh, _minimapArrow.GetComponent<MeshFilter>().sharedMesh);
+        Assert.Equal(ownArrow.transform.position, _minimapArrow.transform.position);
         mine.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 10);
         Host.Step(60);
         Assert.Equal("36.00", _speed.text);
