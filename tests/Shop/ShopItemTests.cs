@@ -69,6 +69,7 @@ public class ShopItemTests : GameTest
         ShopPreview preview = boat.AddComponent<ShopPreview>();
         Paintable paint = Painted<Paintable>(boat, "Hull");
         Sticker sticker = Painted<Sticker>(boat, "Flag");
+        MinimapFlagVisualizer minimapFlag = Painted<MinimapFlagVisualizer>(boat, "Minimap icon");
 
         HullShopItem hullItem = Item<HullShopItem>("hull");
         hullItem.HullOffset = new Vector3(0, 1, 0);
@@ -94,6 +95,7 @@ public class ShopItemTests : GameTest
         Assert.True(shown.gameObject.activeSelf);
         Assert.Equal(new Vector3(0, 1, 2), shown.localPosition);
         Assert.Same(texture, sticker.GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.Same(texture, minimapFlag.GetComponent<MeshRenderer>().material.mainTexture);
         Assert.Equal(Color.red, paint.Material.color);
     }
 }
