@@ -7,6 +7,7 @@ using StandIn;
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.UI;
 using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
@@ -27,7 +28,9 @@ public class SpectatorTests : ShopSceneTest
         PhotonNetwork.LocalPlayer.SetCustomProperties(new Hashtable { ["mode"] = "Spectator" });
         PhotonNetwork.JoinRoom("ABCD");
         Host.Step(1);
-        Activate(New<PlayerUtility>("Player utility"), New<PlayerSynchronizer>("Synchronizer"), New<HUD>("HUD"));
+        var menu = New<PauseMenu>("Pause menu", m => Set(Set(m, "_showTutorial", new GameObject().AddComponent<Toggle>()), "_showGuideArrow", new GameObject().AddComponent<Toggle>()));
+        var board = New<Scoreboard>("Scoreboard", b => Set(Set(Set(b, "_canvas", b.gameObject.AddComponent<Canvas>()), "_canvasGroup", b.gameObject.AddComponent<CanvasGroup>()), "_hideOnShow", new HideableSidePanel[0]));
+        Activate(New<PlayerUtility>("Player utility"), New<PlayerSynchronizer>("Synchronizer"), menu, board, New<HUD>("HUD", h => Set(Set(h, "_pauseMenu", menu), "_scoreboard", board)));
         var course = new GameObject("Course");
         course.AddComponent<TestCourse>();
         Set(course.AddComponent<SpectatorWarpHelper>(), "_courseOffset", new Vector3(100, 0, 0)).SetCourseCount(2);
@@ -70,7 +73,7 @@ public class SpectatorTests : ShopSceneTest
         PlayerInfoDisplay tag = tags[1];
         Assert.Equal("Host", Get<TMP_Text>(tag, "_nameText").text);
         Assert.Equal("80%", Get<TMP_Text>(tag, "_battery_text").text);
-        Assert.Same(Get<ShopInventory>(_spectator, "_inventory").GetFlagItems()[1].Icon, Get<UnityEngine.UI.Image>(tag, "_flagImage").sprite);
+        Assert.Same(Get<ShopInventory>(_spectator, "_inventory").GetFlagItems()[1].Icon, Get<Image>(tag, "_flagImage").sprite);
         Assert.Equal("Host", Get<TMP_Text>(_boat.GetComponentInChildren<SpectatorCanvas>(), "_nameDisplay").text);
 
         Host.Step(70);
@@ -86,7 +89,14 @@ public class SpectatorTests : ShopSceneTest
         Assert.False(tag.gameObject.activeSelf);
 
         _spectator.OnShowBatteryCallback(Input(1f));
-        Assert.False(Get<UnityEngine.UI.Image>(tag, "_batteryImage").gameObject.activeSelf);
+        Assert.False(Get<Image>(tag, "_batteryImage").gameObject.activeSelf);
+
+        _spectator.OnEscapeCallback(Input(1f));
+        Assert.True(Get<GameObject>(Get<PauseMenu>(HUD.Instance, "_pauseMenu"), "_menuPanel").activeSelf);
+        Canvas board = Get<Canvas>(HUD.Instance.Scoreboard, "_canvas");
+        Assert.False(board.enabled);
+        _spectator.OnToggleScoreboardCallback(Input(1f));
+        Assert.True(board.enabled);
     }
 
     [Fact]
