@@ -1,10 +1,6 @@
 using System.Collections.Generic;
-using Photon.Pun;
-using Photon.Realtime;
-using StandIn;
 using UnityEngine;
 using Xunit;
-using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class ResultTrackerTests : FlowTest
 {
@@ -16,11 +12,6 @@ public class ResultTrackerTests : FlowTest
         PointTable table = ScriptableObject.CreateInstance<PointTable>();
         table.points = new[] { 100, 50, 25, 10 };
         _tracker = NewObject<ResultTracker>("Results", ("_multiplayerPointTable", table));
-    }
-
-    private PlayerResult Result(string name, double time, float maxSpeed = 0, bool disqualified = false)
-    {
-        return new PlayerResult(Player(name), time, 0, maxSpeed, disqualified);
     }
 
     [Fact]
@@ -61,8 +52,8 @@ public class ResultTrackerTests : FlowTest
         Assert.Null(Player("D").CustomProperties["place"]);
     }
 
-    [Fact]
-    public void SemiFinalSendsWinnersToTheFinalAndLosersToSpectate()
+    // A semi-final of A, B, C, D at places 0 to 3 (pairs 0-3 and 1-2): A and C win, B loses, and D wins too if told so.
+    private void SemiFinal(bool dWins)
     {
         string[] names = { "A", "B", "C", "D" };
         for (int i = 0; i < 4; i++)
@@ -72,12 +63,18 @@ public class ResultTrackerTests : FlowTest
         GameManager.DesiredPlayerCount = 4;
         GameManager.OverrideStartingPlayerCount(4);
         RaceScene("Championship");
-        AddResult("A", 10, 0, false);
-        AddResult("D", 12, 3, true);
-        AddResult("B", 14, 1, true);
-        AddResult("C", 11, 2, false);
-
+        double[] times = { 10, 14, 11, 12 };
+        for (int i = 0; i < 4; i++)
+        {
+            _tracker.RegisterResult("Championship4", new PlayerResult(Player(names[i]), times[i], 0, 0, i == 1 || i == 3 && !dWins) { Place = i });
+        }
         _tracker.SetChampionshipResults();
+    }
+
+    [Fact]
+    public void SemiFinalSendsWinnersToTheFinalAndLosersToSpectate()
+    {
+        SemiFinal(false);
 
         Assert.Equal(0, Player("A").GetPlace());
         Assert.Equal(1, Player("C").GetPlace());
@@ -89,28 +86,10 @@ public class ResultTrackerTests : FlowTest
     [Fact]
     public void TwoWinnersOfOnePairAreResolvedInFavourOfTheFasterOne()
     {
-        string[] names = { "A", "B", "C", "D" };
-        for (int i = 0; i < 4; i++)
-        {
-            Player(names[i]).SetPlace(i);
-        }
-        GameManager.DesiredPlayerCount = 4;
-        GameManager.OverrideStartingPlayerCount(4);
-        RaceScene("Championship");
-        AddResult("A", 10, 0, false);
-        AddResult("D", 12, 3, false);
-        AddResult("B", 14, 1, true);
-        AddResult("C", 11, 2, false);
-
-        _tracker.SetChampionshipResults();
+        SemiFinal(true);
 
         List<PlayerResult> results = _tracker.GetResults("Championship4");
         Assert.False(results.Find(r => r.PlayerName == "A").Disqualified);
         Assert.True(results.Find(r => r.PlayerName == "D").Disqualified);
-    }
-
-    private void AddResult(string name, double time, int place, bool disqualified)
-    {
-        _tracker.RegisterResult("Championship4", new PlayerResult(Player(name), time, 0, 0, disqualified) { Place = place });
     }
 }
