@@ -47,31 +47,22 @@ public static class LeanTween
         });
     }
 
-    public static LTDescr moveLocalX(GameObject gameObject, float to, float time)
-    {
-        Transform transform = gameObject.transform;
-        return Add(gameObject, time, () =>
-        {
-            float from = transform.localPosition.x;
-            return ratio =>
-            {
-                Vector3 position = transform.localPosition;
-                position.x = Lerp(from, to, ratio);
-                transform.localPosition = position;
-            };
-        });
-    }
+    public static LTDescr moveLocalX(GameObject gameObject, float to, float time) => moveLocal(gameObject, to, time, true);
 
-    public static LTDescr moveLocalY(GameObject gameObject, float to, float time)
+    public static LTDescr moveLocalY(GameObject gameObject, float to, float time) => moveLocal(gameObject, to, time, false);
+
+    /// <summary>Moves the local x (or y) position alone, leaving the other axes as they are during the tween.</summary>
+    private static LTDescr moveLocal(GameObject gameObject, float to, float time, bool alongX)
     {
         Transform transform = gameObject.transform;
         return Add(gameObject, time, () =>
         {
-            float from = transform.localPosition.y;
+            float from = alongX ? transform.localPosition.x : transform.localPosition.y;
             return ratio =>
             {
                 Vector3 position = transform.localPosition;
-                position.y = Lerp(from, to, ratio);
+                if (alongX) position.x = Lerp(from, to, ratio);
+                else position.y = Lerp(from, to, ratio);
                 transform.localPosition = position;
             };
         });
