@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable
         Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "Energy Boat Challenge tests " + Environment.ProcessId);
         Host.SceneBuilder = null;
         Host.Reset();
+        ReconnectHelper.LastRoomCode = "";
     }
 
     public void Dispose()

@@ -86,8 +86,8 @@ public abstract class FlowTest : GameTest, IDisposable
         return PlayerUtility.GetPlayers().Find(p => p.NickName == name);
     }
 
-    /// <summary>Loads a race scene holding the game manager (with its race starter) and the given objects.</summary>
-    protected GameManager RaceScene(string name, CourseOptions courses = null, Action build = null)
+    /// <summary>Loads a race scene holding the game manager (with its race starter) and the given objects; a remote master loads it for the room.</summary>
+    protected GameManager RaceScene(string name, CourseOptions courses = null, Action build = null, Player master = null)
     {
         GameManager manager = null;
         Scenes[name] = () =>
@@ -100,7 +100,15 @@ public abstract class FlowTest : GameTest, IDisposable
             Set(manager, "_courses", courses);
             gameObject.SetActive(true);
         };
-        Host.LoadScene(name);
+        if (master == null)
+        {
+            Host.LoadScene(name);
+        }
+        else
+        {
+            Host.RemoteLoadLevel(master, name);
+            Host.Step(1);
+        }
         return manager;
     }
 

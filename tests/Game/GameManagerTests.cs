@@ -89,12 +89,13 @@ public class GameManagerTests : FlowTest
     public void ClientShowsTheLoadingMessageTheMasterSends()
     {
         Player master = Host.RemoteCreateRoom("Host", "Room", new RoomOptions { MaxPlayers = 4 });
-        PhotonNetwork.ConnectUsingSettings();
+        Launcher launcher = NewLauncher();
         Host.Step(1);
-        PhotonNetwork.JoinRoom("Room");
-        Host.Step(1);
+        launcher.SetRoomCode("Room");
+        launcher.Connect();
+        Host.Step(2);
         NewObject<PlayerUtility>("Player utility");
-        RaceScene("Slalom", _maps);
+        RaceScene("Slalom", _maps, master: master);
 
         Host.RemoteRaiseEvent(master, EventHelper.SHOW_LOADING_SCREEN_CODE, new object[] { "Next race" });
         Host.Step(2);

@@ -13,7 +13,6 @@ public class LauncherTests : FlowTest
 
     public LauncherTests()
     {
-        ReconnectHelper.LastRoomCode = "";
         Scenes["Main Menu scene"] = () =>
         {
             _launcher = NewLauncher();
@@ -103,21 +102,6 @@ public class LauncherTests : FlowTest
 
         Host.Step(90);
         Assert.Equal("Lobby Menu scene", ActiveScene);
-    }
-
-    [Fact]
-    public void JoiningByCodeEntersTheHostsRoomWithoutLoadingAScene()
-    {
-        Host.RemoteCreateRoom("Host", "ABCD", new RoomOptions { MaxPlayers = 4, PublishUserId = true });
-        _menu.SetRoomCode("ABCD");
-        _menu.JoinGame();
-        Host.Step(3);
-
-        Assert.True(PhotonNetwork.InRoom);
-        Assert.Equal(2, PhotonNetwork.CurrentRoom.PlayerCount);
-        Assert.Equal("ABCD", ReconnectHelper.LastRoomCode);
-        Host.Step(90);
-        Assert.Equal("Main Menu scene", ActiveScene);
     }
 
     [Fact]

@@ -74,20 +74,6 @@ public abstract class SceneTest : GameTest
         Host.Step(1);
     }
 
-    /// <summary>Connects and joins the online room a remote host made; returns the host.</summary>
-    protected static Player JoinRoom(string hostMode, int maxPlayers = 4, string mode = "Player")
-    {
-        Hashtable props = new Hashtable { ["MaxPlayers"] = maxPlayers, ["MaxSpectators"] = 4, ["BuildTime"] = 120, ["RaceType"] = 0, ["Map"] = new[] { "speed00" } };
-        Player host = Host.RemoteCreateRoom("Host", "ABCD", new RoomOptions { PublishUserId = true, CustomRoomProperties = props }, Remote(hostMode));
-        PhotonNetwork.NickName = "Me";
-        PhotonNetwork.ConnectUsingSettings();
-        Host.Step(1);
-        PhotonNetwork.LocalPlayer.SetCustomProperties(new Hashtable { ["mode"] = mode, ["flag"] = 0 });
-        PhotonNetwork.JoinRoom("ABCD");
-        Host.Step(1);
-        return host;
-    }
-
     protected static Hashtable Remote(string mode, int flag = 1) => new Hashtable { ["mode"] = mode, ["flag"] = flag, ["ready"] = false };
 }
 
@@ -99,8 +85,32 @@ public class LobbyManagerTests : SceneTest
     private ShopInventory _inventory = Flags(3);
     private MenuPopup _popup;
 
-    /// <summary>The "Lobby Menu scene": loading screen (kept from the start), popup, menu, lobby manager and the lobby player prefab.</summary>
+    /// <summary>The host opens the lobby: the objects the "Lobby Menu scene" holds start.</summary>
     private void OpenLobby()
+    {
+        BuildLobby();
+        Host.Step(2);
+    }
+
+    /// <summary>From the main menu, joins by code the room where a remote host has loaded the lobby; returns the host.</summary>
+    private Player JoinRoom(string hostMode, int maxPlayers = 4)
+    {
+        Hashtable props = new Hashtable { ["MaxPlayers"] = maxPlayers, ["MaxSpectators"] = 4, ["BuildTime"] = 120, ["RaceType"] = 0, ["Map"] = new[] { "speed00" } };
+        Player host = Host.RemoteCreateRoom("Host", "ABCD", new RoomOptions { PublishUserId = true, CustomRoomProperties = props }, Remote(hostMode));
+        Host.RemoteLoadLevel(host, "Lobby Menu scene");
+        Host.SceneBuilder = scene => { if (scene.name == "Lobby Menu scene") BuildLobby(); };
+        MainMenu menu = Build<MainMenu>("_launcher", Build<Launcher>());
+        Host.Step(1);
+        PhotonNetwork.NickName = "Me";
+        PhotonNetwork.LocalPlayer.SetCustomProperties(new Hashtable { ["mode"] = "Player", ["flag"] = 0 });
+        menu.SetRoomCode("ABCD");
+        menu.JoinGame();
+        Host.Step(5);
+        return host;
+    }
+
+    /// <summary>The "Lobby Menu scene": loading screen (kept from the start), popup, menu, lobby manager and the lobby player prefab.</summary>
+    private void BuildLobby()
     {
         NewLoadingScreen();
         _popup = NewMenuPopup();
@@ -166,7 +176,6 @@ public class LobbyManagerTests : SceneTest
 
         menuRoot.SetActive(true);
         root.SetActive(true);
-        Host.Step(2);
     }
 
     private LobbyPlayerManager Entry(int i) => _list.GetChild(i).GetComponent<LobbyPlayerManager>();
@@ -248,7 +257,6 @@ public class LobbyManagerTests : SceneTest
     public void APlayerOverTheLimitBecomesSpectatorOrLeaves()
     {
         JoinRoom("Player", maxPlayers: 1);
-        OpenLobby();
 
         Assert.Equal("Spectator", PhotonNetwork.LocalPlayer.CustomProperties["mode"]);
         Assert.True(Get<GameObject>(_popup, "_popupScreen").activeSelf);
@@ -262,10 +270,25 @@ public class LobbyManagerTests : SceneTest
     }
 
     [Fact]
+    public void AJoinerFollowsTheHostIntoTheLobbyAndTheBuildingShop()
+    {
+        Player host = JoinRoom("Player");
+        Host.RemoteInstantiate(host, "Lobby player", Vector3.zero, Quaternion.identity);
+        Host.Step(2);
+
+        Assert.Equal("Lobby Menu scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("ABCD", ReconnectHelper.LastRoomCode);
+        Assert.Equal(new[] { "Me", "Host <b>(Host)</b>" }, new[] { Entry(0)._nameText.text, Entry(1)._nameText.text });
+
+        Host.RemoteLoadLevel(host, "Building shop scene");
+        Host.Step(2);
+        Assert.Equal("Building shop scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void WhenTheHostLeavesTheLobbyCloses()
     {
         Player host = JoinRoom("Player");
-        OpenLobby();
         Host.RemoteInstantiate(host, "Lobby player", Vector3.zero, Quaternion.identity);
         Host.Step(2);
         Assert.Equal("Host <b>(Host)</b>", Entry(1)._nameText.text);
@@ -297,7 +320,6 @@ public class LobbyManagerTests : SceneTest
     public void TheReadyButtonsSetTheLocalReadyState()
     {
         JoinRoom("Player");
-        OpenLobby();
         Assert.False(Entry(0).Ready);
 
         Host.Click(_ready);

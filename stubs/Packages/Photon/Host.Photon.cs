@@ -108,6 +108,25 @@ namespace StandIn
             });
         }
 
+        /// <summary>
+        /// The remote master client calls PhotonNetwork.LoadLevel with AutomaticallySyncScene on: the scene becomes
+        /// its room's scene, which a local client in that room loads next frame if it syncs scenes too.
+        /// </summary>
+        public static void RemoteLoadLevel(Player master, string levelName)
+        {
+            Room room = RemoteInRoom(master);
+            if (room.MasterClient != master)
+            {
+                throw new InvalidOperationException(master + " is not the master client of its room.");
+            }
+
+            PhotonNetwork.FromServer(room, () =>
+            {
+                room.CurrentScene = levelName;
+                return () => PhotonNetwork.FollowScene(room);
+            });
+        }
+
         private static Room LocalOnlineRoom()
         {
             Room room = PhotonNetwork.CurrentRoom;

@@ -523,9 +523,24 @@ namespace Photon.Pun
             DestroyInstantiated(_ => true);
         }
 
+        /// <summary>Loads the scene; on the master client with AutomaticallySyncScene, it also becomes the room's scene.</summary>
         public static void LoadLevel(string levelName)
         {
+            if (AutomaticallySyncScene && InRoom && IsMasterClient)
+            {
+                _currentRoom.CurrentScene = levelName;
+            }
+
             SceneManager.LoadScene(levelName);
+        }
+
+        /// <summary>With AutomaticallySyncScene, this client loads the room's scene when another one is active.</summary>
+        internal static void FollowScene(Room room)
+        {
+            if (AutomaticallySyncScene && room.CurrentScene != null && room.CurrentScene != SceneManagerHelper.ActiveSceneName)
+            {
+                SceneManager.LoadScene(room.CurrentScene);
+            }
         }
 
         /// <summary>Runs an RPC on the methods marked [PunRPC] of the view's GameObject, when it reaches this client.</summary>
@@ -808,6 +823,7 @@ namespace Photon.Pun
             _lastRoomName = room.Name;
             _state = ClientState.Joined;
             Callback(c => c.OnJoinedRoom());
+            FollowScene(room);
         }
 
         private static void JoinFailed(short code, string message)

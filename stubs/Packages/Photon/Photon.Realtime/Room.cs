@@ -50,6 +50,9 @@ namespace Photon.Realtime
 
         internal int MasterClientId { get; set; }
 
+        /// <summary>The scene the master client loaded with AutomaticallySyncScene on; null before.</summary>
+        internal string CurrentScene { get; set; }
+
         internal bool IsFull => MaxPlayers > 0 && Players.Count >= MaxPlayers;
 
         private int _lastActorNumber;
