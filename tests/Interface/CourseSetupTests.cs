@@ -11,9 +11,9 @@ public class CourseSetupTests : InterfaceTest
     private PlayerSpawner _spawner;
     private Stopwatch _stopwatch;
 
-    private GameObject RaceScene(params string[] courses)
+    private GameObject RaceScene(string[] courses, params string[] bots)
     {
-        Race(new Hashtable { { "Courses", courses } });
+        Race(new Hashtable { { "Courses", courses } }, bots);
         HUD hud = Wired<HUD>("HUD");
         Set(hud, "_stopWatch", _stopwatch = On(Wired<Stopwatch>("Stopwatch", hud.gameObject)));
         On(Set(hud, "_scoreboard", NewScoreboard()));
@@ -56,7 +56,7 @@ public class CourseSetupTests : InterfaceTest
     [Fact]
     public void SlalomStartsOnPrimaryAndTurnsAround()
     {
-        GameObject go = RaceScene("Slalom");
+        GameObject go = RaceScene(new[] { "Slalom" });
         SecondaryCourseHelper scenery = go.AddComponent<SecondaryCourseHelper>();
         GameObject primary = new GameObject("Primary"), secondary = new GameObject("Secondary");
         Set(scenery, "_primaryObjects", new List<GameObject> { primary });
@@ -91,7 +91,7 @@ public class CourseSetupTests : InterfaceTest
     [Fact]
     public void SpeedRecordLanesAndProgress()
     {
-        GameObject go = RaceScene("Speed record", "Slalom");
+        GameObject go = RaceScene(new[] { "Speed record", "Slalom" }, "Bot");
         GameObject[] lanes = { new GameObject("Lane 2"), new GameObject("Lane 3") };
         foreach (GameObject lane in lanes)
         {
@@ -102,7 +102,6 @@ public class CourseSetupTests : InterfaceTest
         Set(course, "_spawnSeparteLanes", true);
         Set(course, "_isClosedLoop", true);
         Set(course, "_lanes", lanes);
-        PlayerUtility.Instance.SetBots(new List<Bot> { new Bot(ScriptableObject.CreateInstance<BotTemplate>(), 0) });
         PlayerUtility.GetBots()[0].SetPlace(1);
         Start(course);
 

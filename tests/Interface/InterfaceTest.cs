@@ -43,24 +43,29 @@ public abstract class InterfaceTest : GameTest
         return component;
     }
 
-    /// <summary>An offline room; the local player (flag 0) and the named bots (flag 1) registered.</summary>
+    /// <summary>An offline room started with the named bots (flag 1); the local player (flag 0) and the bots registered.</summary>
     protected static PlayerUtility Race(ExitGames.Client.Photon.Hashtable properties, params string[] bots)
     {
+        properties = properties ?? new ExitGames.Client.Photon.Hashtable();
+        properties["BotCount"] = bots.Length;
         PhotonNetwork.OfflineMode = true;
         PhotonNetwork.CreateRoom("race", new Photon.Realtime.RoomOptions { CustomRoomProperties = properties });
         PhotonNetwork.LocalPlayer.SetToPlayer();
         PhotonNetwork.LocalPlayer.SetFlag(0);
         Host.Step(1);
-        PlayerUtility utility = new GameObject("Player utility").AddComponent<PlayerUtility>();
-        List<Bot> list = new List<Bot>();
+        GameObject go = new GameObject("Player utility");
+        go.SetActive(false);
+        List<BotTemplate> templates = new List<BotTemplate>();
         foreach (string name in bots)
         {
             BotTemplate template = ScriptableObject.CreateInstance<BotTemplate>();
             template.Name = name;
             template.FlagIndex = 1;
-            list.Add(new Bot(template, list.Count));
+            templates.Add(template);
         }
-        utility.SetBots(list);
+        Set(go.AddComponent<BotManager>(), "_botTemplates", templates);
+        PlayerUtility utility = go.AddComponent<PlayerUtility>();
+        go.SetActive(true);
         return utility;
     }
 

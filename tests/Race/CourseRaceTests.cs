@@ -39,22 +39,16 @@ public partial class CourseRaceTests : RaceTest
     {
         PhotonNetwork.OfflineMode = true;
         PhotonNetwork.NickName = "A";
-        PhotonNetwork.CreateRoom("Room", new RoomOptions { CustomRoomProperties = new Hashtable { { "Courses", new[] { "Championship" } } } });
+        PhotonNetwork.CreateRoom("Room", new RoomOptions { CustomRoomProperties = new Hashtable { { "Courses", new[] { "Championship" } }, { "BotCount", _bots } } });
         Host.Step(1);
         PhotonNetwork.LocalPlayer.SetCustomProperties(new Hashtable { { "mode", "Player" }, { "flag", 0 } });
         GameObject players = Go();
         players.SetActive(false);
-        players.AddComponent<BotManager>();
-        players.AddComponent<PlayerUtility>();
-        players.SetActive(true);
         BotTemplate template = ScriptableObject.CreateInstance<BotTemplate>();
         template.Name = "Bot";
-        var bots = new List<Bot>();
-        for (int i = 0; i < _bots; i++)
-        {
-            bots.Add(new Bot(template, i));
-        }
-        PlayerUtility.Instance.SetBots(bots);
+        Set(players.AddComponent<BotManager>(), "_botTemplates", new List<BotTemplate> { template, template, template, template });
+        players.AddComponent<PlayerUtility>();
+        players.SetActive(true);
         if (spectatingBot)
         {
             PlayerUtility.GetBots()[1].SetToSpectator();

@@ -9,12 +9,12 @@ public class BotHandoverTests : GameTest
     [Fact]
     public void BotsDriveOnWhenTheLocalClientBecomesMaster()
     {
-        Host.RemoteCreateRoom("Host", "ABCD", new RoomOptions { PublishUserId = true });
+        Host.RemoteCreateRoom("Host", "ABCD", new RoomOptions { PublishUserId = true, CustomRoomProperties = new ExitGames.Client.Photon.Hashtable { ["BotCount"] = 1 } });
         PhotonNetwork.ConnectUsingSettings();
         Host.Step(1);
         PhotonNetwork.JoinRoom("ABCD");
         Host.Step(1);
-        BotTests.NewBotManager().SetBots(new[] { BotTests.Template("bot_bolt", "Bolt", "motor_x") });
+        BotTests.NewBotManager(BotTests.Template("bot_bolt", "Bolt", "motor_x"));
         BotTests.NewCourse();
         BotController controller = BotTests.NewBotBoat(new Vector3(6, 0, 0), 0);
         controller.GetComponent<BoatOwnerProperties>().InitializeRPC("bot_bolt");

@@ -37,15 +37,29 @@ public class BotTests : GameTest
         return t;
     }
 
-    // The object that holds PlayerUtility in the race scenes, with the bot manager beside it.
-    internal static ShopItemBotManager NewBotManager()
+    // The object that holds PlayerUtility in the race scenes, with the bot manager and its templates beside it.
+    internal static void NewBotManager(params ShopItemBotTemplate[] templates)
     {
         GameObject go = new GameObject("Player utility");
         go.SetActive(false);
-        ShopItemBotManager manager = go.AddComponent<ShopItemBotManager>();
+        Set(go.AddComponent<ShopItemBotManager>(), "_botTemplates", new List<ShopItemBotTemplate>(templates));
         go.AddComponent<PlayerUtility>();
         go.SetActive(true);
-        return manager;
+    }
+
+    // An offline game started with the given number of bots.
+    private static void OfflineRoom(int botCount)
+    {
+        PhotonNetwork.OfflineMode = true;
+        PhotonNetwork.CreateRoom(null, new RoomOptions { CustomRoomProperties = new ExitGames.Client.Photon.Hashtable { ["BotCount"] = botCount } });
+    }
+
+    // An offline game started with one bot, Bolt, whose boat drives along the course.
+    private static void OneBot()
+    {
+        OfflineRoom(1);
+        NewBotManager(Template("bot_bolt", "Bolt", "motor_x"));
+        NewCourse();
     }
 
     // A course along +z whose own start (spawning the players) is the race flow's part: only its spline is used here.
@@ -116,12 +130,13 @@ public class BotTests : GameTest
     }
 
     [Fact]
-    public void BotsMadeFromShopItemTemplatesJoinThePlayersAndReplaceTheOldOnes()
+    public void TheRoomsBotCountTakesTheFirstShopItemTemplatesAsBotsBesideThePlayers()
     {
-        NewBotManager().SetBots(new[] { Template("bot_bolt", "Bolt", "motor_x"), Template("bot_wave", "Wave", "motor_y") });
+        PhotonNetwork.NickName = "Me";
+        OfflineRoom(2);
+        NewBotManager(Template("bot_bolt", "Bolt", "motor_x"), Template("bot_wave", "Wave", "motor_y"), Template("bot_reef", "Reef", "motor_x"));
 
-        List<IPlayer> players = PlayerUtility.GetPlayers();
-        Assert.Equal(new[] { "Bolt", "Wave" }, players.ConvertAll(p => p.NickName));
+        Assert.Equal(new[] { "Me", "Bolt", "Wave" }, PlayerUtility.GetPlayers().ConvertAll(p => p.NickName));
         Bot bolt = PlayerUtility.GetBots()[0];
         Assert.Equal("bot_bolt", bolt.UserID);
         Assert.True(bolt.IsPlayer());
@@ -129,17 +144,12 @@ public class BotTests : GameTest
         Assert.Equal("hull_lana", bolt.GetBoatData().Hull);
         Assert.Equal("flag_nl", bolt.GetBoatData().Flag);
         Assert.Equal(0.8f, bolt.MaouverabilityPowerCurve.Evaluate(3f));
-
-        ((ShopItemBotManager)PlayerUtility.BotManager).SetBots(new[] { Template("bot_reef", "Reef", "motor_x") });
-
-        Assert.Equal(new[] { "Reef" }, PlayerUtility.GetPlayers().ConvertAll(p => p.NickName));
     }
 
     [Fact]
     public void ABotKeepsItsStartingLaneAtThePowerOfItsCurve()
     {
-        NewBotManager().SetBots(new[] { Template("bot_bolt", "Bolt", "motor_x") });
-        NewCourse();
+        OneBot();
         BotController controller = NewBotBoat(new Vector3(6, 0, 0), 0);
 
         Bot bot = Launch(controller, PlayerUtility.GetBots()[0]);
@@ -152,8 +162,7 @@ public class BotTests : GameTest
     [Fact]
     public void ABotSteersFullyTowardsTheSplineAndSlowsDownInSharpTurnsAtSpeed()
     {
-        NewBotManager().SetBots(new[] { Template("bot_bolt", "Bolt", "motor_x") });
-        NewCourse();
+        OneBot();
         BotController controller = NewBotBoat(Vector3.zero, 45);
 
         Launch(controller, PlayerUtility.GetBots()[0]);
@@ -167,8 +176,7 @@ public class BotTests : GameTest
     [Fact]
     public void ABotStuckAgainstABoatOnItsSteeringSideSlowsUntilItIsFree()
     {
-        NewBotManager().SetBots(new[] { Template("bot_bolt", "Bolt", "motor_x") });
-        NewCourse();
+        OneBot();
         BotController controller = NewBotBoat(Vector3.zero, 45);
         controller._slowPower = 0.3f;
         Launch(controller, PlayerUtility.GetBots()[0]);
@@ -197,8 +205,7 @@ public class BotTests : GameTest
     [Fact]
     public void ABotIsForgottenWhenItsBoatIsDestroyed()
     {
-        NewBotManager().SetBots(new[] { Template("bot_bolt", "Bolt", "motor_x") });
-        NewCourse();
+        OneBot();
         BotController controller = NewBotBoat(Vector3.zero, 0);
         Bot bot = Launch(controller, PlayerUtility.GetBots()[0]);
 

@@ -21,6 +21,8 @@ public class CustomScenarioTests : GameTest
         Set(setup, "_skipBuild", false);
         launcher.SetActive(true);
         NewLoadingScreen();
+        ShopItemBotTemplate bot = BotTests.Template("bot_bolt", "Bolt", "motor_x");
+        Host.SceneBuilder = scene => BotTests.NewBotManager(bot, bot, bot, bot);
 
         Call(setup, "LoadSlalomCourse");
         Host.Step(300);
@@ -36,6 +38,7 @@ public class CustomScenarioTests : GameTest
         Assert.Equal("Player", PhotonNetwork.LocalPlayer.CustomProperties["mode"]);
         Assert.Equal(0, PhotonNetwork.LocalPlayer.CustomProperties["flag"]);
         Assert.Equal("Building scene", SceneManager.GetActiveScene().name);
+        Assert.Equal(3, PlayerUtility.GetBots().Count);
         Assert.True(setup != null && go.activeSelf);
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
@@ -145,6 +146,11 @@ public class PlayerUtility : MonoBehaviourPunCallbacks, IOnEventCallback
         }
 
         _players = players;
+
+        if (PhotonNetwork.InRoom && _botManager != null)
+        {
+            SetBots(_botManager.WrapBots().Take(RoomPropertiesUtility.GetBotCount()).ToList());
+        }
     }
 
     public void ForceInitPlayers()
