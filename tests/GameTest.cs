@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -99,6 +100,12 @@ public abstract class GameTest : IDisposable
             }
         }
         throw new MissingMethodException(target.GetType().Name, method);
+    }
+
+    /// <summary>Runs the inspector's context-menu entry of that name, as the editor does.</summary>
+    protected static void Menu(object target, string item)
+    {
+        Array.Find(target.GetType().GetMethods(Members), m => Array.Exists(m.GetCustomAttributes<UnityEngine.ContextMenu>().ToArray(), a => a.menuItem == item)).Invoke(target, null);
     }
 
     private static string s_webServerUrl;

@@ -88,6 +88,34 @@ public class ToolTests : SceneTest
     }
 
     [Fact]
+    public void TheArenaMeshIsAFanFromTheCentreAroundTheCoursesBuoysAndGatesLeavingOutExcludedOnes()
+    {
+        GameObject root = Root("Arena");
+        ArenaMeshGenerator arena = root.AddComponent<ArenaMeshGenerator>();
+        MeshFilter filter = Child<MeshFilter>(root);
+        GameObject course = Child(root, "course"), excluded = Child(course, "excluded");
+        Child<SausageBouye>(excluded);
+        Set(arena, "_meshFilter", filter);
+        Set(arena, "_center", Child(root, "center").transform);
+        Set(arena, "_courseRoot", course.transform);
+        Set(arena, "_excludedRoots", new[] { excluded.transform });
+        root.SetActive(true);
+        Child<SausageBouye>(course).transform.position = new Vector3(10, 3, 0);
+        Child<SausageBouye>(course).transform.position = new Vector3(0, 0, 10);
+
+        Menu(arena, "Update Mesh");
+        Assert.Equal(0, filter.mesh.vertexCount);
+
+        Child<SausageBouye>(course).transform.position = new Vector3(-10, 0, 0);
+        Child<GateSideBelt>(course).transform.position = new Vector3(0, 0, -10);
+        Menu(arena, "Update Mesh");
+
+        Assert.True(excluded.activeSelf);
+        Assert.Equal(new[] { Vector3.zero, new Vector3(-10, 0, 0), new Vector3(0, 0, 10), new Vector3(10, 0, 0), new Vector3(0, 0, -10) }, filter.sharedMesh.vertices);
+        Assert.Equal(new[] { 0, 1, 2, 0, 2, 3, 0, 3, 4, 0, 4, 1 }, filter.sharedMesh.triangles);
+    }
+
+    [Fact]
     public void OfflineSettingsCapTheFrameRateOnlyWhenAsked()
     {
         new GameObject("Settings").AddComponent<OfflinePlayerSettings>();

@@ -8,8 +8,10 @@ using Xunit;
 
 public class CustomScenarioTests : GameTest
 {
-    [Fact]
-    public void ASlalomScenarioMakesAHiddenOfflineRoomWithItsBotsAndOpensTheBuildScene()
+    [Theory]
+    [InlineData("Load Slalom Course", "Slalom")]
+    [InlineData("Load Championship Course", "Championship setup scene")]
+    public void AScenarioMakesAHiddenOfflineRoomWithItsBotsAndOpensTheBuildScene(string menuItem, string course)
     {
         GameObject launcher = new GameObject("Launcher");
         launcher.SetActive(false);
@@ -24,14 +26,14 @@ public class CustomScenarioTests : GameTest
         ShopItemBotTemplate bot = BotTests.Template("bot_bolt", "Bolt", "motor_x");
         Host.SceneBuilder = scene => BotTests.NewBotManager(bot, bot, bot, bot);
 
-        Call(setup, "LoadSlalomCourse");
+        Menu(setup, menuItem);
         Host.Step(300);
 
         Assert.False(launcher.activeSelf);
         Assert.True(PhotonNetwork.OfflineMode);
         Assert.True(PhotonNetwork.InRoom);
         Assert.False(PhotonNetwork.CurrentRoom.IsVisible);
-        Assert.Equal(new[] { "Slalom" }, (string[])PhotonNetwork.CurrentRoom.CustomProperties["Courses"]);
+        Assert.Equal(new[] { course }, (string[])PhotonNetwork.CurrentRoom.CustomProperties["Courses"]);
         Assert.Equal(3, PhotonNetwork.CurrentRoom.CustomProperties["BotCount"]);
         Assert.Equal(1, PhotonNetwork.CurrentRoom.CustomProperties["MaxPlayers"]);
         Assert.Equal(300, PhotonNetwork.CurrentRoom.CustomProperties["BuildTime"]);

@@ -87,6 +87,7 @@ public class CustomScenarioSetup : MonoBehaviourPunCallbacks
         }
     }
 
+    [ContextMenu("Load Championship Course")]
     private void LoadChampionshipCourse()
     {
         Setup();
@@ -96,6 +97,7 @@ public class CustomScenarioSetup : MonoBehaviourPunCallbacks
         PhotonNetwork.OfflineMode = true;
     }
 
+    [ContextMenu("Load Slalom Course")]
     private void LoadSlalomCourse()
     {
         Setup();

@@ -15,6 +15,7 @@ public class ArenaMeshGenerator : MonoBehaviour
     [SerializeField]
     private Transform[] _excludedRoots;
 
+    [ContextMenu("Update Mesh")]
     private void UpdateMesh()
     {
         // temporarily deactivate excludables so their buoys are not registered 
