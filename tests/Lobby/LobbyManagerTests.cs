@@ -227,6 +227,14 @@ public class LobbyManagerTests : SceneTest
         Assert.Equal(1, _list.childCount);
         Assert.True(Get<bool>(_manager, "_isEveryoneReady"));
         Assert.False(_start.interactable);
+
+        Player guest = Host.RemotePlayerJoins("Guest", Remote("Spectator"));
+        Host.Step(1);
+        Host.RemoteInstantiate(guest, "Lobby player", Vector3.zero, Quaternion.identity);
+        Host.Step(2);
+        Host.SetRemotePlayerProperties(guest, new Hashtable { ["mode"] = "Player" });
+        Host.Step(1);
+        Assert.True(_start.interactable);
     }
 
     [Fact]
@@ -314,6 +322,12 @@ public class LobbyManagerTests : SceneTest
         _manager.SetLocalPlayerModeToPlayer();
         Host.Step(1);
         Assert.Same(_inventory.GetFlagItems()[0].Icon, Get<Image>(Entry(0), "_roleImage").sprite);
+        Assert.True(_start.interactable);
+
+        Host.RemotePlayerJoins("Spectator", Remote("Spectator"));
+        Host.RemotePlayerLeaves(Host.RemotePlayerJoins("Player", Remote("Player")));
+        Host.Step(1);
+        Assert.True(_start.interactable);
     }
 
     [Fact]

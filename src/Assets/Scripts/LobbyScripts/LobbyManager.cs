@@ -95,6 +95,10 @@ public class LobbyManager : MonoBehaviourPunCallbacks
         {
             _menu.UpdateRoleTo(roleObject.ToString());
         }
+        if (PhotonNetwork.IsMasterClient && changedProps.ContainsKey(PlayerModeExtension.MODE_STRING))
+        {
+            CheckIfEveryoneIsSpectator();
+        }
     }
 
     public void LeaveRoom()
@@ -185,7 +189,7 @@ public class LobbyManager : MonoBehaviourPunCallbacks
         _isEveryoneSpectator = true;
         foreach (LobbyPlayerManager player in _players)
         {
-            if (player != LobbyPlayerManager.LocalPlayerInstance && player.photonView.Owner.IsPlayer())
+            if (player.photonView.Owner.IsPlayer())
             {
                 _isEveryoneSpectator = false;
                 break;
