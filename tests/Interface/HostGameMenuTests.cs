@@ -43,7 +43,7 @@ public class HostGameMenuTests : InterfaceTest
         Set(_menu, "_slalomSelector", _slalom = Selector("Slalom", go));
         Set(_menu, "_manoeuvrabilitySelector", _circuit = Selector("Circuit", go));
         Set(_menu, "_championshipSelector", _championship = Selector("Championship", go));
-        Set(_menu, "_inventory", Inventory(Flag("Estonia"), Flag("Finland")));
+        Set(_menu, "_inventory", Inventory(Flag("Estonia"), Flag("Gold", "misc"), Flag("Finland")));
         CourseOptions courses = ScriptableObject.CreateInstance<CourseOptions>();
         courses.speedRecordData.Add(Map("Speed bay", 10, MapWeatherInfo.Sunny, "Speed record"));
         courses.slalomData.Add(Map("Slalom bay", 10, MapWeatherInfo.Sunny, "Slalom"));
@@ -83,7 +83,7 @@ public class HostGameMenuTests : InterfaceTest
         Assert.Equal(new[] { "Slalom" }, (string[])room["Courses"]);
         Assert.Equal(new[] { "Slalom river" }, (string[])room[RoomPropertiesUtility.MAP_KEY]);
         Assert.Equal((1, 6, 2, (int)PropertyPoolHolder.PoolType.Random, 600), ((int)room["RaceType"], (int)room["MaxPlayers"], (int)room["MaxSpectators"], (int)room["Pool"], (int)room["BuildTime"]));
-        Assert.Equal(1, PhotonNetwork.LocalPlayer.GetFlag());
+        Assert.Equal(2, PhotonNetwork.LocalPlayer.GetFlag());
         Assert.True(PhotonNetwork.LocalPlayer.IsPlayer());
 
         Host.Step(120);

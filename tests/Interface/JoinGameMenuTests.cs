@@ -87,7 +87,7 @@ public class JoinGameMenuTests : InterfaceTest
     {
         PlayerPrefs.SetString("PlayerName", "Ann");
         Host.RemoteCreateRoom("Bob", "ROOM1", new RoomOptions { MaxPlayers = 4 });
-        OpenMenu("ROOM1", Flag("Estonia"), Flag("Finland"));
+        OpenMenu("ROOM1", Flag("Estonia"), Flag("Gold", "misc"), Flag("Finland"));
         Host.Choose(_flags, 1);
 
         Assert.True(Host.Click(_join));
@@ -95,7 +95,7 @@ public class JoinGameMenuTests : InterfaceTest
 
         Assert.True(PhotonNetwork.InRoom);
         Assert.Equal("ROOM1", PhotonNetwork.CurrentRoom.Name);
-        Assert.Equal(1, PhotonNetwork.LocalPlayer.GetFlag());
+        Assert.Equal(2, PhotonNetwork.LocalPlayer.GetFlag());
         Assert.True(PhotonNetwork.LocalPlayer.IsPlayer());
         Assert.Equal("Ann", PhotonNetwork.LocalPlayer.NickName);
     }

@@ -29,18 +29,7 @@ public class BuildBadgeTests : BuildSceneTest
         Host.RemoteInstantiate(c, "BuildPlayer", Vector3.zero, Quaternion.identity);
         Host.Step(2);
 
-        var flags = new List<FlagShopItem>();
-        var badges = new List<BuildPlayerIndicator>();
-        for (int i = 0; i < 3; i++)
-        {
-            flags.Add(ScriptableObject.CreateInstance<FlagShopItem>());
-            flags[i].Icon = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
-            var badge = Make<BuildPlayerIndicator>("Badge" + i);
-            Set(Set(badge, "_flagImage", Make<Image>("Flag")), "_ReadyIcon", new GameObject("Ready"));
-            Set(Set(badge, "_nameText", Make<TextMeshProUGUI>("Name")), "_inventory", Set(ScriptableObject.CreateInstance<ShopInventory>(), "_flags", flags));
-            badges.Add(badge);
-        }
-        Set(Make<BuildPlayerIndicatorManager>("Badges"), "_indicators", badges).OnBuildStarted();
+        var (badges, flags) = StartBadges();
 
         Assert.Equal(new[] { "A", "B" }, new[] { Name(badges[0]).text, Name(badges[1]).text });
         Assert.Equal(new[] { flags[1].Icon, flags[2].Icon }, new[] { Flag(badges[0]), Flag(badges[1]) });
@@ -57,6 +46,38 @@ public class BuildBadgeTests : BuildSceneTest
         Assert.False(Ready(badges[1]).activeSelf);
         Assert.Equal(FontStyles.Normal, Name(badges[0]).fontStyle);
         Assert.DoesNotContain(Host.LogLines, l => l.StartsWith("[Exception]"));
+    }
+
+    [Fact]
+    public void OfflineTheBadgeShowsTheLocalPlayer()
+    {
+        PhotonNetwork.NickName = "Solo";
+        PhotonNetwork.LocalPlayer.SetFlag(2);
+        OfflineRoom(new Hashtable { { "BuildTime", 90 } });
+        OpenBuildScene(Pool());
+        Host.Step(2);
+
+        var (badges, flags) = StartBadges();
+        Assert.Equal("Solo", Name(badges[0]).text);
+        Assert.Same(flags[2].Icon, Flag(badges[0]));
+    }
+
+    // The scene's three badges, over an inventory of three flags, shown when the build starts.
+    private static (List<BuildPlayerIndicator>, List<FlagShopItem>) StartBadges()
+    {
+        var flags = new List<FlagShopItem>();
+        var badges = new List<BuildPlayerIndicator>();
+        for (int i = 0; i < 3; i++)
+        {
+            flags.Add(ScriptableObject.CreateInstance<FlagShopItem>());
+            flags[i].Icon = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+            var badge = Make<BuildPlayerIndicator>("Badge" + i);
+            Set(Set(badge, "_flagImage", Make<Image>("Flag")), "_ReadyIcon", new GameObject("Ready"));
+            Set(Set(badge, "_nameText", Make<TextMeshProUGUI>("Name")), "_inventory", Set(ScriptableObject.CreateInstance<ShopInventory>(), "_flags", flags));
+            badges.Add(badge);
+        }
+        Set(Make<BuildPlayerIndicatorManager>("Badges"), "_indicators", badges).OnBuildStarted();
+        return (badges, flags);
     }
 
     private static TMP_Text Name(BuildPlayerIndicator badge) => Get<TMP_Text>(badge, "_nameText");

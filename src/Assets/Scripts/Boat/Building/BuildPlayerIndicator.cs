@@ -24,7 +24,7 @@ public class BuildPlayerIndicator : MonoBehaviour
         Debug.Log("Initializing " + player.photonView.Owner.NickName);
         _player.OnReadyStateUpdatedEvent += SetReadyState;
         _player.OnDestroyedEvent += SetDisconnectedState;
-        IPlayer p = PlayerUtility.GetPlayer(player.photonView.Owner.UserId);
+        IPlayer p = PlayerUtility.GetPlayer(PlayerWrapper.Wrap(player.photonView.Owner).UserID);
         _flagImage.sprite = _inventory.GetFlagItems()[p.GetMultiplayerFlagIndex()].Icon;
         _nameText.text = p.NickName;
         _ReadyIcon.SetActive(false);

@@ -245,7 +245,7 @@ public class HostGameMenuController : MonoBehaviourPunCallbacks
         Launcher.Instance.SetBuildTimeAsString(_buildTimeInputField.text);
         Launcher.Instance.SetSpectatorCount(Mathf.FloorToInt(_maxSpectatorsSlider.value));
         Launcher.Instance.SetPropertyPool(true);
-        PhotonNetwork.LocalPlayer.SetFlag(_flagDropdown.value);
+        PhotonNetwork.LocalPlayer.SetFlag(_inventory.GetFlagItems().IndexOf(_inventory.GetFlagItems().Where(si => si.UnlockGroup != "misc").ElementAt(_flagDropdown.value)));
 
         if (_spectatorToggle.isOn)
         {

@@ -166,7 +166,7 @@ public class JoinGameMenuController : MonoBehaviourPunCallbacks
     {
         Launcher.Instance.SetHost(false);
         Launcher.Instance.SetRoomCode(_roomCodeInputField.text);
-        PhotonNetwork.LocalPlayer.SetFlag(_flagDropdown.value);
+        PhotonNetwork.LocalPlayer.SetFlag(_inventory.GetFlagItems().IndexOf(_inventory.GetFlagItems().Where(si => si.UnlockGroup != "misc").ElementAt(_flagDropdown.value)));
 
         Launcher.Instance.SetLocalPlayerModeToPlayer();
 
