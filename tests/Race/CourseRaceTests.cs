@@ -54,9 +54,16 @@ public partial class CourseRaceTests : RaceTest
             PlayerUtility.GetBots()[1].SetToSpectator();
         }
         GameManager.SetInitialPlaces();
+        RaceScene<T>(courseFields);
+        Host.Step(60);
+    }
+
+    // The race scene's objects: point table, scoreboard, HUD, spawner with the boats, the course with three gates, game manager.
+    private void RaceScene<T>(params object[] courseFields) where T : Course
+    {
         PointTable table = ScriptableObject.CreateInstance<PointTable>();
         table.points = new[] { 10 };
-        Build<ResultTracker>("_multiplayerPointTable", table);
+        Build<ResultTracker>("_multiplayerPointTable", table, "_campaignPointTable", table);
         Build<PlayerSynchronizer>();
 
         GameObject row = Host.CreatePrefab("Row");
@@ -65,6 +72,7 @@ public partial class CourseRaceTests : RaceTest
         {
             Set(item, field, Text(row.transform));
         }
+        Set(item, "_flagImage", Go(row.transform).AddComponent<Image>());
         MonoBehaviour board = _board?.Invoke() ?? Build<Scoreboard>("_layout", Go().transform, "_itemPrefab", item, "_canvas", Go().AddComponent<Canvas>(),
             "_canvasGroup", Go().AddComponent<CanvasGroup>(), "_skipCountdownButton", Go(), "_countdownText", Text(),
             "_countdownImage", Go().AddComponent<Image>(), "_countdownPanel", Go(), "_timeHeader", Go(), "_pointHeader", Go(),
@@ -72,7 +80,7 @@ public partial class CourseRaceTests : RaceTest
         Build<HUD>("_stopWatch", Build<Stopwatch>("_penaltyDisplay", Text()), "_scoreboard", board, "_opponentsPanel", Go(), "_localPlayerText", Text(), "_opponentText", Text());
 
         SpawnData spawn = ScriptableObject.CreateInstance<SpawnData>();
-        spawn.legacyPlayerPrefab = BoatPrefab("Boat", false);
+        spawn.playerPrefab = spawn.legacyPlayerPrefab = BoatPrefab("Boat", false);
         spawn.botPrefab = BoatPrefab("Bot", true);
         _spawner = Build<PlayerSpawner>("_spawnData", spawn);
         for (int i = 0; i < _gates.Length; i++)
@@ -84,7 +92,6 @@ public partial class CourseRaceTests : RaceTest
         object[] fields = { "_checkpoints", new List<Checkpoint>(_gates), "_playerSpawner", _spawner };
         Build<T>(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(fields, courseFields)));
         Build<GameManager>();
-        Host.Step(60);
     }
 
     private static Boat Mine => PlayerManager.LocalPlayerInstance.GetComponent<Boat>();

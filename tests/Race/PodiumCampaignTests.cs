@@ -1,20 +1,24 @@
 using System.Collections.Generic;
 using Photon.Pun;
-using Photon.Realtime;
 using StandIn;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-public class PodiumCampaignTests : RaceTest
+public partial class CourseRaceTests
 {
-    private static MapData Map(string name, CourseType type, int price)
+    private readonly MapData _harbour = Map("harbour", "Manoeuvrability", 0), _castle = Map("castle", "Slalom", 3);
+    private MapDisplay[] _mapDisplays;
+    private Button[] _mapButtons;
+    private Button _readyButton;
+    private PodiumManager _podium;
+
+    private static MapData Map(string name, string scene, int price)
     {
         MapData map = ScriptableObject.CreateInstance<MapData>();
-        (map.UniqueName, map.Type, map.SceneNames, map.Price, map.MoneyScale, map.MaxMoneyBeforeDeduction) = (name, type, new[] { name + " scene" }, price, 2, 100);
+        (map.UniqueName, map.Type, map.SceneNames, map.Price, map.MoneyScale, map.MaxMoneyBeforeDeduction) = (name, CourseType.Circuit, new[] { scene }, price, 2, 100);
         return map;
     }
 
@@ -24,70 +28,145 @@ public class PodiumCampaignTests : RaceTest
         return Go(board.transform).AddComponent<RectTransform>();
     }
 
-    [Fact]
-    public void CampaignPodiumSavesTheCappedMoneyUnlocksMapsPostsTheResultAndShowsTheRewardsBeforeLeaving()
+    private static string ActiveScene => SceneManager.GetActiveScene().name;
+
+    // A saved game whose 2 medals on "harbour" unlock it but not "castle"; the main menu's Campaign button opens the campaign scene.
+    private void OpenCampaign()
     {
         UseWebServer();
-
-        MapData harbour = Map("harbour", CourseType.Circuit, 0), castle = Map("castle", CourseType.Slalom, 3);
-        PhotonNetwork.OfflineMode = true;
-        PhotonNetwork.NickName = "A";
-        PhotonNetwork.CreateRoom("Room", new RoomOptions { CustomRoomProperties = new Hashtable { { "Game mode", "Campaign" }, { "Map", new[] { "harbour" } } } });
+        List<FlagShopItem> flags = new List<FlagShopItem>();
+        foreach (string id in new[] { "default_flag", "misc_flag_gold" })
+        {
+            FlagShopItem flag = ScriptableObject.CreateInstance<FlagShopItem>();
+            (flag.UniqueId, flag.Icon) = (id, Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+            flags.Add(flag);
+        }
+        ShopInventory inventory = Set(ScriptableObject.CreateInstance<ShopInventory>(), "_flags", flags);
+        Build<SaveManager>("_inventory", inventory).TryUnlockMap(_harbour);
+        SaveManager.Instance.SaveResult("harbour", 90, 20, 95, 2);
+        SaveManager.Instance.SaveNickname("A");
+        Host.SceneBuilder = scene =>
+        {
+            Build<SaveManager>("_inventory", inventory);
+            switch (scene.name)
+            {
+                case "Campaign scene": CampaignScene(); break;
+                case "Campaign reset scene": Build<CampaignManager>(); Build<Launcher>(); break;
+                case "Building shop scene": ShopScene(); break;
+                case "Manoeuvrability": RaceScene<ManeuverabilityCourse>("_numberOfRounds", 1, "_staticResults", new[] { "01:00:00" }); break;
+                case "Podium": PodiumScene(); break;
+            }
+        };
+        NewLoadingScreen();
+        MainMenu menu = Build<MainMenu>("_launcher", Build<Launcher>());
         Host.Step(1);
-        PhotonNetwork.LocalPlayer.SetCustomProperties(new Hashtable { { "mode", "Player" }, { "flag", 0 } });
-        FlagShopItem flag = ScriptableObject.CreateInstance<FlagShopItem>();
-        ShopInventory inventory = Set(ScriptableObject.CreateInstance<ShopInventory>(), "_flags", new List<FlagShopItem> { flag });
-        Build<SaveManager>("_inventory", inventory).TryUnlockMap(harbour);
-        SaveManager.Instance.SaveResult("harbour", 90, 20, 80, 2);
-        Build<PlayerUtility>();
-        Build<ResultTracker>();
-        PlayerResult result = new PlayerResult(PlayerUtility.GetLocalPlayer(), 61.5, 0, 30);
-        result.Points = 25;
-        ResultTracker.Instance.RegisterResult("harbour scene", result);
-        Build<LoadingScreen>("_LoadingScreen", Go().AddComponent<CanvasGroup>(), "_welcomeScreen", Go().AddComponent<CanvasGroup>(), "_message", Text(),
-            "_sceneHelper", ScriptableObject.CreateInstance<SceneHelper>(), "_fadeImage0", Go().AddComponent<Image>(), "_fadeImage1", Go().AddComponent<Image>(),
-            "_fadeImage2", Go().AddComponent<Image>(), "_fadeImage3", Go().AddComponent<Image>(), "_fadeImage4", Go().AddComponent<Image>());
-        RewardPopup popup = Build<RewardPopup>("_rewardPanel", Go(), "_headerTest", Text(), "_image", Go().AddComponent<Image>(), "_text", Text(),
-            "_continueButton", Go().AddComponent<Button>(), "_moneyIcon", Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero), "_currency", "coins");
+        menu.PlayCampaign();
+        Host.Step(90);
+    }
 
-        GameObject row = Host.CreatePrefab("Row");
+    private void CampaignScene()
+    {
+        _mapDisplays = new MapDisplay[2];
+        _mapButtons = new Button[2];
+        for (int i = 0; i < 2; i++)
+        {
+            _mapDisplays[i] = Build<MapDisplay>("_playerCountText", Text(), "_mapImage", Go().AddComponent<Image>(), "_weatherImage", Go().AddComponent<Image>());
+            _mapButtons[i] = Go().AddComponent<Button>();
+        }
+        Build<CampaignManager>("_maps", new[] { _harbour, _castle }, "_mapDisplays", _mapDisplays, "_mapButtons", _mapButtons);
+    }
+
+    private void ShopScene()
+    {
+        Build<PlayerUtility>();
+        _readyButton = Go().AddComponent<Button>();
+        Build<ShopManager>("_readyButton", _readyButton, "_notReadyButton", Go().AddComponent<Button>(), "_mapButton", Go().AddComponent<Button>(),
+            "_menuButton", Go().AddComponent<Button>(), "_timer", Go(), "_newBoatVisual", Go());
+    }
+
+    private void PodiumScene()
+    {
+        Build<RewardPopup>("_rewardPanel", Go(), "_headerTest", Text(), "_image", Go().AddComponent<Image>(), "_text", Text(),
+            "_continueButton", Go().AddComponent<Button>(), "_moneyIcon", Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero), "_currency", "coins");
+        GameObject row = Host.CreatePrefab("Podium row");
         ScoreboardItem item = row.AddComponent<ScoreboardItem>();
         foreach (string field in new[] { "_positionText", "_nameText", "_timeText", "_pointText" })
         {
             Set(item, field, Text(row.transform));
         }
-        Podium podium = Build<Podium>("_podium", Go().AddComponent<RectTransform>(), "_nameText", Text(), "_logoImage", Go().AddComponent<Image>(),
-            "_cup", Go().transform, "_cupParticles", new ParticleSystem[0], "_cupParticlesSecondary", new ParticleSystem[0], "_startPosition", Go().transform);
+        Set(item, "_flagImage", Go(row.transform).AddComponent<Image>());
+        Podium[] podiums = new Podium[3];
+        for (int i = 0; i < 3; i++)
+        {
+            podiums[i] = Build<Podium>("_podium", Go().AddComponent<RectTransform>(), "_nameText", Text(), "_logoImage", Go().AddComponent<Image>(),
+                "_cup", Go().transform, "_cupParticles", new ParticleSystem[0], "_cupParticlesSecondary", new ParticleSystem[0], "_startPosition", Go().transform);
+        }
         CourseOptions options = ScriptableObject.CreateInstance<CourseOptions>();
-        options.circuitData.Add(harbour);
+        options.circuitData.Add(_harbour);
         SteppingScrollRect scroll = Build<SteppingScrollRect>("_content", Go().AddComponent<HorizontalLayoutGroup>(), "_leftButton", Go().AddComponent<Button>(), "_rightButton", Go().AddComponent<Button>());
-        TMP_Text leave = Text();
-        PodiumManager manager = Build<PodiumManager>("_leaveGameButtonText", leave, "_defaultPodiums", new[] { podium }, "_scoreboardHolder", Go().AddComponent<CanvasGroup>(),
+        _podium = Build<PodiumManager>("_leaveGameButtonText", Text(), "_defaultPodiums", podiums, "_scoreboardHolder", Go().AddComponent<CanvasGroup>(),
             "_podiums", Go().AddComponent<CanvasGroup>(), "_leaderboardLayout", Go().AddComponent<RectTransform>(), "_leaderboardItemPrefab", item, "_timeItemPrefab", item,
             "_speedRecordScoreboard", Section(), "_speedRecordPointsHeader", Go(), "_slalomScoreboard", Section(), "_manoeuvrabilityScoreboard", Section(),
             "_championshipScoreboard", Section().GetComponentInParent<ChampionshipScoreboard>(), "_scoreboardScroller", scroll, "_courseOptions", options,
-            "_unlockManager", Build<UnlockManager>("_maps", new[] { harbour, castle }));
-        Host.Step(2);
+            "_unlockManager", Build<UnlockManager>("_maps", new[] { _harbour, _castle }));
+    }
+
+    [Fact]
+    public void ACampaignRoundRacesTheChosenMapSavesTheCappedMoneyAndMedalsUnlocksTheNextMapAndReturnsToTheCampaign()
+    {
+        OpenCampaign();
+        Assert.Equal("Campaign scene", ActiveScene);
+        Assert.Equal(new[] { _harbour, _castle }, System.Array.ConvertAll(_mapDisplays, d => d.GetSelected()));
+
+        Assert.True(Host.Click(_mapButtons[0]));
+        Assert.Equal(new[] { "Manoeuvrability" }, RoomPropertiesUtility.GetCourses());
+        Assert.Equal(new[] { "harbour" }, RoomPropertiesUtility.GetMap());
+        Assert.Equal(0, RoomPropertiesUtility.GetCourseNumber());
+        Host.Step(90);
+        Assert.Equal("Building shop scene", ActiveScene);
+
+        Assert.True(Host.Click(_readyButton));
+        Host.Step(150);
+        Assert.Equal("Manoeuvrability", ActiveScene);
+        Collider hull = Mine.GetComponentInChildren<Collider>();
+        foreach (int gate in new[] { 0, 1, 2, 0 })
+        {
+            Host.SendTriggerEnter(_gates[gate].gameObject, hull);
+        }
+        Host.Step(60 * 17);
+        Assert.Equal("Podium", ActiveScene);
         Assert.True(Host.WaitForWebRequests());
 
-        Assert.Equal("Back to map", leave.text);
         SavedMapData saved = SaveManager.Instance.Maps.Find(m => m.UniqueName == "harbour");
-        // 25 points × 2 = 50 coins, of which only the 20 up to the map's 100 count fully, the other 30 at 10 %.
-        Assert.Equal((80 + 23, 3, 61.5), (saved.EarnedMoney, saved.Medals, saved.BestTime));
-        Assert.True(SaveManager.Instance.IsMapUnlocked("castle"));
-        string posted = new System.Net.Http.HttpClient().GetStringAsync(GameServer.Url + "/results").Result;
-        Assert.Contains("\"map\":\"harbour\",\"userId\":\"A\",\"playerName\":\"A\",\"time\":61.5", posted);
-        Assert.False(PhotonNetwork.InRoom);
-
-        manager.Leave();
-        Assert.Equal("23 coins", Get<TMP_Text>(popup, "_text").text);
+        // 10 points × 2 = 20 coins, of which only the 5 up to the map's 100 count fully, the other 15 at 10 %.
+        Assert.Equal((95 + 6, 3), (saved.EarnedMoney, saved.Medals));
+        Assert.Contains("\"map\":\"harbour\",\"userId\":\"A\",\"playerName\":\"A\"", new System.Net.Http.HttpClient().GetStringAsync(GameServer.Url + "/results").Result);
+        RewardPopup popup = RewardPopup.Instance;
+        _podium.Leave();
+        Assert.Equal("6 coins", Get<TMP_Text>(popup, "_text").text);
         Host.Click(Get<Button>(popup, "_continueButton"));
         Host.Step(40);
         Assert.Equal("New map unlocked", Get<TMP_Text>(popup, "_headerTest").text);
         Host.Click(Get<Button>(popup, "_continueButton"));
-        Host.Step(200);
-        Assert.False(popup.gameObject.activeSelf);
-        Assert.Equal("Campaign reset scene", SceneManager.GetActiveScene().name);
+        Host.Step(300);
+
+        Assert.Equal("Campaign scene", ActiveScene);
+        Assert.True(RoomPropertiesUtility.IsCampaignMode());
+        Assert.Empty(RoomPropertiesUtility.GetCourses());
+        Assert.True(_mapButtons[1].interactable);
+        Assert.Equal(3, SaveManager.Instance.GetMedalCount());
         Assert.DoesNotContain(Host.LogLines, l => l.StartsWith("[Exception]"));
+    }
+
+    [Fact]
+    public void ALockedCampaignMapIsRefused()
+    {
+        OpenCampaign();
+
+        Assert.True(_mapButtons[0].interactable);
+        Assert.False(Host.Click(_mapButtons[1]));
+        Host.Step(90);
+        Assert.Equal("Campaign scene", ActiveScene);
+        Assert.Empty(RoomPropertiesUtility.GetCourses());
     }
 }
