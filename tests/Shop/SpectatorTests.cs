@@ -43,13 +43,15 @@ public class SpectatorTests : ShopSceneTest
         SpectatorCanvas canvas = New<SpectatorCanvas>("Name tag");
         canvas.transform.SetParent(_boat.transform);
         _boat.transform.position = new Vector3(0, 0, 20);
+        _boat.AddComponent<BoxCollider>();
         _boat.AddComponent<BoatOwnerProperties>().InitializeLocal(PlayerUtility.GetPlayer(_host.UserId));
         Activate(canvas);
 
-        _spectator = New<Spectator>("Spectator", s => Set(Set(s, "_inventory", Inventory()), "_displayPrefab", New<PlayerInfoDisplay>("Player info", null, true)));
+        _spectator = New<Spectator>("Spectator", s => Set(Set(Set(s, "_inventory", Inventory()), "_displayPrefab", New<PlayerInfoDisplay>("Player info", null, true)), "_layermask", Set<object>(new LayerMask(), "m_Mask", 1)));
         _spectator.gameObject.AddComponent<Rigidbody>().useGravity = false;
         _camera = new GameObject("Virtual camera").AddComponent<CinemachineVirtualCamera>();
         _camera.gameObject.AddComponent<CinemachineTransposer>();
+        _camera.gameObject.SetActive(false);
         _camera.transform.SetParent(_spectator.transform);
         Set(_spectator, "_virtualCamera", _camera);
         Activate(_spectator);
@@ -61,6 +63,13 @@ public class SpectatorTests : ShopSceneTest
     {
         object performed = Enum.ToObject(typeof(InputAction).GetNestedType("InputActionPhase", BindingFlags.NonPublic), 1);
         return (InputAction.CallbackContext)Activator.CreateInstance(typeof(InputAction.CallbackContext), BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { performed, value }, null);
+    }
+
+    // The mouse pointed at a screen position and its button pressed.
+    private void Click(Vector2 at)
+    {
+        _spectator.OnMousePositionCallback(Input(at));
+        _spectator.OnSelectCallback(Input(1f));
     }
 
     [Fact]
@@ -131,17 +140,33 @@ public class SpectatorTests : ShopSceneTest
     }
 
     [Fact]
-    public void FollowingKeepsTheCameraOffsetUntilTheLookOverrideTakesOver()
+    public void ClickingABoatSelectsItToFollowAtItsOffsetUntilTheLookOverrideOrAClickOnTheWater()
     {
         Watch();
-        _camera.LookAt = _boat.transform;
+        // Safety bounds wide enough for the run, and a second racer whose boat lies behind the first one.
+        GameObject.Find("Safety collider").GetComponent<BoxCollider>().size = new Vector3(200, 10, 200);
+        Host.RemotePlayerJoins("Second");
+        new GameObject("Second boat") { tag = "Player" }.AddComponent<BoxCollider>().transform.position = new Vector3(0, 0, 40);
+        Click(Camera.main.WorldToScreenPoint(_boat.transform.position));
+        Assert.Same(_boat.transform, _camera.LookAt);
+
         _spectator.OnFollowButtonCallback(Input(1f));
-        Assert.Same(_boat.transform, _camera.Follow);
-        Assert.Equal(new Vector3(0, 0, -20), _camera.GetCinemachineComponent<CinemachineTransposer>().m_FollowOffset);
+        for (int i = 0; i < 50; i++)
+        {
+            _boat.transform.position += Vector3.forward;
+            Host.Step(1);
+        }
+        Host.Step(2);
+        Assert.Equal(new Vector3(0, 0, 50), _spectator.transform.position);
+        Assert.Equal(_camera.transform.position, Camera.main.transform.position);
 
         _spectator.OnLookButtonOverrideCallback(Input(new Vector2(1, 0)));
-        Assert.Null(_camera.LookAt);
         Assert.Null(_camera.Follow);
+        Click(Camera.main.WorldToScreenPoint(_boat.transform.position));
+        Assert.Same(_boat.transform, _camera.LookAt);
+        Click(new Vector2(Screen.width / 2, 0));
+        Assert.Null(_camera.LookAt);
+        Assert.DoesNotContain(Host.LogLines, l => l.StartsWith("[Exception]"));
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop hooks: the points in each frame where packages that Unity drives
-// (Photon's dispatch, LeanTween, web requests) do their work, and the reset of all static state that a fresh
-// start needs.
+// (Photon's dispatch, LeanTween, web requests, Cinemachine's brain) do their work, and the reset of all static
+// state that a fresh start needs.
 using System;
 
 namespace UnityEngine
@@ -15,6 +15,9 @@ namespace UnityEngine
 
         /// <summary>Raised after the FixedUpdates of each fixed step, where physics integrates.</summary>
         internal static event Action PhysicsStepped;
+
+        /// <summary>Raised after the scripts' LateUpdate, where the cameras are placed.</summary>
+        internal static event Action LateUpdated;
 
         /// <summary>An exception from one package's work is logged, as Unity logs it, and the frame goes on.</summary>
         internal static void RaiseFrameStarted()
@@ -33,6 +36,8 @@ namespace UnityEngine
         }
 
         internal static void RaisePhysicsStepped() => PhysicsStepped?.Invoke();
+
+        internal static void RaiseLateUpdated() => LateUpdated?.Invoke();
 
         internal static void RaiseReset() => Reset?.Invoke();
     }

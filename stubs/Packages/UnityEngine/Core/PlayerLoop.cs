@@ -45,6 +45,7 @@ namespace UnityEngine
             SendToAll("Update");
             RunCoroutines();
             SendToAll("LateUpdate");
+            EngineLoop.RaiseLateUpdated();
             ProcessDestroys();
             SceneManager.LoadPending();
             ProcessDestroys();

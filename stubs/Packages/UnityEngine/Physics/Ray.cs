@@ -17,7 +17,7 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        private Collider m_Collider;
+        internal Collider m_Collider;
 
         public Transform transform => m_Collider != null ? m_Collider.transform : null;
     }

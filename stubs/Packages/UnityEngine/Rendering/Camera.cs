@@ -1,10 +1,10 @@
-// Stand-in for Unity's Camera: holds its settings and converts between world, viewport and screen points with a plain
-// pinhole projection over the screen's size.
+// Stand-in for Unity's Camera: holds its settings (Cinemachine's brain places the main camera each frame) and converts
+// between world, viewport and screen points with a plain pinhole projection over the screen's size.
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        [SerializeField] private float m_FieldOfView = 60f;
+        [SerializeField] internal float m_FieldOfView = 60f;
         [SerializeField] private float m_NearClipPlane = 0.3f;
 
         /// <summary>The first enabled camera tagged "MainCamera", or else the first enabled camera.</summary>
