@@ -161,6 +161,7 @@ public class SpectatorTests : ShopSceneTest
         Assert.Equal(_camera.transform.position, Camera.main.transform.position);
 
         _spectator.OnLookButtonOverrideCallback(Input(new Vector2(1, 0)));
+        Assert.Null(_camera.LookAt);
         Assert.Null(_camera.Follow);
         Click(Camera.main.WorldToScreenPoint(_boat.transform.position));
         Assert.Same(_boat.transform, _camera.LookAt);
