@@ -119,18 +119,25 @@ public class GameManagerTests : FlowTest
     }
 
     [Fact]
-    public void LeavingACampaignGameReturnsToTheCampaign()
+    public void LeavingACampaignGameReturnsToAFreshCampaignRoom()
     {
-        OnlineRoom(new[] { "Slalom" });
-        PhotonNetwork.CurrentRoom.SetCustomProperties(new Hashtable { { "Game mode", "Campaign" } });
+        Scenes["Campaign reset scene"] = () => { NewObject<SaveManager>("Save"); NewObject<CampaignManager>("Campaign"); NewLauncher(); };
+        Scenes["Campaign scene"] = () => NewObject<CampaignManager>("Campaign", ("_maps", new MapData[0]));
+        PhotonNetwork.OfflineMode = true;
+        PhotonNetwork.CreateRoom("Campaign", new RoomOptions { CustomRoomProperties = new Hashtable { { "Courses", new[] { "Slalom" } }, { "CourseNr", 0 }, { "Game mode", "Campaign" } } });
         Host.Step(1);
+        NewObject<PlayerUtility>("Player utility");
         GameManager manager = RaceScene("Slalom", _maps, () => NewHud(new GameObject("Board").AddComponent<Board>()));
         Host.Step(1);
 
         manager.LeaveRoom();
         Host.Step(62);
-
         Assert.Equal("Campaign reset scene", ActiveScene);
+        Host.Step(90);
+
+        Assert.Equal("Campaign scene", ActiveScene);
+        Assert.True(RoomPropertiesUtility.IsCampaignMode());
+        Assert.Empty(RoomPropertiesUtility.GetCourses());
     }
 
     [Fact]
