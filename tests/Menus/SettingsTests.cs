@@ -38,7 +38,7 @@ public class SettingsTests : MenusTests
     {
         OfflineRoom(new Hashtable { { "Game mode", "Campaign" } });
         Host.LoadScene("Campaign scene");
-        Add<CampaignManager>();
+        Build<CampaignManager>("_maps", new MapData[0]);
         MenuPopup popup = NewPopup();
         PauseMenu menu = NewPauseMenu();
         Click(menu, "_menuButton");
