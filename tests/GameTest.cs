@@ -105,7 +105,7 @@ public abstract class GameTest : IDisposable
     /// <summary>Runs the inspector's context-menu entry of that name, as the editor does.</summary>
     protected static void Menu(object target, string item)
     {
-        Array.Find(target.GetType().GetMethods(Members), m => Array.Exists(m.GetCustomAttributes<UnityEngine.ContextMenu>().ToArray(), a => a.menuItem == item)).Invoke(target, null);
+        target.GetType().GetMethods(Members).First(m => m.GetCustomAttributes<UnityEngine.ContextMenu>().Any(a => a.menuItem == item)).Invoke(target, null);
     }
 
     private static string s_webServerUrl;

@@ -66,13 +66,7 @@ public partial class CourseRaceTests : RaceTest
         Build<ResultTracker>("_multiplayerPointTable", table, "_campaignPointTable", table);
         Build<PlayerSynchronizer>();
 
-        GameObject row = Host.CreatePrefab("Row");
-        ScoreboardItem item = row.AddComponent<ScoreboardItem>();
-        foreach (string field in new[] { "_positionText", "_nameText", "_timeText", "_pointText" })
-        {
-            Set(item, field, Text(row.transform));
-        }
-        Set(item, "_flagImage", Go(row.transform).AddComponent<Image>());
+        ScoreboardItem item = Row("Row");
         MonoBehaviour board = _board?.Invoke() ?? Build<Scoreboard>("_layout", Go().transform, "_itemPrefab", item, "_canvas", Go().AddComponent<Canvas>(),
             "_canvasGroup", Go().AddComponent<CanvasGroup>(), "_skipCountdownButton", Go(), "_countdownText", Text(),
             "_countdownImage", Go().AddComponent<Image>(), "_countdownPanel", Go(), "_timeHeader", Go(), "_pointHeader", Go(),
@@ -92,6 +86,18 @@ public partial class CourseRaceTests : RaceTest
         object[] fields = { "_checkpoints", new List<Checkpoint>(_gates), "_playerSpawner", _spawner };
         Build<T>(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(fields, courseFields)));
         Build<GameManager>();
+    }
+
+    // A scoreboard row prefab with its texts and flag.
+    private static ScoreboardItem Row(string name)
+    {
+        GameObject row = Host.CreatePrefab(name);
+        ScoreboardItem item = row.AddComponent<ScoreboardItem>();
+        foreach (string field in new[] { "_positionText", "_nameText", "_timeText", "_pointText" })
+        {
+            Set(item, field, Text(row.transform));
+        }
+        return Set(item, "_flagImage", Go(row.transform).AddComponent<Image>());
     }
 
     private static Boat Mine => PlayerManager.LocalPlayerInstance.GetComponent<Boat>();

@@ -88,13 +88,7 @@ public partial class CourseRaceTests
     {
         Build<RewardPopup>("_rewardPanel", Go(), "_headerTest", Text(), "_image", Go().AddComponent<Image>(), "_text", Text(),
             "_continueButton", Go().AddComponent<Button>(), "_moneyIcon", Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero), "_currency", "coins");
-        GameObject row = Host.CreatePrefab("Podium row");
-        ScoreboardItem item = row.AddComponent<ScoreboardItem>();
-        foreach (string field in new[] { "_positionText", "_nameText", "_timeText", "_pointText" })
-        {
-            Set(item, field, Text(row.transform));
-        }
-        Set(item, "_flagImage", Go(row.transform).AddComponent<Image>());
+        ScoreboardItem item = Row("Podium row");
         Podium[] podiums = new Podium[3];
         for (int i = 0; i < 3; i++)
         {
