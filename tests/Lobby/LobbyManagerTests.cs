@@ -235,6 +235,14 @@ public class LobbyManagerTests : SceneTest
         Host.SetRemotePlayerProperties(guest, new Hashtable { ["mode"] = "Player" });
         Host.Step(1);
         Assert.True(_start.interactable);
+
+        // A player whose ready state has not reached this client yet.
+        Player late = Host.RemotePlayerJoins("Late", new Hashtable { ["mode"] = "Player", ["flag"] = 2 });
+        Host.Step(1);
+        Host.RemoteInstantiate(late, "Lobby player", Vector3.zero, Quaternion.identity);
+        Host.Step(2);
+        Assert.False(Entry(2).Ready);
+        Assert.Same(_inventory.GetFlagItems()[2].Icon, Get<Image>(Entry(2), "_roleImage").sprite);
     }
 
     [Fact]

@@ -56,7 +56,7 @@ public class LobbyPlayerManager : MonoBehaviourPunCallbacks
         }
         else
         {
-            Ready = (bool)this.photonView.Owner.CustomProperties["ready"];
+            Ready = (bool?)this.photonView.Owner.CustomProperties["ready"] ?? false;
             _readyIcon.SetActive(Ready);
             LobbyManager.Instance.UpdateReadyState();
         }
