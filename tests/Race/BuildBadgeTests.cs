@@ -45,6 +45,13 @@ public class BuildBadgeTests : BuildSceneTest
         Assert.Equal(FontStyles.Strikethrough, Name(badges[1]).fontStyle);
         Assert.False(Ready(badges[1]).activeSelf);
         Assert.Equal(FontStyles.Normal, Name(badges[0]).fontStyle);
+
+        // "D" builds before its ready state has reached this client.
+        Player d = Host.RemotePlayerJoins("D", new Hashtable { { "mode", "Player" } });
+        Host.Step(1);
+        GameObject dPlayer = Host.RemoteInstantiate(d, "BuildPlayer", Vector3.zero, Quaternion.identity);
+        Host.Step(1);
+        Assert.EndsWith("[D]", dPlayer.name);
         Assert.DoesNotContain(Host.LogLines, l => l.StartsWith("[Exception]"));
     }
 

@@ -57,7 +57,7 @@ public class BuildPlayerManager : MonoBehaviourPun
         }
         else
         {
-            Ready = (bool)photonView.Owner.CustomProperties["ready"];
+            Ready = (bool?)photonView.Owner.CustomProperties["ready"] ?? false;
 
             BuildingManagerSO.Instance.OnPlayerReady();
         }
