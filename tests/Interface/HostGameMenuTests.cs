@@ -109,7 +109,7 @@ public class HostGameMenuTests : InterfaceTest
         Assert.Equal(new[] { "Speed record", "Slalom", "Manoeuvrability", "Championship setup scene", "Championship" }, (string[])room["Courses"]);
         Assert.Equal(new[] { "Speed bay", "Slalom bay", "Circuit bay", "Championship bay" }, (string[])room[RoomPropertiesUtility.MAP_KEY]);
         Assert.Equal(4, room["RaceType"]);
-        Assert.Equal(9, room["MaxPlayers"]);
+        Assert.Equal(4, room["MaxPlayers"]);
         Assert.True(PhotonNetwork.LocalPlayer.IsSpectator());
     }
 

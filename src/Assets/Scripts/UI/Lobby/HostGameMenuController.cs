@@ -294,7 +294,7 @@ public class HostGameMenuController : MonoBehaviourPunCallbacks
 
         int roomPlayerCount = Mathf.FloorToInt(_maxPlayersSlider.value);
         maxPlayerCounts.Add(roomPlayerCount);
-        Launcher.Instance.SetPlayerCount(Mathf.FloorToInt(Mathf.Min(maxPlayerCounts[0], roomPlayerCount)));
+        Launcher.Instance.SetPlayerCount(Mathf.FloorToInt(maxPlayerCounts.Min()));
 
         #region Photon stuff
 
