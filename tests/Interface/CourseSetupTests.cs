@@ -89,6 +89,22 @@ public class CourseSetupTests : InterfaceTest
     }
 
     [Fact]
+    public void SlalomTurnsAroundForTheLocalBoatNotABotAndCopiesWithoutTurnaround()
+    {
+        GameObject go = RaceScene(new[] { "Slalom" }, "Bot");
+        SlalomCourse course = go.AddComponent<SlalomCourse>();
+        Set(course, "_secondaryCheckpointsUsed", true);
+        Set(course, "_lastPrimaryCheckpoint", _checkpoints[2]);
+        PlayerUtility.GetBots()[0].SetPlace(1);
+        Start(course);
+        Host.SendTriggerEnter(_checkpoints[2].gameObject, Get<List<GameObject>>(_spawner, "_botInstances")[0].GetComponentInChildren<Collider>());
+        Assert.True(_checkpoints[1].GetComponent<Collider>().enabled);
+
+        Set(course, "_lastPrimaryCheckpoint", null);
+        new GameObject().AddComponent<SlalomCourse>().SetAllData(course, _checkpoints.ToArray());
+    }
+
+    [Fact]
     public void SpeedRecordLanesAndProgress()
     {
         GameObject go = RaceScene(new[] { "Speed record", "Slalom" }, "Bot");

@@ -187,7 +187,7 @@ public class SlalomCourse : Course
         string checkpointCode = remaining.ToString("D2") + "-" + ((int)(time * 1000)).ToString("D8");
         networkedProperties.Owner.UpdateCheckpoint(checkpointIndex, checkpointCode);
 
-        if(_secondaryCheckpointsUsed && checkpoint == _lastPrimaryCheckpoint)
+        if(_secondaryCheckpointsUsed && checkpoint == _lastPrimaryCheckpoint && networkedProperties.Owner.IsLocal)
         {
             SetSecondaryCheckpointStates(true);
         }
@@ -225,7 +225,7 @@ public class SlalomCourse : Course
         _secondaryCheckpointsUsed = other._secondaryCheckpointsUsed;
 
         int lastPrimaryCheckpointIndex = other._checkpoints.IndexOf(other._lastPrimaryCheckpoint);
-        _lastPrimaryCheckpoint = checkpoints[lastPrimaryCheckpointIndex];
+        _lastPrimaryCheckpoint = lastPrimaryCheckpointIndex > -1 ? checkpoints[lastPrimaryCheckpointIndex] : null;
     }
 
 
