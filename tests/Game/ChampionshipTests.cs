@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Photon.Pun;
+using Photon.Pun.UtilityScripts;
 using Photon.Realtime;
 using StandIn;
 using TMPro;
@@ -120,6 +121,17 @@ public class ChampionshipTests : FlowTest
         Assert.True(Player("B").IsSpectator());
         Host.Step(60 * 18);
         Assert.Equal("Podium", ActiveScene);
+    }
+
+    [Fact]
+    public void WithoutAPlaceTheLocalPlayerRacesByItsPlayerNumber()
+    {
+        new GameObject("Numbering").AddComponent<PlayerNumbering>();
+        Player("A").DeleteRankAndPlace();
+        Host.LoadScene("Championship");
+        Host.Step(40);
+
+        Assert.Equal("2. B", Get<TMP_Text>(_hud, "_opponentText").text);
     }
 
     [Fact]

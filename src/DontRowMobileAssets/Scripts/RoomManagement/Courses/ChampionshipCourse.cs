@@ -54,8 +54,8 @@ public class ChampionshipCourse : Course
 
             if (GameManager.DesiredPlayerCount > 1)
             {
-                int opponentPlace = _pairTable[GameManager.DesiredPlayerCount][localPlayerPlace];
-                ShowRaceNamesOnHUD(localPlayerPlace, opponentPlace);
+                int opponentPlace = _pairTable[GameManager.DesiredPlayerCount][localPlayerNumber];
+                ShowRaceNamesOnHUD(localPlayerNumber, opponentPlace);
             }
         }
         else
