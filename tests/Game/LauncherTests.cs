@@ -102,6 +102,17 @@ public class LauncherTests : FlowTest
 
         Host.Step(90);
         Assert.Equal("Lobby Menu scene", ActiveScene);
+
+        // Dropped while a guest stays, the player joins with the same code and takes its place again.
+        Host.RemotePlayerJoins("Guest");
+        int actor = PhotonNetwork.LocalPlayer.ActorNumber;
+        Host.LoadScene("Main Menu scene");
+        Host.Step(2);
+        _menu.SetRoomCode("ABCD");
+        _menu.JoinGame();
+        Host.Step(4);
+        Assert.True(PhotonNetwork.InRoom);
+        Assert.Equal(actor, PhotonNetwork.LocalPlayer.ActorNumber);
     }
 
     [Fact]

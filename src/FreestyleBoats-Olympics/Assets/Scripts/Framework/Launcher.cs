@@ -430,7 +430,8 @@ public class Launcher : MonoBehaviourPunCallbacks
 
         RoomOptions options = new RoomOptions
         {
-            PlayerTtl = 0,
+            // A dropped player keeps its place for a minute and can rejoin with the room code
+            PlayerTtl = 60000,
             EmptyRoomTtl = 0,
             CustomRoomProperties = new ExitGames.Client.Photon.Hashtable
             {
