@@ -118,6 +118,10 @@ public class PodiumManager : MonoBehaviourPunCallbacks
         Debug.Log("PodiumManager=SaveResults: Saving result for " + PhotonNetwork.LocalPlayer.NickName);
         PlayerResult playerResult = _playersOrderedByPoint.Find(p => p.PlayerName == PhotonNetwork.LocalPlayer.NickName);
         Debug.Log("local result = " + playerResult?.ToString());
+        if (playerResult == null)
+        {
+            return;
+        }
 
         MapData mapData = _mapDataList[0];
         SavedMapData saveData = SaveManager.Instance.Maps.Find(m => m.UniqueName == mapData.UniqueName);
@@ -144,6 +148,10 @@ public class PodiumManager : MonoBehaviourPunCallbacks
                 LoadingScreen.Instance.FadeIn("Leaving game").setOnComplete(() => SceneManager.LoadScene("Campaign reset scene"))
                 );
             RewardPopup.Instance.ShowNextReward();
+        }
+        else if (LoadingScreen.Instance == null)
+        {
+            SceneManager.LoadScene("Main Menu scene");
         }
         else
         {
@@ -243,6 +251,11 @@ public class PodiumManager : MonoBehaviourPunCallbacks
 
     void FillScoreboard()
     {
+        if (ResultTracker.Instance == null)
+        {
+            return;
+        }
+
         ResultTracker.Instance.PrintAllResults();
         // general leaderboard
         for (int i = 0; i < _playersOrderedByPoint.Count; i++)
