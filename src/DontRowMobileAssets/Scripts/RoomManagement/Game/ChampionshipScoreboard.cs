@@ -386,12 +386,18 @@ public class ChampionshipScoreboard : IScoreDisplay
         else if (ResultTracker.Instance.GetResults().TryGetValue(courseName + 4, out var semiFinalRaceResults))
         {
             var nextRoundPlayer = semiFinalRaceResults.Find((res) => !res.Disqualified);
-            _finalRoundNames[ResultTracker.GetNextRoundPlaceSemiFinal(nextRoundPlayer.Place)].SetResult(nextRoundPlayer, false);
+            if (nextRoundPlayer != null)
+            {
+                _finalRoundNames[ResultTracker.GetNextRoundPlaceSemiFinal(nextRoundPlayer.Place)].SetResult(nextRoundPlayer, false);
+            }
         }
         else if (ResultTracker.Instance.GetResults().TryGetValue(courseName + 8, out var quaterFinalRaceResults))
         {
             var nextRoundPlayer = quaterFinalRaceResults.Find((res) => !res.Disqualified);
-            _semiFinalRoundNames[ResultTracker.GetNextRoundPlaceQuaterFinal(nextRoundPlayer.Place)].SetResult(nextRoundPlayer, false);
+            if (nextRoundPlayer != null)
+            {
+                _semiFinalRoundNames[ResultTracker.GetNextRoundPlaceQuaterFinal(nextRoundPlayer.Place)].SetResult(nextRoundPlayer, false);
+            }
         }
     }
 
