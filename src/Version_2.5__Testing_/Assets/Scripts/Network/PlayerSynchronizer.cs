@@ -60,6 +60,7 @@ public class PlayerSynchronizer : MonoBehaviourPunCallbacks, IOnEventCallback
             {
                 Debug.LogError("Player synctonization failed. Disconnecting from server.");
                 PhotonNetwork.Disconnect();
+                yield break;
             }
 
             yield return delay;
