@@ -137,7 +137,7 @@ public class Spectator : MonoBehaviourPunCallbacks, IOnEventCallback
             {                
                 if(emp1.Target == null)
                 {
-                    return 1;
+                    return emp2.Target == null ? 0 : 1;
                 }
 
                 if(emp2.Target == null)

@@ -110,7 +110,7 @@ public class Scoreboard : IScoreDisplay
             _scoreboardItems.Sort((ScoreboardItem emp1, ScoreboardItem emp2) =>
             {
                 if (emp1.Disqualified)
-                    return 1;
+                    return emp2.Disqualified ? 0 : 1;
                 else if (emp2.Disqualified)
                     return -1;
                 else
@@ -122,7 +122,7 @@ public class Scoreboard : IScoreDisplay
             _scoreboardItems.Sort((ScoreboardItem emp1, ScoreboardItem emp2) =>
             {
                 if(emp1.Disqualified)
-                    return 1;
+                    return emp2.Disqualified ? 0 : 1;
                 else if(emp2.Disqualified)
                     return -1;
                 else
