@@ -558,6 +558,8 @@ public class ResultTracker : MonoBehaviour
 					Debug.Log($"ResultTracker/ResolveChampionshipConflicts: Conflict found between {player.NickName} and {conflictingPlayer.NickName}. Both qualified to the same place for the next round.");
 					var playerResult = results.Find(r => r.UserID == player.UserID);
 					var conflictingResult = results.Find(r => r.UserID == conflictingPlayer.UserID);
+					if (playerResult.Disqualified || conflictingResult.Disqualified)
+						continue;
 
 					if (playerResult.Time > conflictingResult.Time)
 					{
