@@ -130,6 +130,7 @@ public class Stopwatch : MonoBehaviour, ICustomUpdate
                 _counter = _timeout;
                 TimeoutEvent?.Invoke();
                 _isCounting = false;
+                break;
             }
             _counter += Time.deltaTime;
             yield return 0;
