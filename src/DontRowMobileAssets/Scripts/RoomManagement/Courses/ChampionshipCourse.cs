@@ -299,7 +299,7 @@ public class ChampionshipCourse : Course
     [ContextMenu("Generate Additional Subcourses")]
     public void GenerateAdditionalLanes()
     {
-        if (_subcourses.Length > 2)
+        if (_subcourses.Length != 2)
         {
             Debug.LogError("There should be exactly 2 subcourses in the Subcourses array to generate the others!");
             return;
