@@ -70,6 +70,11 @@ public class HostGameMenuController : MonoBehaviourPunCallbacks
         ShowError(message);
     }
 
+    public override void OnCreateRoomFailed(short returnCode, string message)
+    {
+        ShowError(message);
+    }
+
     private void ShowError(string message)
     {
         _errorText.gameObject.SetActive(true);
