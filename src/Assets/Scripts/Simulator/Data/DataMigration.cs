@@ -48,22 +48,32 @@ public static class DataMigration
 
     private static List<MigrationStep> GetMigrationSteps(string version)
     {
-        if (version == PlayerPrefs.GetString(LAST_VERSION_KEY, string.Empty))
+        if (version == Application.version)
         {
             return new List<MigrationStep>();
         }
 
         var migrationData = _migrationSteps.FindAll(s =>
         {
-            return string.Compare(s.affectsVersionUntil, version, StringComparison.Ordinal) < 0;
+            return CompareVersions(s.affectsVersionUntil, version) > 0;
         });
 
         migrationData.Sort((s1, s2) =>
         {
-            return string.Compare(s1.affectsVersionUntil, s2.affectsVersionUntil, StringComparison.Ordinal);
+            return CompareVersions(s1.affectsVersionUntil, s2.affectsVersionUntil);
         });
 
         return migrationData;
+    }
+
+    private static int CompareVersions(string first, string second)
+    {
+        if (Version.TryParse(first, out Version firstVersion) && Version.TryParse(second, out Version secondVersion))
+        {
+            return firstVersion.CompareTo(secondVersion);
+        }
+
+        return string.Compare(first, second, StringComparison.Ordinal);
     }
 
     private static void PrintMigrationPlan(string currentVersion, List<MigrationStep> steps)
