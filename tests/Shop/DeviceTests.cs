@@ -19,6 +19,15 @@ public class DeviceTests : GameTest
 
         Assert.False(hidden.activeSelf);
         Assert.True(shown.activeSelf);
+
+        Host.Platform = RuntimePlatform.Android;
+        GameObject touch = new GameObject("Touch controls"), quit = new GameObject("Quit button");
+        touch.AddComponent<PlatformDependentElement>()._standalone = false;
+        quit.SetActive(false);
+        quit.AddComponent<PlatformDependentElement>()._android = false;
+        quit.SetActive(true);
+        Assert.True(touch.activeSelf);
+        Assert.False(quit.activeSelf);
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application: the player's version, paths, frame rate setting and quitting.
+// Stand-in for Unity's Application: the player's version and platform, paths, frame rate setting and quitting.
 using System;
 using System.IO;
 
@@ -11,6 +11,9 @@ namespace UnityEngine
 
         internal static string s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "Energy Boat Challenge");
 
+        /// <summary>The platform of the player (the host may change it); null: the desktop player of the operating system.</summary>
+        internal static RuntimePlatform? s_Platform;
+
         /// <summary>Set by Quit: the player stops running frames.</summary>
         internal static bool s_QuitRequested;
 
@@ -18,10 +21,10 @@ namespace UnityEngine
 
         public static bool isPlaying => true;
 
-        /// <summary>The desktop player of the operating system the program runs on.</summary>
-        public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
+        /// <summary>The platform the host set, else the desktop player of the operating system the program runs on.</summary>
+        public static RuntimePlatform platform => s_Platform ?? (OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
             : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer
-            : RuntimePlatform.LinuxPlayer;
+            : RuntimePlatform.LinuxPlayer);
 
         public static int targetFrameRate { get; set; } = -1;
 

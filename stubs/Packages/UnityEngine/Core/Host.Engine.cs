@@ -1,5 +1,6 @@
 // Stand-in only: the host's part for the engine core, what the Unity player does: running frames, starting
-// afresh, and delivering the physics engine's trigger and collision messages.
+// afresh, giving the player's version and platform, and delivering the physics engine's trigger and collision
+// messages.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,8 +21,8 @@ namespace StandIn
 
         /// <summary>
         /// A fresh start, as leaving play mode: destroys every object (DontDestroyOnLoad ones too), sets the clock
-        /// back to zero, deletes PlayerPrefs, makes the first scene of the build active, clears the log, and lets every
-        /// stand-in clear its own state.
+        /// back to zero, deletes PlayerPrefs, makes the first scene of the build active, clears the log, gives back this
+        /// desktop's platform, and lets every stand-in clear its own state.
         /// </summary>
         public static void Reset()
         {
@@ -30,6 +31,7 @@ namespace StandIn
             PlayerPrefs.Clear();
             Application.s_QuitRequested = false;
             Application.targetFrameRate = -1;
+            Application.s_Platform = null;
             Debug.s_Lines.Clear();
             EngineLoop.RaiseReset();
         }
@@ -84,6 +86,13 @@ namespace StandIn
         {
             get => Application.s_Version;
             set => Application.s_Version = value;
+        }
+
+        /// <summary>The platform Application.platform gives (the player's build target); null: this desktop's player.</summary>
+        public static RuntimePlatform? Platform
+        {
+            get => Application.s_Platform;
+            set => Application.s_Platform = value;
         }
 
         public static void SendTriggerEnter(GameObject target, Collider other) => PlayerLoop.SendWithArgument(target, "OnTriggerEnter", other, typeof(Collider));

@@ -10,7 +10,11 @@ public class PlatformDependentElement : MonoBehaviour
 
     private void Awake()
     {
-        if (!_standalone)
+        bool supported = Application.platform == RuntimePlatform.WebGLPlayer ? _web
+            : Application.platform == RuntimePlatform.Android ? _android
+            : Application.platform == RuntimePlatform.IPhonePlayer ? _ios
+            : _standalone;
+        if (!supported)
             gameObject.SetActive(false);
     }
 }
