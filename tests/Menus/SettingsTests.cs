@@ -107,6 +107,13 @@ public class SettingsTests : MenusTests
 
         Assert.Same(clip, music.clip);
         Assert.Equal(0.8f, music.volume, 3);
+
+        AudioManager.PlayMusic(new AudioClip());
+        Host.Step(Seconds(0.5f));
+        AudioManager.PlayMusic(clip = new AudioClip());
+        Host.Step(Seconds(1.1f));
+        Assert.Same(clip, music.clip);
+        Assert.Equal(0.8f, music.volume, 3);
     }
 
     [Fact]

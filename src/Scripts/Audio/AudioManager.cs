@@ -89,11 +89,11 @@ public class AudioManager : MonoBehaviour
     {
         if (_musicSource.clip != music)
         {
-            float initialVolume = _musicSource.volume;
+            float initialVolume = PlayerPrefs.GetFloat(MUSIC_VOLUME_KEY, 0.4f);
             LeanTween.value(gameObject, (float value) =>
             {
                 _musicSource.volume = value;
-            }, initialVolume, 0f, 1.0f).setOnComplete(()=> 
+            }, _musicSource.volume, 0f, 1.0f).setOnComplete(()=> 
             {
                 _musicSource.clip = music;
                 _musicSource.volume = initialVolume;
