@@ -18,6 +18,11 @@ public class GuideArrowObject : MonoBehaviour
         BoatInputHandler.GuideArrowEvent += ToggleLine;
     }
 
+    private void OnDestroy()
+    {
+        BoatInputHandler.GuideArrowEvent -= ToggleLine;
+    }
+
     private void ToggleLine()
     {
         _path.gameObject.SetActive(!_path.gameObject.activeInHierarchy);

@@ -57,6 +57,11 @@ public class GuideArrow : MonoBehaviour
         _path.gameObject.SetActive(true);
     }
 
+    private void OnDestroy()
+    {
+        BoatInputHandler.GuideArrowEvent -= ToggleLine;
+    }
+
     private void ToggleLine()
     {
         _path.gameObject.SetActive(!_path.gameObject.activeInHierarchy);

@@ -14,6 +14,8 @@ public class GuideArrowTests : RaceTest
         }
         LineRenderer path = Go().AddComponent<LineRenderer>();
         Build<GuideArrow>("_anchorPoints", anchors, "_trail", Go().AddComponent<TrailRenderer>(), "_path", path);
+        GameObject line = Go();
+        Build<GuideArrowObject>("_path", line);
 
         Vector3[] points = Get<Vector3[]>(path, "m_Positions");
         Assert.Equal(200, points.Length);
@@ -25,5 +27,13 @@ public class GuideArrowTests : RaceTest
         input.IsInputEnabled = true;
         input.OnGuideArrow();
         Assert.False(path.gameObject.activeSelf);
+        Assert.False(line.activeSelf);
+
+        StandIn.Host.LoadScene("Slalom");
+        boat = Go();
+        boat.AddComponent<Photon.Pun.PhotonView>();
+        input = boat.AddComponent<BoatInputHandler>();
+        input.IsInputEnabled = true;
+        input.OnGuideArrow();
     }
 }

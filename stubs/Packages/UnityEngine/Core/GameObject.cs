@@ -72,6 +72,11 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (m_Destroyed)
+            {
+                // Unity throws its MissingReferenceException here.
+                throw new InvalidOperationException($"The object of type 'GameObject' ({name}) has been destroyed but you are still trying to access it.");
+            }
             if (m_ActiveSelf == value)
             {
                 return;
