@@ -19,6 +19,7 @@ public class ArenaMeshGenerator : MonoBehaviour
     private void UpdateMesh()
     {
         // temporarily deactivate excludables so their buoys are not registered 
+        bool[] wasActive = _excludedRoots.Select(e => e.gameObject.activeSelf).ToArray();
         foreach (var e in _excludedRoots)
             e.gameObject.SetActive(false);
 
@@ -26,8 +27,8 @@ public class ArenaMeshGenerator : MonoBehaviour
         GateSideBelt[] gates = _courseRoot.GetComponentsInChildren<GateSideBelt>();
 
         // restoring excludablre actiivy states
-        foreach (var e in _excludedRoots)
-            e.gameObject.SetActive(true);
+        for (int i = 0; i < _excludedRoots.Length; ++i)
+            _excludedRoots[i].gameObject.SetActive(wasActive[i]);
         
         // we need at least 3 buoys
         if (bouys.Length < 3)
@@ -100,7 +101,7 @@ public class ArenaMeshGenerator : MonoBehaviour
         {
             center += vertices[i];
         }
-        center = center / vertices.Length;
+        center = center / (vertices.Length + 1);
 
         return vertices.OrderBy((Vector3 point) => Mathf.Atan2(point.x - center.x, point.z - center.z)).ToArray();
     }
