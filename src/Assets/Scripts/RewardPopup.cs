@@ -115,6 +115,7 @@ public class RewardPopup : MonoBehaviour
     private LTDescr FadeInAnimation()
     {
         gameObject.SetActive(true);
+        _continueButton.interactable = true;
         _rewardPanel.transform.localScale = Vector3.zero;
         AudioManager.PlaySoundEffect(_rewardSound, 1f);
         return LeanTween.scale(_rewardPanel, Vector3.one, 0.5f).setEaseInExpo();
@@ -128,6 +129,7 @@ public class RewardPopup : MonoBehaviour
 
     private void OnContinueClicked()
     {
+        _continueButton.interactable = false;
         FadeOutAnimation().setOnComplete(ShowNextReward);
     }
 }
