@@ -16,7 +16,7 @@ public class PoppingElement : MonoBehaviour
         if (IsPopping)
         {
             _time += Time.deltaTime;
-            transform.localScale = (2 + Mathf.Sin(_time * _speed) / 2 * _scaleAmount) * Vector3.one;
+            transform.localScale = (1 + Mathf.Sin(_time * _speed) / 2 * _scaleAmount) * Vector3.one;
         }
         else
         {
