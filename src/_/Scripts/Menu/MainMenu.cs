@@ -38,12 +38,18 @@ public class MainMenu : MonoBehaviour
 
     public void SetPlayerCount(string count)
     {
-        _launcher.SetPlayerCount(int.Parse(count));
+        if (int.TryParse(count, out int playerCount))
+        {
+            _launcher.SetPlayerCount(playerCount);
+        }
     }
 
     public void SetSpectatorCount(string count)
     {
-        _launcher.SetSpectatorCount(int.Parse(count));
+        if (int.TryParse(count, out int spectatorCount))
+        {
+            _launcher.SetSpectatorCount(spectatorCount);
+        }
     }
 
     public void SetSingleRaceCourse(TMP_Dropdown dropdown)
