@@ -61,7 +61,7 @@ public class NewsPanel : MonoBehaviour
         if (news == null || news.Length == 0)
         {
             Debug.Log("No news available");
-            HideNews();
+            HideIfEmpty();
             return;
         }
 
