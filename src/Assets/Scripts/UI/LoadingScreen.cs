@@ -85,6 +85,7 @@ public class LoadingScreen : MonoBehaviour
         {
             FadeIn(message).setOnComplete(() =>
             {
+                OnFadedInEvent?.Invoke();
                 PhotonNetwork.DestroyAll();
                 LeanTween.delayedCall(0.5f, () => 
                 {
@@ -103,6 +104,7 @@ public class LoadingScreen : MonoBehaviour
         {
             FadeIn(message).setOnComplete(() =>
             {
+                OnFadedInEvent?.Invoke();
                 PhotonNetwork.DestroyAll();
                 LeanTween.delayedCall(0.5f, () => 
                 {
