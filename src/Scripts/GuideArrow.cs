@@ -42,14 +42,14 @@ public class GuideArrow : MonoBehaviour
         {
             points[i] = _anchorPoints[i].position;
         }
-        LTSpline spline = new LTSpline(points, true);
+        _spline = new LTSpline(points, true);
 
         //Instantiate the points for the line renderer
         Vector3[] arrowPoints = new Vector3[pathSegments];
         arrowPoints[0] = points[0];
         for (var i = pathSegments-1; i >= 0; i--)
         {
-            arrowPoints[i] = spline.point((float)i / pathSegments);
+            arrowPoints[i] = _spline.point((float)i / pathSegments);
         }
 
         _path.positionCount = pathSegments;
