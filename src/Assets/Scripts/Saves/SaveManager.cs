@@ -166,7 +166,7 @@ public class SaveManager : MonoBehaviour
     }
 
     public void EnableUnlockGroup(string group) {
-        if (string.IsNullOrEmpty(group)) {
+        if (string.IsNullOrEmpty(group) || _data.UnlockedGroups.Contains(group)) {
             return;
         }
 
