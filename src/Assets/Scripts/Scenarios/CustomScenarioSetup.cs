@@ -83,7 +83,7 @@ public class CustomScenarioSetup : MonoBehaviourPunCallbacks
         }
         else if(_StopGameManager)
         {
-            GameObject.Find("Game manager").SetActive(false);
+            GameObject.Find("Game manager")?.SetActive(false);
         }
     }
 
