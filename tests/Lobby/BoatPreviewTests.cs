@@ -53,5 +53,15 @@ public class BoatPreviewTests : SceneTest
         Assert.Equal(new[] { "hull0(Clone)", "propeller0(Clone)" }, Shown());
         preview.ShowProperty(Category.Foil, 0);
         Assert.Equal(new[] { "hull0(Clone)", "propeller0(Clone)" }, Shown());
+
+        // Fewer foils and propellers on offer than hulls: the preview shows the last of each.
+        Set(BuildingManagerSO.Instance, "_availableProperties", new Dictionary<Category, BoatPropertiesSO[]>
+        {
+            [Category.Hull] = hulls, [Category.Foil] = Parts<FoilPropertiesSO>((f, i) => { })[1..], [Category.Propeller] = propellers[..1],
+        });
+        boat = new GameObject("Preview 2");
+        boat.AddComponent<BoatPreview>();
+        Host.Step(1);
+        Assert.Equal(new[] { "hull2(Clone)", "foil c2(Clone)", "propeller0(Clone)" }, Shown());
     }
 }

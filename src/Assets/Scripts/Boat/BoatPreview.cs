@@ -54,8 +54,8 @@ public class BoatPreview : MonoBehaviour
         }
 
         ShowProperty(BuildingManager.PartCategory.Hull, GetHullProperties().Length - 1);
-        ShowProperty(BuildingManager.PartCategory.Foil, GetHullProperties().Length - 1);
-        ShowProperty(BuildingManager.PartCategory.Propeller, GetHullProperties().Length - 1);
+        ShowProperty(BuildingManager.PartCategory.Foil, GetFoilProperties().Length - 1);
+        ShowProperty(BuildingManager.PartCategory.Propeller, GetPropellerProperties().Length - 1);
     }
 
     private void OnDrawGizmos()
