@@ -62,6 +62,13 @@ public class ControlsTests : InterfaceTest
 
         Assert.Equal(new[] { Vector2.zero, new Vector2(0.5f, 0), new Vector2(0, 1), Vector2.zero }, values);
         Assert.Equal(Vector2.zero, knob.anchoredPosition);
+
+        joystick.anchoredPosition = new Vector2(50, 0);
+        Host.TouchDown(3, new Vector2(150, 100));
+        Host.Step(1);
+        Host.TouchMove(3, new Vector2(150, 150));
+        Host.Step(1);
+        Assert.Equal(new Vector2(0, 50), knob.anchoredPosition);
     }
 
     [Fact]

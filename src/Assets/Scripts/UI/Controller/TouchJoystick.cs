@@ -52,13 +52,13 @@ public class TouchJoystick : MonoBehaviour
             Touch currentTouch = MovedFinger.currentTouch;
             Vector2 joystickTouchPosition = _joystick.InverseTransformPoint(currentTouch.screenPosition);
 
-            if (Vector2.Distance(joystickTouchPosition, _joystick.anchoredPosition) > maxMovement)
+            if (joystickTouchPosition.magnitude > maxMovement)
             {
-                knobPosition = (joystickTouchPosition - _joystick.anchoredPosition).normalized * maxMovement;
+                knobPosition = joystickTouchPosition.normalized * maxMovement;
             }
             else
             {
-                knobPosition = joystickTouchPosition - _joystick.anchoredPosition;
+                knobPosition = joystickTouchPosition;
             }
 
             _knob.anchoredPosition = knobPosition;
