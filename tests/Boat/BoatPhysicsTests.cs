@@ -42,6 +42,7 @@ public class BoatPhysicsTests : GameTest
         var foil = go.AddComponent<Foils>();
         Set(foil, "_foils", Points(go, "Foil", -0.5f));
         foil.enabled = foils;
+        Set(go.AddComponent<Supercharger>(), "_virtualCamera", new GameObject("Camera").AddComponent<Cinemachine.CinemachineVirtualCamera>());
         go.SetActive(true);
         go.GetComponent<Battery>().Initialize();
         return boat;
@@ -78,6 +79,7 @@ public class BoatPhysicsTests : GameTest
     public void ThrottleDrivesTheBoatWithTheCurrentTheBatteryAllows()
     {
         var boat = NewBoat();
+        boat.transform.rotation = Quaternion.Euler(0, 180, 0);
         var config = boat.GetComponent<BoatConfiguration>();
         config.MaximumCurrent = 50;
         config.PropulsiveEfficiency = 0.8f;
@@ -91,6 +93,13 @@ public class BoatPhysicsTests : GameTest
         float used = 1e6f - boat.Battery.RemainingCapacity;
         Assert.True(used > 0);
         Assert.Equal(0, used % 48f, 1);
+
+        // A boost pushes the boat on along its heading.
+        var charger = Set(boat.GetComponent<Supercharger>(), "_initialBoostForce", new Vector3(0, 0, 10000));
+        float speed = boat.LocalVelocity.z;
+        Assert.True(charger.UseCharge());
+        Host.Step(3);
+        Assert.True(boat.LocalVelocity.z > speed + 0.5f);
 
         boat.Motor.SetThrottle(0);
         Host.Step(600);

@@ -94,7 +94,7 @@ public class Supercharger : MonoBehaviour
         BeforeChargeUsed();
         yield return null;
 
-        _rigidbody.AddRelativeForce(new Vector3(0, _initialBoostForce.y, Mathf.Sign(_rigidbody.velocity.z) * _initialBoostForce.z));
+        _rigidbody.AddRelativeForce(new Vector3(0, _initialBoostForce.y, Mathf.Sign(transform.InverseTransformDirection(_rigidbody.velocity).z) * _initialBoostForce.z));
 
         LeanTween.value(_virtualCamera.gameObject, SetCameraFieldOfView, originalFOV, originalFOV + _fovDelta, _fadeInDuration);
         if (chargePercentage == 1)
