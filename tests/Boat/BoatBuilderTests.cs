@@ -107,5 +107,39 @@ public class BoatBuilderTests : BuildSceneTest
         Assert.Equal(50 * 0.8f + 2 + 2, config.Mass);
         Assert.False(config.HasFoils);
         Assert.False(foils.enabled);
+
+        // The building scene's hull and foil menus on this boat.
+        OfflineRoom(new Hashtable { { "BuildTime", 60 } });
+        var prefab = Get<GameObject>(OpenBuildScene(Pool()), "_buildPlayerPrefab");
+        var go = new GameObject("Legacy manager");
+        go.SetActive(false);
+        Set(Set(go.AddComponent<BuildingManager>(), "_boat", builder), "_buildPlayerPrefab", prefab);
+        Set(Set(Set(go.GetComponent<BuildingManager>(), "_playerMenu", new GameObject()), "_spectatorMenu", new GameObject()), "_budgetDisplay", Make<TMPro.TextMeshProUGUI>("Budget"));
+        go.SetActive(true);
+        T Menu<T>(BuildingManager.PartCategory category) where T : Component
+        {
+            var menu = new GameObject(category + " menu");
+            menu.SetActive(false);
+            Set(menu.AddComponent<PartSelector>(), "_category", category);
+            return menu.AddComponent<T>();
+        }
+        var foilMenu = Menu<FoilSelector>(BuildingManager.PartCategory.Foil);
+        var hullMenu = Menu<HullSelector>(BuildingManager.PartCategory.Hull);
+        var colors = new GameObject("Colors");
+        colors.SetActive(false);
+        Set(foilMenu, "_hullSelector", hullMenu.GetComponent<PartSelector>());
+        Set(Set(hullMenu, "_foilSelector", foilMenu), "_colorSelector", Set(colors.AddComponent<ColorSelector>(), "_preview", boat));
+        Set(hullMenu, "_foilsButton", Make<UnityEngine.UI.Button>("Foils"));
+        foilMenu.gameObject.SetActive(true);
+        hullMenu.gameObject.SetActive(true);
+
+        // A foil previewed on the light hull goes with it when the other hull is previewed.
+        foilMenu.SetSelectedTier(1);
+        Assert.True(light.FoilVisuals[1].activeSelf);
+        hullMenu.SetSelectedTier(0);
+        Assert.False(light.FoilVisuals[1].activeSelf);
+        Assert.True(hull.FoilVisuals[2].activeSelf);
+        hullMenu.CancelSelection();
+        Assert.False(hull.FoilVisuals[2].activeSelf);
     }
 }

@@ -24,6 +24,11 @@ public class HullSelector : MonoBehaviour
 
 	public void SetSelectedTier(int tier)
 	{
+		// The foil selector reaches only the foils of the hull selected now, so the previous hull's foils are hidden here.
+		foreach (GameObject foil in _properties[_partSelector.SelectedTear].FoilVisuals)
+		{
+			foil.SetActive(false);
+		}
 		_partSelector.SetSelectedTier(tier);
 		if (!_properties[tier].SupportsFoils)
 		{
@@ -47,6 +52,10 @@ public class HullSelector : MonoBehaviour
 
 	public void CancelSelection()
 	{
+		foreach (GameObject foil in _properties[_partSelector.SelectedTear].FoilVisuals)
+		{
+			foil.SetActive(false);
+		}
 		_partSelector.CancelSelection();
 		_foilSelector.CancelSelection();
 		_foilsButton.interactable = _properties[_partSelector.ConfirmedTear].SupportsFoils;
