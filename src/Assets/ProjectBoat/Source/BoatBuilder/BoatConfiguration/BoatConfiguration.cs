@@ -151,6 +151,7 @@ public class BoatConfiguration : MonoBehaviour
         DepthBeforeSubmerged = 0;
         SteeringStrength = 0;
 
+        HasFoils = false;
         LinearDragMultiplierOfFoils = Vector3.one;
         AngularDragMultiplierOfFoils = 1;
         UpwardsForceMultiplierOfFoils = 1;
@@ -158,6 +159,7 @@ public class BoatConfiguration : MonoBehaviour
         SpeedBeforeLifting = 0;
 
         MaxMotorForce = 0;
+        MaxRequiredCurrent = 0;
         MaxRudderAngle = 0;
         PropulsiveEfficiency = 0;
 
