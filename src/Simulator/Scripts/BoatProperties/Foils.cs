@@ -42,6 +42,7 @@ public class Foils : MonoBehaviourPun
         localDrag.x *= _config.LinearDragMultiplierOfFoils.x;
         localDrag.y *= _config.LinearDragMultiplierOfFoils.y;
         localDrag.z *= _config.LinearDragMultiplierOfFoils.z;
+        LocalDrag = localDrag;
         GlobalDrag = transform.TransformVector(localDrag);
         float depthMultiplier = 0;
         foreach (var point in _foils)
