@@ -118,7 +118,7 @@ public class BoatInputActionsHandler : MonoBehaviourPun
         {
             _motorPower = Mathf.Clamp(_motorPower, 0f, _motorInput.y / 2f + 0.5f);
         }
-        else
+        else if (_motorInput.y < 0)
         {
             _motorPower = Mathf.Clamp(_motorPower, _motorInput.y / 2f + 0.5f, 1f);
         }
