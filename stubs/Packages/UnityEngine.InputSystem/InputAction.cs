@@ -31,6 +31,8 @@ namespace UnityEngine.InputSystem
 
         internal void Enable() => InputSystemState.Enable(this);
 
+        internal void Disable() => InputSystemState.Disable(this);
+
         /// <summary>Reads the bindings again and raises the callbacks the change calls for, as Unity does for
         /// Button (pressed past half way), Value (any actuation, each change) and PassThrough (each change) actions.</summary>
         internal void UpdateValue()

@@ -1,4 +1,4 @@
-// Stand-in for the Input System's InputActionMap: a named set of actions, enabled together.
+// Stand-in for the Input System's InputActionMap: a named set of actions, enabled and disabled together.
 using System;
 using System.Collections.Generic;
 
@@ -29,5 +29,7 @@ namespace UnityEngine.InputSystem
         }
 
         public void Enable() => Actions.ForEach(action => action.Enable());
+
+        public void Disable() => Actions.ForEach(action => action.Disable());
     }
 }

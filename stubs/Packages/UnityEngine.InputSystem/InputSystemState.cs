@@ -41,6 +41,8 @@ namespace UnityEngine.InputSystem
             }
         }
 
+        internal static void Disable(InputAction action) => _enabledActions.Remove(action);
+
         private static void Update()
         {
             while (_queued.Count > 0)

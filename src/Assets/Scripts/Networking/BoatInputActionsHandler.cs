@@ -148,6 +148,7 @@ public class BoatInputActionsHandler : MonoBehaviourPun
 
     private void OnDestroy()
     {
+        _inputActions.Player.Disable();
         if (PlayerManager.LocalPlayerInstance == null || PlayerManager.LocalPlayerInstance.gameObject != gameObject)
         {
             return;

@@ -175,6 +175,7 @@ public class BoatInputHandler : MonoBehaviourPun
 
     private void OnDestroy()
     {
+        _inputActions.Player.Disable();
         if (PlayerManager.LocalPlayerInstance == null || PlayerManager.LocalPlayerInstance.gameObject != gameObject)
         {
             return;

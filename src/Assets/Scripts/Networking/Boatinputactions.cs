@@ -279,6 +279,7 @@ public partial class @Boatinputactions
         public InputAction @Lookback => m_Wrapper.m_Player_Lookback;
         public InputActionMap Get() { return m_Wrapper.m_Player; }
         public void Enable() { Get().Enable(); }
+        public void Disable() { Get().Disable(); }
     }
     public PlayerActions @Player => new PlayerActions(this);
 }
