@@ -68,7 +68,7 @@ public abstract class SceneTest : GameTest
             ["MaxPlayers"] = maxPlayers, ["MaxSpectators"] = maxSpectators, ["BuildTime"] = 120, ["RaceType"] = 0,
             ["Map"] = new[] { "speed00" }, ["Courses"] = new[] { "Speed record" }, ["CourseNr"] = 0,
         };
-        PhotonNetwork.CreateRoom("ABCD", new RoomOptions { IsVisible = false, PublishUserId = true, CustomRoomProperties = props });
+        PhotonNetwork.CreateRoom("ABCD", new RoomOptions { IsVisible = false, PublishUserId = true, PlayerTtl = 60000, CustomRoomProperties = props });
         Host.Step(1);
         PhotonNetwork.LocalPlayer.SetCustomProperties(new Hashtable { ["mode"] = mode, ["flag"] = flag });
         Host.Step(1);
@@ -224,6 +224,7 @@ public class LobbyManagerTests : SceneTest
         entry.KickPlayer();
         Host.Step(2);
         Assert.Equal(1, PhotonNetwork.CurrentRoom.PlayerCount);
+        Assert.DoesNotContain(other, PhotonNetwork.PlayerList);
         Assert.Equal(1, _list.childCount);
         Assert.True(Get<bool>(_manager, "_isEveryoneReady"));
         Assert.False(_start.interactable);
@@ -243,6 +244,10 @@ public class LobbyManagerTests : SceneTest
         Host.Step(2);
         Assert.False(Entry(2).Ready);
         Assert.Same(_inventory.GetFlagItems()[2].Icon, Get<Image>(Entry(2), "_roleImage").sprite);
+        Host.RemotePlayerLeaves(guest);
+        Host.Step(2);
+        Assert.Equal(2, _list.childCount);
+        Assert.Equal(2, PhotonNetwork.PlayerList.Length);
     }
 
     [Fact]

@@ -377,7 +377,7 @@ namespace Photon.Pun
             return true;
         }
 
-        /// <summary>The master client disconnects another player (here, one played by the host).</summary>
+        /// <summary>The master client sends a player out of the room for good, whatever the room's PlayerTtl.</summary>
         public static bool CloseConnection(Player kickPlayer)
         {
             if (!IsConnected)
@@ -402,11 +402,11 @@ namespace Photon.Pun
             {
                 if (kickPlayer.IsLocal)
                 {
-                    Disconnect();
+                    LeaveRoom(false);
                 }
                 else if (kickPlayer.Room != null)
                 {
-                    RemotePlayerLeaves(kickPlayer, true);
+                    RemotePlayerLeaves(kickPlayer, false);
                 }
             });
             return true;
