@@ -91,9 +91,9 @@ public class SpectateGameMenuController : MonoBehaviourPunCallbacks
 
         StringBuilder stringBuilder = new StringBuilder();
 
-        foreach (string error1 in _validationErrors)
+        foreach (string validationError in _validationErrors)
         {
-            stringBuilder.AppendLine(error1);
+            stringBuilder.AppendLine(validationError);
         }
 
         ShowError(stringBuilder.ToString());
