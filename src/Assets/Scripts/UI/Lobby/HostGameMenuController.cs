@@ -208,9 +208,7 @@ public class HostGameMenuController : MonoBehaviourPunCallbacks
 
         if (isNumber)
         {
-            int number = result;
-
-            RegisterValidationResult("Max players must be between 1 and 10", number < 1 || number > 10);
+            RegisterValidationResult("Max players must be between 1 and 10", result < 1 || result > 10);
         }
     }
 
@@ -221,9 +219,7 @@ public class HostGameMenuController : MonoBehaviourPunCallbacks
 
         if (isNumber)
         {
-            int number = result;
-
-            RegisterValidationResult("Max spectators must be between 0 and 10", number < 0 || number > 10);
+            RegisterValidationResult("Max spectators must be between 0 and 10", result < 0 || result > 10);
         }
     }
 
@@ -234,9 +230,7 @@ public class HostGameMenuController : MonoBehaviourPunCallbacks
 
         if (isNumber)
         {
-            int number = result;
-
-            RegisterValidationResult("Build time must be between 0 and 3599", number < 0 || number > 3599);
+            RegisterValidationResult("Build time must be between 0 and 3599", result < 0 || result > 3599);
         }
     }
 
