@@ -32,8 +32,7 @@ public class ResolutionManager : MonoBehaviour
 
         foreach (var option in _resolutionOptions)
         {
-            Vector2 options = option;
-            resolutionTexts.Add(options.x + "x" + options.y);
+            resolutionTexts.Add(option.x + "x" + option.y);
         }
 
         _resolutionDropdown.AddOptions(resolutionTexts);
