@@ -82,12 +82,12 @@ public class LobbyMenu : MonoBehaviour
     {
         _raceTypeDropdown.value = RoomPropertiesUtility.GetRaceType();
         string raceType = _raceTypeDropdown.options[_raceTypeDropdown.value].text.ToLower();
-        string[] map = RoomPropertiesUtility.GetMap();
+        string[] mapNames = RoomPropertiesUtility.GetMap();
         List<MapData> selectedCourses = new();
 
-        for (int i = 0; i < map.Length; i++)
+        for (int i = 0; i < mapNames.Length; i++)
         {
-            selectedCourses.Add(_courseOptions.GetMapDataByName(map[i]));
+            selectedCourses.Add(_courseOptions.GetMapDataByName(mapNames[i]));
         }
 
         StringBuilder sb = new("Maps in the lobby:\n");
@@ -100,8 +100,8 @@ public class LobbyMenu : MonoBehaviour
         if (raceType == "speed record" || raceType == "energy boat challenge")
         {
             _speedRecordSelector.gameObject.SetActive(true);
-            MapData sr = selectedCourses.Find(md => md.Type == CourseType.Speed);
-            _speedRecordSelector.SelectMap(sr);
+            MapData course = selectedCourses.Find(md => md.Type == CourseType.Speed);
+            _speedRecordSelector.SelectMap(course);
         }
         else
         {
@@ -111,8 +111,8 @@ public class LobbyMenu : MonoBehaviour
         if (raceType == "slalom" || raceType == "energy boat challenge")
         {
             _slalomSelector.gameObject.SetActive(true);
-            MapData sr = selectedCourses.Find(md => md.Type == CourseType.Slalom);
-            _slalomSelector.SelectMap(sr);
+            MapData course = selectedCourses.Find(md => md.Type == CourseType.Slalom);
+            _slalomSelector.SelectMap(course);
         }
         else
         {
@@ -122,8 +122,8 @@ public class LobbyMenu : MonoBehaviour
         if (raceType == "manoeuvrability" || raceType == "energy boat challenge")
         {
             _manoeuvrabilitySelector.gameObject.SetActive(true);
-            MapData sr = selectedCourses.Find(md => md.Type == CourseType.Circuit);
-            _manoeuvrabilitySelector.SelectMap(sr);
+            MapData course = selectedCourses.Find(md => md.Type == CourseType.Circuit);
+            _manoeuvrabilitySelector.SelectMap(course);
         }
         else
         {
@@ -133,8 +133,8 @@ public class LobbyMenu : MonoBehaviour
         if (raceType == "championship" || raceType == "energy boat challenge")
         {
             _championshipSelector.gameObject.SetActive(true);
-            MapData sr = selectedCourses.Find(md => md.Type == CourseType.Championship);
-            _championshipSelector.SelectMap(sr);
+            MapData course = selectedCourses.Find(md => md.Type == CourseType.Championship);
+            _championshipSelector.SelectMap(course);
         }
         else
         {
