@@ -10,17 +10,17 @@ public class RaceManager : MonoBehaviour
     {
         if (!PhotonNetwork.IsMasterClient) return;
 
-        string[] levelTitle =
+        string[] levelTitles =
             PhotonNetwork.CurrentRoom.CustomProperties["Courses"] as string[];
-        int currentLevel = (int)PhotonNetwork.CurrentRoom.CustomProperties["CourseNr"] + 1;
+        int nextLevel = (int)PhotonNetwork.CurrentRoom.CustomProperties["CourseNr"] + 1;
 
-        if (levelTitle.Length > currentLevel)
+        if (levelTitles.Length > nextLevel)
         {
-            Hashtable properties = new Hashtable() { { "CourseNr", currentLevel } };
+            Hashtable properties = new Hashtable() { { "CourseNr", nextLevel } };
 
             PhotonNetwork.CurrentRoom.SetCustomProperties(properties);
 
-            LoadingScreen.Instance.FadeInAndLoad(levelTitle[currentLevel]);
+            LoadingScreen.Instance.FadeInAndLoad(levelTitles[nextLevel]);
         }
         else
         {
