@@ -154,14 +154,14 @@ public class BuildingManager : MonoBehaviourPunCallbacks
 
     public int GetRemainingBudget()
     {
-        int spent = _initialBudget;
+        int remainingBudget = _initialBudget;
 
         foreach (BoatProperty part in _selectedProperties.Values)
         {
-            spent -= part.Price;
+            remainingBudget -= part.Price;
         }
 
-        return spent;
+        return remainingBudget;
     }
 
     public void SetProperty(PartCategory category, BoatProperty property)
