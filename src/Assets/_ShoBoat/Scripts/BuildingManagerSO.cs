@@ -334,10 +334,10 @@ public class BuildingManagerSO : MonoBehaviourPunCallbacks
 
         foreach (GameObject player in netPlayers)
         {
-            BuildPlayerManager isReady = player.GetComponent<BuildPlayerManager>();
-            if (isReady != null)
+            BuildPlayerManager buildPlayer = player.GetComponent<BuildPlayerManager>();
+            if (buildPlayer != null)
             {
-                if (!isReady.Ready)
+                if (!buildPlayer.Ready)
                 {
                     allPlayersAreReady = false;
                 }
