@@ -125,8 +125,8 @@ public class BoatInputHandler : MonoBehaviourPun
             }
             else
             {
-                float lockedValue = _motorInput.y / 2f + 0.5f;
-                SetMotorPower(lockedValue);
+                float targetPower = _motorInput.y / 2f + 0.5f;
+                SetMotorPower(targetPower);
             }
         }
         else
