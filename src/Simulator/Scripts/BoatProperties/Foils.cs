@@ -55,8 +55,8 @@ public class Foils : MonoBehaviourPun
                 depthMultiplier += heightMultiplier;
                 _rigidbody.AddForceAtPosition(Vector3.up * -Physics.gravity.y * Mathf.Clamp01((_boat.LocalVelocity.z - _config.SpeedBeforeLifting / 3.6f) / (_config.SpeedAtFullProtrusion / 3.6f)) * heightMultiplier / _foils.Length, position, ForceMode.Acceleration);
                 _rigidbody.AddForce(GlobalDrag * Time.fixedDeltaTime, ForceMode.Acceleration);
-                var depthMultiplier2 = _floater.DepthMultiplier * _config.AngularDragMultiplierOfHull;
-                var angularDrag = Mathf.Min(_config.AngularDragMultiplierOfFoils, 40 - depthMultiplier2);
+                var hullAngularDrag = _floater.DepthMultiplier * _config.AngularDragMultiplierOfHull;
+                var angularDrag = Mathf.Min(_config.AngularDragMultiplierOfFoils, 40 - hullAngularDrag);
                 _rigidbody.AddTorque(-_rigidbody.angularVelocity * angularDrag * Time.fixedDeltaTime, ForceMode.Acceleration);
             }
             DepthMultiplier = depthMultiplier / _foils.Length;
