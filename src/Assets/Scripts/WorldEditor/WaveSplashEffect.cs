@@ -33,7 +33,7 @@ public class WaveSplashEffect : MonoBehaviour
         curve.AddKey(1f, 0f);
         ParticleSystem.MainModule main = _particles.main;
         ParticleSystem.ForceOverLifetimeModule force = _particles.forceOverLifetime;
-        ParticleSystem.SizeOverLifetimeModule sz = _particles.sizeOverLifetime;
+        ParticleSystem.SizeOverLifetimeModule sizeOverLifetime = _particles.sizeOverLifetime;
         WaitForSeconds delay = new WaitForSeconds(0.1f);
         while (true)
         {
@@ -54,7 +54,7 @@ public class WaveSplashEffect : MonoBehaviour
 
                 main.startSpeed = 0;
                 main.startLifetime = 2;
-                sz.size = new ParticleSystem.MinMaxCurve(Mathf.Min(1f, speed / 3), curve);
+                sizeOverLifetime.size = new ParticleSystem.MinMaxCurve(Mathf.Min(1f, speed / 3), curve);
             }
 
             yield return delay;

@@ -30,8 +30,8 @@ public class WaveTrailEffect : MonoBehaviour
     private IEnumerator ControlWaveStrengthMine()
     {
         ParticleSystem.MainModule main = _particles.main;
-        ParticleSystem.SizeOverLifetimeModule sz = _particles.sizeOverLifetime;
-        AnimationCurve curve = sz.size.curve;
+        ParticleSystem.SizeOverLifetimeModule sizeOverLifetime = _particles.sizeOverLifetime;
+        AnimationCurve curve = sizeOverLifetime.size.curve;
         WaitForSeconds delay = new WaitForSeconds(0.1f);
         while (true)
         {
@@ -51,10 +51,10 @@ public class WaveTrailEffect : MonoBehaviour
                     _particles.Play(false);
                 }
 
-                float val = (_boat.Motor.Throttle - 0.5f) * 8;
+                float strength = (_boat.Motor.Throttle - 0.5f) * 8;
 
-                main.startLifetime = Mathf.Min(1f, val);
-                sz.size = new ParticleSystem.MinMaxCurve(Mathf.Min(0.9f, val / 2), curve);
+                main.startLifetime = Mathf.Min(1f, strength);
+                sizeOverLifetime.size = new ParticleSystem.MinMaxCurve(Mathf.Min(0.9f, strength / 2), curve);
             }
 
             yield return delay;
@@ -64,14 +64,14 @@ public class WaveTrailEffect : MonoBehaviour
     private IEnumerator ControlWaveStrengthOther()
     {
         ParticleSystem.MainModule main = _particles.main;
-        ParticleSystem.SizeOverLifetimeModule sz = _particles.sizeOverLifetime;
-        AnimationCurve curve = sz.size.curve;
+        ParticleSystem.SizeOverLifetimeModule sizeOverLifetime = _particles.sizeOverLifetime;
+        AnimationCurve curve = sizeOverLifetime.size.curve;
         WaitForSeconds delay = new WaitForSeconds(0.1f);
         while (true)
         {
-            float forwardThrottle = _boat.LocalVelocity.z;
+            float forwardSpeed = _boat.LocalVelocity.z;
 
-            if (transform.position.y > 0.2f || forwardThrottle <= 1.4f)
+            if (transform.position.y > 0.2f || forwardSpeed <= 1.4f)
             {
                 if (_particles.isPlaying)
                 {
@@ -85,9 +85,9 @@ public class WaveTrailEffect : MonoBehaviour
                     _particles.Play(false);
                 }
 
-                float val = forwardThrottle / 16;
-                main.startLifetime = Mathf.Min(1f, val);
-                sz.size = new ParticleSystem.MinMaxCurve(Mathf.Min(0.9f, val / 2), curve);
+                float strength = forwardSpeed / 16;
+                main.startLifetime = Mathf.Min(1f, strength);
+                sizeOverLifetime.size = new ParticleSystem.MinMaxCurve(Mathf.Min(0.9f, strength / 2), curve);
             }
 
             yield return delay;
