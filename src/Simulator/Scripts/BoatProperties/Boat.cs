@@ -104,9 +104,9 @@ public class Boat : MonoBehaviour
     /// <returns></returns>
     public float GetForwardVelocityKmpH(int numberOfDecimals)
     {
-        int temp = Mathf.FloorToInt(LocalVelocity.z * 3.6f * Mathf.Pow(10, numberOfDecimals));
+        int scaledVelocity = Mathf.FloorToInt(LocalVelocity.z * 3.6f * Mathf.Pow(10, numberOfDecimals));
         float divisor = Mathf.Pow(10, numberOfDecimals);
-        return temp / divisor;
+        return scaledVelocity / divisor;
     }
 
     public enum SpeedOption
