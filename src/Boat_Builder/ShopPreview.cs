@@ -121,7 +121,7 @@ public class ShopPreview : MonoBehaviour
         var currHull = (HullShopItem)SelectedItems[ShopItemCategory.Hull];
 
         visual.localPosition = currHull.PropellerPosition + currHull.HullOffset;
-        visual.localEulerAngles = ((HullShopItem)SelectedItems[ShopItemCategory.Hull]).PropellerRotation;
+        visual.localEulerAngles = currHull.PropellerRotation;
     }
 
     public void EnableOrInstantiateFoil(GameObject prefab, string name)
