@@ -181,19 +181,19 @@ public class BoatBuilder : MonoBehaviourPun
 
     public void GetPropertiesFromPlayer()
     {
-        var roomProperties = GetComponent<BoatOwnerProperties>().Owner.CustomProperties;
+        var playerProperties = GetComponent<BoatOwnerProperties>().Owner.CustomProperties;
         var hulls = GetComponentsInChildren<HullProperties>(true);
-        int hullIndex = ReadPartIndex(roomProperties[BuildingManager.PartCategory.Hull.ToString()], hulls.Length);
+        int hullIndex = ReadPartIndex(playerProperties[BuildingManager.PartCategory.Hull.ToString()], hulls.Length);
         _hullProperties = hulls[hullIndex];
         _hullProperties.gameObject.SetActive(true);
         var farings = GetComponentsInChildren<HullFaringProperties>(true);
-        _hullFaringProperties = farings[ReadPartIndex(roomProperties[BuildingManager.PartCategory.HullFaring.ToString()], farings.Length)];
+        _hullFaringProperties = farings[ReadPartIndex(playerProperties[BuildingManager.PartCategory.HullFaring.ToString()], farings.Length)];
         _hullFaringProperties.gameObject.SetActive(true);
         var materials = GetComponentsInChildren<HullMaterialProperties>(true);
-        _HullMaterialProperties = materials[ReadPartIndex(roomProperties[BuildingManager.PartCategory.HullMaterial.ToString()], materials.Length)];
+        _HullMaterialProperties = materials[ReadPartIndex(playerProperties[BuildingManager.PartCategory.HullMaterial.ToString()], materials.Length)];
         _HullMaterialProperties.gameObject.SetActive(true);
         _foilProperties = null;
-        int FoilIndex = ReadPartIndex(roomProperties[BuildingManager.PartCategory.Foil.ToString()], _hullProperties.FoilVisuals.Length);
+        int FoilIndex = ReadPartIndex(playerProperties[BuildingManager.PartCategory.Foil.ToString()], _hullProperties.FoilVisuals.Length);
         var foilParts = GetComponentsInChildren<FoilProperties>(true);
         if (FoilIndex != 2 && FoilIndex < foilParts.Length)
         {
@@ -202,14 +202,14 @@ public class BoatBuilder : MonoBehaviourPun
         }
         _hullProperties.FoilVisuals[FoilIndex].SetActive(true);
         var motors = GetComponentsInChildren<MotorProperties>(true);
-        _motorProperties = motors[ReadPartIndex(roomProperties[BuildingManager.PartCategory.Motorization.ToString()], motors.Length)];
+        _motorProperties = motors[ReadPartIndex(playerProperties[BuildingManager.PartCategory.Motorization.ToString()], motors.Length)];
         _motorProperties.gameObject.SetActive(true);
         _ruddarProperties = _motorProperties.GetComponent<RuddarProperties>();
         var propellers = GetComponentsInChildren<PropellerProperties>(true);
-        _propellerProperties = propellers[ReadPartIndex(roomProperties[BuildingManager.PartCategory.Propeller.ToString()], propellers.Length)];
+        _propellerProperties = propellers[ReadPartIndex(playerProperties[BuildingManager.PartCategory.Propeller.ToString()], propellers.Length)];
         _propellerProperties.gameObject.SetActive(true);
         var batteries = GetComponentsInChildren<BatteryProperties>(true);
-        _batteryProperties = batteries[ReadPartIndex(roomProperties[BuildingManager.PartCategory.BatteryPack.ToString()], batteries.Length)];
+        _batteryProperties = batteries[ReadPartIndex(playerProperties[BuildingManager.PartCategory.BatteryPack.ToString()], batteries.Length)];
         _batteryProperties.gameObject.SetActive(true);
     }
 

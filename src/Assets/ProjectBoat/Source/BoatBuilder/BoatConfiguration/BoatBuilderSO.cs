@@ -131,14 +131,14 @@ public class BoatBuilderSO : MonoBehaviourPun, IOwnerInitialized
 
     public void GetPropertiesFromPlayer(IPlayer player)
     {
-        var roomProperties = player.CustomProperties;
-        _hullPropertiesIndex = ReadPartIndex(roomProperties[BuildingManager.PartCategory.Hull.ToString()], BuildingManager.PartCategory.Hull, _hullPropertiesIndex);
-        _hullFaringPropertiesIndex = ReadPartIndex(roomProperties[BuildingManager.PartCategory.HullFaring.ToString()], BuildingManager.PartCategory.HullFaring, _hullFaringPropertiesIndex);
-        _HullMaterialPropertiesIndex = ReadPartIndex(roomProperties[BuildingManager.PartCategory.HullMaterial.ToString()], BuildingManager.PartCategory.HullMaterial, _HullMaterialPropertiesIndex);
-        _foilPropertiesIndex = ReadPartIndex(roomProperties[BuildingManager.PartCategory.Foil.ToString()], BuildingManager.PartCategory.Foil, _foilPropertiesIndex);
-        _motorPropertiesIndex = ReadPartIndex(roomProperties[BuildingManager.PartCategory.Motorization.ToString()], BuildingManager.PartCategory.Motorization, _motorPropertiesIndex);
-        _propellerPropertiesIndex = ReadPartIndex(roomProperties[BuildingManager.PartCategory.Propeller.ToString()], BuildingManager.PartCategory.Propeller, _propellerPropertiesIndex);
-        _batteryPropertiesIndex = ReadPartIndex(roomProperties[BuildingManager.PartCategory.BatteryPack.ToString()], BuildingManager.PartCategory.BatteryPack, _batteryPropertiesIndex);
+        var playerProperties = player.CustomProperties;
+        _hullPropertiesIndex = ReadPartIndex(playerProperties[BuildingManager.PartCategory.Hull.ToString()], BuildingManager.PartCategory.Hull, _hullPropertiesIndex);
+        _hullFaringPropertiesIndex = ReadPartIndex(playerProperties[BuildingManager.PartCategory.HullFaring.ToString()], BuildingManager.PartCategory.HullFaring, _hullFaringPropertiesIndex);
+        _HullMaterialPropertiesIndex = ReadPartIndex(playerProperties[BuildingManager.PartCategory.HullMaterial.ToString()], BuildingManager.PartCategory.HullMaterial, _HullMaterialPropertiesIndex);
+        _foilPropertiesIndex = ReadPartIndex(playerProperties[BuildingManager.PartCategory.Foil.ToString()], BuildingManager.PartCategory.Foil, _foilPropertiesIndex);
+        _motorPropertiesIndex = ReadPartIndex(playerProperties[BuildingManager.PartCategory.Motorization.ToString()], BuildingManager.PartCategory.Motorization, _motorPropertiesIndex);
+        _propellerPropertiesIndex = ReadPartIndex(playerProperties[BuildingManager.PartCategory.Propeller.ToString()], BuildingManager.PartCategory.Propeller, _propellerPropertiesIndex);
+        _batteryPropertiesIndex = ReadPartIndex(playerProperties[BuildingManager.PartCategory.BatteryPack.ToString()], BuildingManager.PartCategory.BatteryPack, _batteryPropertiesIndex);
     }
 
     private int ReadPartIndex(object value, BuildingManager.PartCategory category, int current)
