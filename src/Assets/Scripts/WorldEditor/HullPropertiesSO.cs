@@ -53,14 +53,12 @@ public class HullPropertiesSO : BoatPropertiesSO
 
     public override NamedValue[] GetProperties()
     {
-        NamedValue[] properties = new NamedValue[]
+        return new NamedValue[]
         {
             new NamedValue("Mass", Mass, "kg", true),
             new NamedValue("Resistance coefficient", LinearDragMultiplier.z, "", true),
             new NamedValue("Installed solar panel performance", MaxIncomingPower / 1000f, "kW"),
             new NamedValue("Supports foils", SupportsFoils ? 1 : 0, "", val => val == 1 ? "YES" : "NO"),
         };
-
-        return properties;
     }
 }

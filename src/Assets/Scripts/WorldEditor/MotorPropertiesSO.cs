@@ -12,14 +12,12 @@ public class MotorPropertiesSO : BoatPropertiesSO
 
     public override NamedValue[] GetProperties()
     {
-        NamedValue[] properties = new NamedValue[]
+        return new NamedValue[]
         {
             new NamedValue("Nominal voltage", 48f, "V"),
             new NamedValue("Maximum current demand", MaxCurrent, "A", true),
             new NamedValue("Maximum thrust", MaxForce, "N"),
             new NamedValue("Mass", Mass, "kg", true),
         };
-
-        return properties;
     }
 }

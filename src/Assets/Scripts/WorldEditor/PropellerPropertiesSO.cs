@@ -12,11 +12,9 @@ public class PropellerPropertiesSO : BoatPropertiesSO
 
     public override NamedValue[] GetProperties()
     {
-        NamedValue[] properties = new NamedValue[]
+        return new NamedValue[]
         {
             new NamedValue("Propulsive efficiency", PropulsiveEfficiency * 100, "%"),
         };
-
-        return properties;
     }
 }

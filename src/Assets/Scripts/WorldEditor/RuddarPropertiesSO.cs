@@ -8,11 +8,9 @@ public class RuddarPropertiesSO : BoatPropertiesSO
 
     public override NamedValue[] GetProperties()
     {
-        NamedValue[] properties = new NamedValue[]
+        return new NamedValue[]
         {
             new NamedValue("Max ruddar angle", MaxRuddarAngle, "°"),
         };
-
-        return properties;
     }
 }

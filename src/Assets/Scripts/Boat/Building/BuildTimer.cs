@@ -35,8 +35,7 @@ public class BuildTimer : MonoBehaviour
 
             if (_fillImage != null)
             {
-                float fillAmount = _remainingTimeInSeconds / _startTime;
-                _fillImage.fillAmount = fillAmount;
+                _fillImage.fillAmount = _remainingTimeInSeconds / _startTime;
             }
 
             yield return 0;
