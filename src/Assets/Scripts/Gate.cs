@@ -36,10 +36,10 @@ public class Gate : MonoBehaviour
         {
             Material mat = _materials[mIndex];
 
-            Flag flag = (Flag)Instantiate(_flag, _flag.transform.position + _flag.transform.right * i, _flag.transform.rotation, transform);
+            Flag flag = Instantiate(_flag, _flag.transform.position + _flag.transform.right * i, _flag.transform.rotation, transform);
             flag.SetMaterial(mat);
 
-            flag = (Flag)Instantiate(_flag, _flag.transform.position + _flag.transform.right * (-i), _flag.transform.rotation, transform);
+            flag = Instantiate(_flag, _flag.transform.position + _flag.transform.right * (-i), _flag.transform.rotation, transform);
             flag.SetMaterial(mat);
 
             mIndex++;

@@ -208,7 +208,7 @@ public class PlayerUtility : MonoBehaviourPunCallbacks, IOnEventCallback
                     bot.SetPenalty(prePenalty + multiplier);
                 }
 
-                BoatOwnerProperties bop = ((Component)Instance._botManager.GetController(bot)).GetComponent<BoatOwnerProperties>();
+                BoatOwnerProperties bop = Instance._botManager.GetController(bot).GetComponent<BoatOwnerProperties>();
                 Course.Instance.Finish(bop, disqualified);
             }
         }
@@ -248,7 +248,7 @@ public class PlayerUtility : MonoBehaviourPunCallbacks, IOnEventCallback
                     disqualified = true;
                 }
 
-                BoatOwnerProperties bop = ((Component)Instance._botManager.GetController(bot)).GetComponent<BoatOwnerProperties>();
+                BoatOwnerProperties bop = Instance._botManager.GetController(bot).GetComponent<BoatOwnerProperties>();
                 Course.Instance.Finish(bop, disqualified);
             }
 
