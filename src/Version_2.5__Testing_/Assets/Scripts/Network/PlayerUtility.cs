@@ -123,10 +123,7 @@ public class PlayerUtility : MonoBehaviourPunCallbacks, IOnEventCallback
     {
         Player[] photonPlayers = PhotonNetwork.PlayerList;
 
-        string s = "PlayerUtility/InitPlayers: PhotonNetwork.PlayerList.Length = ";
-
-        var count = photonPlayers.Length;
-        Debug.Log(s + count);
+        Debug.Log("PlayerUtility/InitPlayers: PhotonNetwork.PlayerList.Length = " + photonPlayers.Length);
 
         var players = new List<IPlayer>();
 
