@@ -223,10 +223,8 @@ public class GameManager : MonoBehaviourPunCallbacks, IOnEventCallback
     {
         int playerCount = 0;
 
-        foreach (var kvp in PlayerUtility.GetPlayers())
+        foreach (IPlayer player in PlayerUtility.GetPlayers())
         {
-            IPlayer player = kvp;
-
             if (player.IsPlayer())
             {
                 playerCount++;
@@ -304,10 +302,8 @@ public class GameManager : MonoBehaviourPunCallbacks, IOnEventCallback
 
         int place = 0;
 
-        foreach (var kvp in players)
+        foreach (IPlayer player in players)
         {
-            IPlayer player = kvp;
-
             if (player.IsPlayer())
             {
                 player.SetPlace(place);
@@ -322,10 +318,8 @@ public class GameManager : MonoBehaviourPunCallbacks, IOnEventCallback
 
         int count = 0;
 
-        foreach (var kvp in players)
+        foreach (IPlayer player in players)
         {
-            IPlayer player = kvp;
-
             if (player.IsPlayer())
             {
                 player.SetPlayerNumber(count);
@@ -333,10 +327,8 @@ public class GameManager : MonoBehaviourPunCallbacks, IOnEventCallback
             }
         }
 
-        foreach (var kvp in players)
+        foreach (IPlayer player in players)
         {
-            IPlayer player = kvp;
-
             if (player.IsSpectator())
             {
                 player.SetPlayerNumber(count);
@@ -363,10 +355,8 @@ public class GameManager : MonoBehaviourPunCallbacks, IOnEventCallback
         // Master client sets the number of players that will finish the next race
         if (PhotonNetwork.IsMasterClient)
         {
-            foreach (var kvp in PlayerUtility.GetPlayers())
+            foreach (IPlayer player in PlayerUtility.GetPlayers())
             {
-                IPlayer player = kvp;
-
                 if (player.IsPlayer() && player.GetPlace() >= DesiredPlayerCount)
                 {
                     player.SetToSpectator();
