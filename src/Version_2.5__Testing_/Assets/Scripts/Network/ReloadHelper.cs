@@ -11,16 +11,16 @@ public class ReloadHelper : MonoBehaviour
 
     public void ReloadLastScene()
     {
-        string[] checkpointsGroups = PhotonNetwork.CurrentRoom.CustomProperties[RoomPropertiesUtility.COURSES_KEY] as string[];
+        string[] courses = PhotonNetwork.CurrentRoom.CustomProperties[RoomPropertiesUtility.COURSES_KEY] as string[];
         int courseIndex = (int)PhotonNetwork.CurrentRoom.CustomProperties[RoomPropertiesUtility.COURSE_NUMBER_KEY];
-        string checkpoints = checkpointsGroups[courseIndex];
+        string courseName = courses[courseIndex];
 
         if (PhotonNetwork.OfflineMode && PlayerUtility.GetLocalPlayer().IsSpectator())
         {
             //Player disqualified;
             //set predicted race results for bots and set player points to 0 for leaderboaards
             Debug.Log("Player disqualified, setting predicted championship results.");
-            ResultTracker.Instance.SetPredictedChampionshipBotResults(checkpoints);
+            ResultTracker.Instance.SetPredictedChampionshipBotResults(courseName);
             ResultTracker.Instance.SetLocalPlayerPointsToZero();
             LoadingScreen.Instance.FadeIn("You were disqualified\nLeaving the game").setOnComplete(() => SceneManager.LoadScene("Podium"));
             return;
@@ -28,7 +28,7 @@ public class ReloadHelper : MonoBehaviour
 
         if (PhotonNetwork.IsMasterClient)
         {
-            PhotonNetwork.LoadLevel(checkpoints);
+            PhotonNetwork.LoadLevel(courseName);
         }
 
     }
