@@ -684,10 +684,10 @@ public class ResultTracker : MonoBehaviour
 	/// <param name="courseName"></param>
 	public void SetPredictedChampionshipBotResults(string courseName)
 	{
-		List<PlayerResult> quarterFinal;
-		if (GetResults().TryGetValue(courseName + 4, out quarterFinal))
+		List<PlayerResult> semiFinalResults;
+		if (GetResults().TryGetValue(courseName + 4, out semiFinalResults))
 		{
-			var availableForNextRound = quarterFinal.FindAll(res => !res.Disqualified);
+			var availableForNextRound = semiFinalResults.FindAll(res => !res.Disqualified);
 			if (availableForNextRound != null && availableForNextRound.Count == 2)
 			{
 				RegisterResult(courseName + 2, new PlayerResult(availableForNextRound[0].GetPlayerData(),
@@ -698,10 +698,10 @@ public class ResultTracker : MonoBehaviour
 			return;
 		}
 
-		List<PlayerResult> semiFinal;
-		if (GetResults().TryGetValue(courseName + 8, out semiFinal))
+		List<PlayerResult> quarterFinalResults;
+		if (GetResults().TryGetValue(courseName + 8, out quarterFinalResults))
 		{
-			var availableForNextRound = semiFinal.FindAll(res => !res.Disqualified);
+			var availableForNextRound = quarterFinalResults.FindAll(res => !res.Disqualified);
 
 			// SORT RESULTS TO HAVE A CONSISTENT START
 			availableForNextRound.Sort(delegate (PlayerResult emp1, PlayerResult emp2)
@@ -746,11 +746,11 @@ public class ResultTracker : MonoBehaviour
 
 	public void SaveCurrentResultsAsCSV()
 	{
-		string editormakefilepath = Application.consoleLogPath;
-		if (string.IsNullOrEmpty(editormakefilepath)) {
+		string logFilePath = Application.consoleLogPath;
+		if (string.IsNullOrEmpty(logFilePath)) {
 			return;
 		}
-		string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(editormakefilepath), "Results.csv");
+		string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(logFilePath), "Results.csv");
 		var fileContent = new System.Text.StringBuilder();
 		foreach (KeyValuePair<string, List<PlayerResult>> pair in _playerResults)
 		{
@@ -780,9 +780,9 @@ public class ResultTracker : MonoBehaviour
 		message.Append("ResultTracker/PrintResults:");
 		foreach (KeyValuePair<string, List<PlayerResult>> pair in _playerResults)
 		{
-			foreach (var results in pair.Value)
+			foreach (var result in pair.Value)
 			{
-				message.Append("\n").Append(pair.Key).Append(": ").Append(results.Place).Append(". - ").Append(results.PlayerName).Append(" (").Append(results.Points).Append("p)");
+				message.Append("\n").Append(pair.Key).Append(": ").Append(result.Place).Append(". - ").Append(result.PlayerName).Append(" (").Append(result.Points).Append("p)");
 			}
 		}
 
