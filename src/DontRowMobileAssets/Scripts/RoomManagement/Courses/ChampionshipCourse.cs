@@ -46,10 +46,10 @@ public class ChampionshipCourse : Course
                 localPlayerNumber = localPlayerPlace;
             }
 
-            var youSubcourse = GetLocalCourse(GameManager.DesiredPlayerCount, localPlayerNumber);
+            var localSubcourse = GetLocalCourse(GameManager.DesiredPlayerCount, localPlayerNumber);
             for (int i = 0; i < _subcourses.Length; i++)
             {
-                _subcourses[i].ShowGuideArrow(_subcourses[i] == youSubcourse);
+                _subcourses[i].ShowGuideArrow(_subcourses[i] == localSubcourse);
             }
 
             if (GameManager.DesiredPlayerCount > 1)

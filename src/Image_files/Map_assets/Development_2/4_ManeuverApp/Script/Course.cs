@@ -60,11 +60,11 @@ public abstract class Course : MonoBehaviourPunCallbacks
             }
             else
             {
-                foreach (Transform gameObject in t)
+                foreach (Transform child in t)
                 {
-                    if (gameObject.tag == "Checkpoint")
+                    if (child.tag == "Checkpoint")
                     {
-                        _checkpoints.Add(gameObject.GetComponent<Checkpoint>());
+                        _checkpoints.Add(child.GetComponent<Checkpoint>());
                     }
                 }
             }
