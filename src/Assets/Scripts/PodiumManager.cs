@@ -274,7 +274,7 @@ public class PodiumManager : MonoBehaviourPunCallbacks
         string speedSceneName = speedCourse == null ? "" : speedCourse.SceneNames[0];
         if (ResultTracker.Instance.GetResults().TryGetValue(speedSceneName, out var speedResults))
         {
-            int r = 1;
+            int rank = 1;
             float lastScore = Int32.MaxValue;
             _speedRecordPointsHeader.SetActive(ResultTracker.Instance.GetResults().Count == 1 && !_isCampaign);
             speedResults.Sort((PlayerResult emp1, PlayerResult emp2) =>
@@ -296,9 +296,9 @@ public class PodiumManager : MonoBehaviourPunCallbacks
                 float score = speedResults[i].MaxSpeed;
                 if (score != lastScore)
                 {
-                    r = i + 1;
+                    rank = i + 1;
                 }
-                instance.SetRank(r, speedResults[i].Points);
+                instance.SetRank(rank, speedResults[i].Points);
                 lastScore = score;
             }
         }
@@ -381,8 +381,8 @@ public class PodiumManager : MonoBehaviourPunCallbacks
             _manoeuvrabilityScoreboard.GetComponentInParent<IScoreDisplay>().gameObject.SetActive(false);
         }
 
-        MapData c = _mapDataList.Find(md => md.Type == CourseType.Championship);
-        string sceneName = c == null ? "" : c.SceneNames[1];
+        MapData championshipCourse = _mapDataList.Find(md => md.Type == CourseType.Championship);
+        string sceneName = championshipCourse == null ? "" : championshipCourse.SceneNames[1];
         if (ResultTracker.Instance.GetResults().ContainsKey("ChampionshipPreRound") && (ResultTracker.Instance.GetResults().ContainsKey(sceneName + "8") ||
             ResultTracker.Instance.GetResults().ContainsKey(sceneName + "4") || ResultTracker.Instance.GetResults().ContainsKey(sceneName + "2") ||
             ResultTracker.Instance.GetResults().ContainsKey(sceneName + "1")))

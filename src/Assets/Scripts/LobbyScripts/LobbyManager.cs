@@ -146,16 +146,16 @@ public class LobbyManager : MonoBehaviourPunCallbacks
 
         PhotonNetwork.CurrentRoom.IsOpen = false;
         PhotonNetwork.CurrentRoom.IsVisible = false;
-        int nrOfPlayersAndSpectators = 0;
+        int playerCount = 0;
         foreach(LobbyPlayerManager lm in _players)
         {
             if (lm.photonView.Owner.IsPlayer())
             {
-                nrOfPlayersAndSpectators += 1;
+                playerCount += 1;
             }
         }
-        PhotonNetwork.CurrentRoom.SetCustomProperties(new Hashtable { { "StartingPlayerCount", nrOfPlayersAndSpectators } });
-        GameManager.DesiredPlayerCount = nrOfPlayersAndSpectators;
+        PhotonNetwork.CurrentRoom.SetCustomProperties(new Hashtable { { "StartingPlayerCount", playerCount } });
+        GameManager.DesiredPlayerCount = playerCount;
         LobbyPlayerManager.LocalPlayerInstance.ShowLoadingScreenToAll("Get ready to build your boat");
         LoadingScreen.Instance.FadeInAndLoad("Building shop scene", "Get ready to build your boat");
     }

@@ -126,9 +126,9 @@ public class Launcher : MonoBehaviourPunCallbacks
         }
     }
 
-    public void SetHost(bool b)
+    public void SetHost(bool isHost)
     {
-        _isHost = b;
+        _isHost = isHost;
     }
 
     public void SetRoomCode(string code)
