@@ -105,7 +105,7 @@ public class ChampionshipSubcourse : MonoBehaviour
         _checkpoints = new(GetComponentsInChildren<Checkpoint>());
         if (_checkpoints.Count == 0)
         {
-            _checkpoints = _checkpoints = new(transform.parent.GetComponentsInChildren<Checkpoint>());
+            _checkpoints = new(transform.parent.GetComponentsInChildren<Checkpoint>());
         }
         _spawnPoint = Instantiate(other._spawnPoint, transform, true);
         _guideArrow = other._guideArrow;
