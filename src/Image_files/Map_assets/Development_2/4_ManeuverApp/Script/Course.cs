@@ -106,11 +106,10 @@ public abstract class Course : MonoBehaviourPunCallbacks
         for (int i = 0; i < _staticResults.Length && i < 3; i++)
         {
             double time = 0;
-            string t = _staticResults[i];
-            string[] tSplit = t.Split(':');
-            time += Int32.Parse(tSplit[0]) * 60;
-            time += Int32.Parse(tSplit[1]);
-            time += Int32.Parse(tSplit[2]) / 100.0;
+            string[] timeParts = _staticResults[i].Split(':');
+            time += Int32.Parse(timeParts[0]) * 60;
+            time += Int32.Parse(timeParts[1]);
+            time += Int32.Parse(timeParts[2]) / 100.0;
             MockPlayer p = new MockPlayer(ranks[i], ranks[i], -1, -1);
             BoatData d = new BoatData();
             d.Flag = "misc_flag_" + ranks[i].ToLower();
