@@ -662,15 +662,15 @@ public class ResultTracker : MonoBehaviour
 	
 	public void SetLocalPlayerPointsToZero()
 	{
-		var playerName = PhotonNetwork.LocalPlayer.UserId;
-		if (string.IsNullOrEmpty(playerName))
+		var userID = PhotonNetwork.LocalPlayer.UserId;
+		if (string.IsNullOrEmpty(userID))
 		{
-			playerName = PhotonNetwork.NickName;
+			userID = PhotonNetwork.NickName;
 		}
 
 		foreach (var results in _playerResults)
 		{
-			var localResult = results.Value.Find(r => r.UserID == playerName);
+			var localResult = results.Value.Find(r => r.UserID == userID);
 			if (localResult != null)
 			{
 				localResult.Points = 0;
