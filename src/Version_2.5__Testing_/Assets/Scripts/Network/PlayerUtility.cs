@@ -123,10 +123,7 @@ public class PlayerUtility : MonoBehaviourPunCallbacks, IOnEventCallback
     {
         Player[] photonPlayers = PhotonNetwork.PlayerList;
 
-        string s = "PlayerUtility/InitPlayers: PhotonNetwork.PlayerList.Length = ";
-
-        var count = photonPlayers.Length;
-        Debug.Log(s + count);
+        Debug.Log("PlayerUtility/InitPlayers: PhotonNetwork.PlayerList.Length = " + photonPlayers.Length);
 
         var players = new List<IPlayer>();
 
@@ -208,7 +205,7 @@ public class PlayerUtility : MonoBehaviourPunCallbacks, IOnEventCallback
                     bot.SetPenalty(prePenalty + multiplier);
                 }
 
-                BoatOwnerProperties bop = ((Component)Instance._botManager.GetController(bot)).GetComponent<BoatOwnerProperties>();
+                BoatOwnerProperties bop = Instance._botManager.GetController(bot).GetComponent<BoatOwnerProperties>();
                 Course.Instance.Finish(bop, disqualified);
             }
         }
@@ -248,7 +245,7 @@ public class PlayerUtility : MonoBehaviourPunCallbacks, IOnEventCallback
                     disqualified = true;
                 }
 
-                BoatOwnerProperties bop = ((Component)Instance._botManager.GetController(bot)).GetComponent<BoatOwnerProperties>();
+                BoatOwnerProperties bop = Instance._botManager.GetController(bot).GetComponent<BoatOwnerProperties>();
                 Course.Instance.Finish(bop, disqualified);
             }
 
